@@ -1,0 +1,24 @@
+using Zalvira.App.Mobile.Options;
+using Zalvira.App.Mobile.Services;
+using Zalvira.App.Mobile.ViewModels.Tracked;
+using Zalvira.App.Mobile.ViewModels.Tracking;
+using Zalvira.App.Mobile.Views.StockItems;
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+
+namespace Zalvira.App.Mobile.Views.Tracking
+{
+    [XamlCompilation(XamlCompilationOptions.Compile)]
+    public partial class ShelvingPage : ContentPage
+    {
+        /// <summary>
+        /// Parameterless constructor; the view model and binding context are assigned elsewhere,
+        /// since none is set here.
+        /// </summary>
+        public ShelvingPage()
+        {
+            // Loads the compiled XAML.
+            InitializeComponent();
+        }
+    }
+}

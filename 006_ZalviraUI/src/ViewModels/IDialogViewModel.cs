@@ -1,0 +1,16 @@
+using System;
+using System.ComponentModel;
+using System.Threading.Tasks;
+
+namespace Zalvira.UI.ViewModels
+{
+    public interface IDialogViewModel<TResult> : IViewModel, INotifyPropertyChanged, INotifyDataErrorInfo
+    {
+        string DialogTitle { get; }
+        /// <summary>
+        /// Raised to ask the view to close, carrying the dialog result.
+        /// </summary>
+        event EventHandler<DialogResult<TResult>> DialogCloseRequest;
+        Task LoadDataAsync();
+    }
+}

@@ -1,0 +1,14 @@
+using Zalvira.UI.ViewModels;
+using Zalvira.WCF.Auction.Biz;
+using System.ComponentModel;
+
+namespace Zalvira.UI.Auction.ViewModels
+{
+    /// <summary>
+    /// A manifest printing view that can hand its active container to ILabelPrinter.
+    /// </summary>
+    public interface IManifestPrintViewModel : IViewModel, INotifyPropertyChanged, INotifyDataErrorInfo
+    {
+        Container ActiveContainer { get; }
+    }
+}

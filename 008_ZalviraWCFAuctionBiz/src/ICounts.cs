@@ -1,0 +1,10 @@
+namespace Zalvira.WCF.Auction.Biz
+{
+    /// <summary>
+    /// Returns how many records match a filter mode, typically used for filter badges.
+    /// </summary>
+    public interface ICounts<TFilterModeType>
+    {
+        int GetCount(TFilterModeType filterMode);
+    }
+}

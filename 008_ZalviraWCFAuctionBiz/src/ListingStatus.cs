@@ -1,0 +1,48 @@
+using MivoTec.Common;
+using System.ComponentModel.DataAnnotations;
+using System.Runtime.Serialization;
+
+namespace Zalvira.WCF.Auction.Biz
+{
+    /// <summary>
+    /// Listing states; obsolete members with error true cannot be referenced, but stored rows may
+    /// still hold their values.
+    /// </summary>
+    public enum ListingStatus
+    {
+        [DisplayOrder(1), EnumMember, Display(Name = "Created")]
+        Created = 0,
+        [DisplayOrder(2), EnumMember, Display(Name = "Waiting To Be Listed")]
+        WaitingToBeListed = 1,
+        [DisplayOrder(3), EnumMember, Display(Name = "Listed")]
+        Listed = 2,
+        [DisplayOrder(4), EnumMember, Display(Name = "Waiting To Be Edited")]
+        WaitingToBeEdited = 3,
+        [DisplayOrder(5), EnumMember, Display(Name = "Ended")]
+        Ended = 4,
+        /// <summary>
+        /// Value 5 is reserved; do not reuse it for a new state.
+        /// </summary>
+        [DisplayOrder(6), EnumMember, Display(Name = "Ended Unsold"), System.Obsolete("Use Ended", true)]
+        EndedUnsold = 5,
+        [DisplayOrder(7), EnumMember, Display(Name = "Error")]
+        Error = 6,
+        [DisplayOrder(8), EnumMember, Display(Name = "Waiting To Be Ended")]
+        WaitingToBeEnded = 7,
+        /// <summary>
+        /// Value 8 is reserved in the same way.
+        /// </summary>
+        [DisplayOrder(9), EnumMember, Display(Name = "Ended Sold, Expired Payment"), System.Obsolete("SGW fake orders replaces this.", true)]
+        EndedSoldExpiredPayment = 8,
+        /// <summary>
+        /// Obsolete without error, so existing code still compiles against it.
+        /// </summary>
+        [DisplayOrder(10), EnumMember, Display(Name = "Listing is in the process of being listed to an auction"), System.Obsolete]
+        ListingInProcess = 9,
+        /// <summary>
+        /// Value 10 must never be reused, because stored rows may still carry it.
+        /// </summary>
+        [DisplayOrder(11), EnumMember, Display(Name = "Deleted"), System.Obsolete("Listings are hard deleted now.", true)]
+        Deleted = 10
+    }
+}

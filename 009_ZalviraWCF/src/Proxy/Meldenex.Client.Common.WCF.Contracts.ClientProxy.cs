@@ -1,0 +1,52 @@
+using System.ServiceModel;
+using Zalvira.WCF.Core;
+using System;
+
+namespace Zalvira.WCF.Proxy
+{
+    public class ClientProxy : ClientBase<Zalvira.WCF.Contracts.IClientContract>, Zalvira.WCF.Contracts.IClientContract
+    {
+        public static ClientProxy Create(string url)
+        {
+            if(url.EndsWith("/")) {
+                url = url.Substring(0, url.Length - 1);
+            }
+            // The match is case-sensitive. A url already ending in Clients.svc is used as given.
+            if(!url.EndsWith("Clients.svc")) {
+                url = $"{url}/Clients.svc";
+            }
+            return new ClientProxy(url);
+        }
+
+        public ClientProxy()
+        {
+        }
+
+        public ClientProxy(System.ServiceModel.Channels.Binding binding, System.ServiceModel.EndpointAddress address) : 
+                base(binding, address)
+        {
+        }
+
+        /// <summary>
+        /// Reads the endpoint configuration named after the contract, and url replaces its address.
+        /// </summary>
+        public ClientProxy(string url) :
+                base("Zalvira.WCF.Contracts.IClientContract", url)
+        {
+        }
+
+        public Neatoken Authenticate(Neatoken token, params NeatokenOptions[] options)
+        {
+            return base.Channel.Authenticate(token, options);
+        }
+        
+        public System.TimeSpan GetServerOffset(System.DateTime clientTime)
+        {
+            return base.Channel.GetServerOffset(clientTime);
+        }
+        
+        public CoreResult Update(Neatoken token) {
+            return base.Channel.Update(token);
+        }
+    }
+}

@@ -1,0 +1,60 @@
+using MivoTec.Common.Payment;
+using System.ComponentModel.DataAnnotations;
+using System.Runtime.Serialization;
+
+namespace MivoTec.Common.Auction
+{
+    /// <summary>
+    /// List of AuctionTypes
+    ///
+    /// Note: If you add a marketplace here, you MUST create a corresponding
+    /// entry in MarketplaceTypes, which have the additional attribute structure
+    /// around the marketplaces, as well as DisplayOrder.
+    /// </summary>
+    [DataContract]
+    public enum AuctionTypes
+    {
+        /// <summary>
+        /// Belrifen's private marketplace
+        /// </summary>
+        [Display(Name = "Belrifen")]
+        [DisplayOrder(1)]
+        [EnumMember]
+        Belrifen,
+        /// <summary>
+        /// eBay sales channel
+        /// </summary>
+        [Display(Name = "eBay")]
+        [PaymentExtension(PaymentServiceType.EbayAuction)]
+        [DisplayOrder(3)]
+        [EnumMember]
+        [MarketplaceType(MarketplaceTypes.eBayAuction)]
+        Ebay,
+        /// <summary>
+        /// ShopGoodWill.com sales channel
+        /// </summary>
+        [Display(Name = "shopgoodwill.com")]
+        [PaymentExtension(PaymentServiceType.Shopgoodwill)]
+        [DisplayOrder(2)]
+        [EnumMember]
+        [MarketplaceType(MarketplaceTypes.ShopGoodWill)]
+        Shopgoodwill,
+        /// <summary>
+        /// Shopify App for Auctions
+        /// </summary>
+        [Display(Name = "Shopify")]
+        [DisplayOrder(4)]
+        [EnumMember]
+        [MarketplaceType(MarketplaceTypes.ShopifyAuctions)]
+        Shopify,
+        /// <summary>
+        /// Unlike the members above it, this one has no PaymentExtension attribute, and no doc
+        /// comment.
+        /// </summary>
+        [Display(Name = "GoodwillFinds")]
+        [DisplayOrder(5)]
+        [EnumMember]
+        [MarketplaceType(MarketplaceTypes.GWF)]
+        GWF,
+    }
+}

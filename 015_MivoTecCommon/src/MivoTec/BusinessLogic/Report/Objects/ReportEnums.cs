@@ -1,0 +1,97 @@
+namespace MivoTec.BusinessLogic.Report.Objects
+{
+    /// <summary>
+    /// The numbers do not follow the lifecycle: Requested is 3, after Done, so order comparisons on
+    /// these values do not reflect progress.
+    /// </summary>
+    public enum ReportStatus
+    {
+        Sent = 0,
+        Processing = 1,
+        Done = 2,
+        Requested = 3,
+        Error = 4,
+    }
+
+    /// <summary>
+    /// Values are explicit and contiguous up to 73; a new type gets the next number and existing
+    /// numbers must stay as they are.
+    /// </summary>
+    public enum ReportType
+    {
+        Totals = 0,
+        Source = 1,
+        Product = 2,
+        User = 3,
+        FBA_Source = 4,
+        FBA_By_Shipment = 5,
+        FBA_Age_Detail = 6,
+        Merchant_Age_Detail = 7,
+        Freeze_Report = 8,
+        Aggressive_Report = 9,
+        Tags_Report = 10,
+        Inventory_Age_Report = 11,
+        FBA_Age_Report = 12,
+        Inventory_Break_Down = 13,
+        Floor_Report = 14,
+        Rank_Report = 15,
+        Location = 16,
+        Orphaned_Tracking = 17,
+        Sales_Tax = 18,
+        Floor_Override_Report = 19,
+        Ceiling_Report = 20,
+        Ceiling_Override_Report = 21,
+        Default_Report = 22,
+        SubReport = 23,
+        Active_Inventory = 24,
+        Active_Inventory_Wholesale = 25,
+        InActive_Inventory_Wholesale = 26,
+        Sales_Velocity = 27,
+        ASIN_Velocity = 28,
+        Active_Inventory_V2 = 29,
+        Orders_Report = 30,
+        Orders_Report_By_DateModified = 31,
+        OrdersDateModifiedReport = 32,
+        GoodWillOrdersReport = 33,
+        Refund_Report = 34,
+        Shipment_Report = 35,
+        Listings_Report = 36,
+        Dead_Inventory = 37,
+        Marketplace_Summary = 38,
+        Buyback_Summary = 39,
+        Buyback_Transaction_Report = 40,
+        Individual_Buyback_Report = 41,
+        Buyback_Itemized_Transaction_Report = 42,
+        Detailed_Buyback_Summary = 43,
+        Buyback_Purchase = 44,
+        Scan_Report = 45,
+        Listing_Error_Report = 46,
+        Auctions_Marketplace_Summary = 47,
+        Auctions_Inventory_Datasource = 48,
+        Auctions_User_Activity = 49,
+        Auctions_Lister_Productivity = 50,
+        Auctions_Active_Inventory = 51,
+        Auctions_Unsold_Inventory = 52,
+        Auctions_Order_Summary_By_Marketplace = 53,
+        Auctions_Order_Summary_By_Profile = 54,
+        Auctions_Order_Summary_By_Source = 55,
+        Auctions_Order_Summary_By_User = 56,
+        Auctions_Sell_Through_By_Store = 57,
+        Auctions_Sell_Through_By_Category = 58,
+        Auctions_Sell_Through_By_Profile = 59,
+        Auctions_Sell_Through_By_User = 60,
+        Auctions_Accept_Reject_Summary_By_Store = 61,
+        Auctions_Accept_Reject_Summary_By_Reason = 62,
+        Auctions_Accept_Reject_Summary_By_User = 63,
+        Auctions_Shelving_Audit = 64,
+        Auctions_Shipping_Summary = 65,
+        Auctions_SellHound_Listings = 66,
+        Auctions_Authentication_Summary = 67,
+        Auctions_Store_Summary = 68,
+        Auctions_Container_Detail = 69,
+        Auctions_Inventory_By_Source_By_Container = 70,
+        Auctions_Expired_Payments = 71,
+        Auctions_Store_Details = 72,
+        Auctions_Order_Details = 73,
+    }
+}
