@@ -1,6 +1,4 @@
 using Zalvira.Biz.Core;
-using Mivotec.Common;
-using Mivotec.Common.Enumerators;
 using Newtonsoft.Json;
 using System;
 using System.Collections.Generic;

@@ -73,9 +73,11 @@ namespace MivoTec.Common
         AuctionReadOnly = 34,
         EnabledSBYB = 35,
         EnabledSorter = 36,
-        /// <summary>
-        /// Highest value in use; the next permission would take 38.
-        /// </summary>
-        AuctionOrdersByStoreReports = 37
+        AuctionOrdersByStoreReports = 37,
+        AddingItems = 38,
+        SubmitListingForReview = 39,
+        UiIntegration_Mobile_Listing_Ship_Allow = 40,
+        EditSnippets = 41,
+        SHOW_MANAGE_TAB_IN_AUCTIONS = 42
     }
 }
