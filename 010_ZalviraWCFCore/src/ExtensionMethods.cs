@@ -138,7 +138,7 @@ namespace Zalvira.WCF.Core
         {
             switch (type)
             {
-                case AuctionTypes.eBay:
+                case AuctionTypes.Ebay:
                 case AuctionTypes.AmazonUS:
                 case AuctionTypes.AmazonCA:
                 case AuctionTypes.NewEgg:
@@ -237,12 +237,26 @@ namespace Zalvira.WCF.Core
         /// Setting IsSerializing lets NavigationObject.Value return an unset value during
         /// serialization instead of throwing.
         /// </summary>
-        public static Neatoken PrepForNavigation(this Neatoken token, bool isSerializing)
+        public static Neatoken PrepForNavigation(this Neatoken token, bool isSerializing = false)
         {
             token.Info.MinimumRequiredVersionWindows.IsSerializing = isSerializing;
             token.Info.MinimumRequiredVersionAndroid.IsSerializing = isSerializing;
             token.Info.UserPermissions.IsSerializing = isSerializing;
             return token;
+        }
+
+        /// <summary>
+        /// HTML page with the method name and each exception of the chain (type, message, stack trace).
+        /// </summary>
+        public static string ToHTMLDoc(this Exception ex, string methodName = null)
+        {
+            var html = new System.Text.StringBuilder("<html><body>");
+            html.Append($"<h2>{System.Net.WebUtility.HtmlEncode(methodName ?? string.Empty)}</h2>");
+            for (Exception e = ex; e != null; e = e.InnerException)
+            {
+                html.Append($"<h3>{System.Net.WebUtility.HtmlEncode(e.GetType().FullName)}</h3><p>{System.Net.WebUtility.HtmlEncode(e.Message)}</p><pre>{System.Net.WebUtility.HtmlEncode(e.StackTrace ?? string.Empty)}</pre>");
+            }
+            return html.Append("</body></html>").ToString();
         }
 
         //

@@ -91,7 +91,7 @@ namespace Zalvira.WCF.Core
             }
         }
 
-        public T GetValue(T defaultValue)
+        public T GetValue(T defaultValue = null)
         {
             if (!this.HasValue)
             {

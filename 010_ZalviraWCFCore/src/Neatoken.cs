@@ -281,8 +281,8 @@ namespace Zalvira.WCF.Core
         {
             switch (auctionType)
             {
-                case AuctionTypes.GoodwillSGW:
-                case AuctionTypes.GoodwillGWF:
+                case AuctionTypes.Shopgoodwill:
+                case AuctionTypes.GWF:
                 case AuctionTypes.Shopify:
                     Marketplace sgwFolder = Marketplaces.Get(auctionType);
                     if (sgwFolder.OrderDate == null)
@@ -313,8 +313,8 @@ namespace Zalvira.WCF.Core
         {
             switch (auctionType)
             {
-                case AuctionTypes.GoodwillSGW:
-                case AuctionTypes.GoodwillGWF:
+                case AuctionTypes.Shopgoodwill:
+                case AuctionTypes.GWF:
                 case AuctionTypes.Shopify:
                 case AuctionTypes.WebAuction:
                     Marketplace folder = Marketplaces.Get(auctionType);

@@ -40,10 +40,10 @@ namespace Zalvira.WCF.Core
             return Types.GetDerivedTypes<Poco>().ToArray();
         }
 
-        public Poco(bool shouldInitializeDefaultValues = true)
+        public Poco(bool initializeDefaultValues = true)
         {
             // Defaults are applied only when the caller and the instance both allow it.
-            if (shouldInitializeDefaultValues && this.ShouldInitializeDefaultValues())
+            if (initializeDefaultValues && this.ShouldInitializeDefaultValues())
             {
                 this.InitializePropertyDefaultValues();
             }

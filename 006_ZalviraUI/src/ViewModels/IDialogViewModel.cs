@@ -13,4 +13,11 @@ namespace Zalvira.UI.ViewModels
         event EventHandler<DialogResult<TResult>> DialogCloseRequest;
         Task LoadDataAsync();
     }
+
+    /// <summary>
+    /// Dialog whose result carries no value.
+    /// </summary>
+    public interface IDialogViewModel : IDialogViewModel<object>
+    {
+    }
 }

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using Zalvira.Biz.Core;
-using Zalvira.Biz.Printing;
 using Zalvira.WCF.Auction.Biz;
 using Zalvira.WCF.Metadata.Biz;
 using Zalvira.WCF.Warehouse.Biz;

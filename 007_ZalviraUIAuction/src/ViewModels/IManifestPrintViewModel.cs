@@ -1,6 +1,7 @@
 using Zalvira.UI.ViewModels;
 using Zalvira.WCF.Auction.Biz;
 using System.ComponentModel;
+using Container = Zalvira.WCF.Auction.Biz.Container;
 
 namespace Zalvira.UI.Auction.ViewModels
 {

@@ -1,6 +1,6 @@
 using Zalvira.Biz.Barcodes;
 using Zalvira.UI.Commands;
-using Zalvira.UI.Prism;
+using Zalvira.UI.ViewModels;
 using Zalvira.WCF.Auction;
 using Zalvira.WCF.Auction.Biz;
 using System;

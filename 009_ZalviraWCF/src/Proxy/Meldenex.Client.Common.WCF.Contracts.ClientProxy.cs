@@ -28,10 +28,10 @@ namespace Zalvira.WCF.Proxy
         }
 
         /// <summary>
-        /// Reads the endpoint configuration named after the contract, and url replaces its address.
+        /// A basic (SOAP 1.1) HTTP binding to url; https urls use transport security.
         /// </summary>
         public ClientProxy(string url) :
-                base("Zalvira.WCF.Contracts.IClientContract", url)
+                base(new BasicHttpBinding(url.StartsWith("https") ? BasicHttpSecurityMode.Transport : BasicHttpSecurityMode.None), new EndpointAddress(url))
         {
         }
 

@@ -56,10 +56,9 @@ namespace Zalvira.WCF.Proxy
         }
 
 		/// <summary>
-		/// The first argument is the endpoint configuration name, so binding settings come from
-		/// configuration and only the address is replaced.
+		/// A basic (SOAP 1.1) HTTP binding to url; https urls use transport security.
 		/// </summary>
-		private ShippingProxy(string url) : base("Zalvira.WCF.Contracts.IShippingContract", url)
+		private ShippingProxy(string url) : base(new BasicHttpBinding(url.StartsWith("https") ? BasicHttpSecurityMode.Transport : BasicHttpSecurityMode.None), new EndpointAddress(url))
         {
         }
 

@@ -52,11 +52,10 @@ namespace Zalvira.WCF.Proxy
 		}
 
 		/// <summary>
-		/// Looks up the endpoint configuration by this exact contract name and overrides only its
-		/// address. Create(string) passes an address already ending in "Warehouse.svc", for example
+		/// A basic (SOAP 1.1) HTTP binding to url; https urls use transport security. Create(string) passes an address already ending in "Warehouse.svc", for example
 		/// "host/api/" becomes "host/api/Warehouse.svc".
 		/// </summary>
-		private WarehouseProxy(string url) : base("Zalvira.WCF.Contracts.IWarehouseContract", url)
+		private WarehouseProxy(string url) : base(new BasicHttpBinding(url.StartsWith("https") ? BasicHttpSecurityMode.Transport : BasicHttpSecurityMode.None), new EndpointAddress(url))
 		{
 		}
 		#endregion

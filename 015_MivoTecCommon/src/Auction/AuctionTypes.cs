@@ -56,5 +56,23 @@ namespace MivoTec.Common.Auction
         [EnumMember]
         [MarketplaceType(MarketplaceTypes.GWF)]
         GWF,
+        [Display(Name = "Amazon US")]
+        [DisplayOrder(6)]
+        [EnumMember]
+        [MarketplaceType(MarketplaceTypes.AmazonUS)]
+        AmazonUS,
+        [Display(Name = "Amazon CA")]
+        [DisplayOrder(7)]
+        [EnumMember]
+        [MarketplaceType(MarketplaceTypes.AmazonCA)]
+        AmazonCA,
+        [Display(Name = "NewEgg")]
+        [DisplayOrder(8)]
+        [EnumMember]
+        NewEgg,
+        [Display(Name = "Web Auction")]
+        [DisplayOrder(9)]
+        [EnumMember]
+        WebAuction,
     }
 }

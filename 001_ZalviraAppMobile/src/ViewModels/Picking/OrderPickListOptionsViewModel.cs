@@ -6,7 +6,6 @@ using Zalvira.UI.Auction.Models.LocalPersistence;
 using Zalvira.UI.Commands;
 using Zalvira.UI.PresentationServices;
 using Zalvira.UI.ViewModels;
-using Zalvira.UI.ViewModels.ViewModel;
 using Zalvira.WCF.Auction;
 using Zalvira.WCF.Auction.Biz;
 using MivoTec.Common.Auction;

@@ -4,7 +4,6 @@ using Zalvira.App.Mobile.Properties;
 using Zalvira.Biz.Barcodes;
 using Zalvira.UI;
 using Zalvira.UI.Commands;
-using Zalvira.UI.ViewModels.ViewModel;
 using Zalvira.WCF.Auction;
 using Zalvira.WCF.Auction.Biz;
 using Zalvira.WCF.Core;

@@ -9,7 +9,6 @@ using Zalvira.UI.ViewModels;
 using Zalvira.WCF.Auction;
 using Zalvira.WCF.Auction.Biz;
 using Zalvira.WCF.Metadata;
-using Zalvira.WCF.Metadata.Attributes;
 using Zalvira.WCF.Metadata.Biz;
 using Attribute = Zalvira.WCF.Metadata.Biz.Attribute;
 

@@ -2,6 +2,7 @@ using System;
 using System.Threading.Tasks;
 using System.Windows.Input;
 using Zalvira.UI.Commands;
+using Zalvira.UI.ViewModels;
 using Zalvira.WCF.Auction.Biz;
 using Zalvira.UI.Auction.Models;
 using Zalvira.UI.Auction.Models.LocalPersistence;

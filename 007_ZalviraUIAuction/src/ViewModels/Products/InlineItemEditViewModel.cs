@@ -3,7 +3,6 @@ using Zalvira.UI.Auction.Models;
 using Zalvira.UI.Commands;
 using Zalvira.UI.ViewModels;
 using Zalvira.WCF.Auction.Biz;
-using Zalvira.WCF.Auction.Services.Methods;
 using System;
 using System.Collections.Generic;
 using System.Linq;

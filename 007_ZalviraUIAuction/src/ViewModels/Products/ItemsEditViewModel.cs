@@ -2,11 +2,9 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Zalvira.WCF.Auction.Biz;
-using Zalvira.Rest.eBay.Traditional.ApiCall;
 using Zalvira.UI.ViewModels;
 using Zalvira.Biz.Common;
 using Zalvira.UI.Commands;
-using Zalvira.WCF.Auction.Services.Methods;
 using Zalvira.UI.Auction.Models;
 using Zalvira.Biz.Barcodes;
 

@@ -7,23 +7,16 @@ using Zalvira.WCF.Auction;
 using Zalvira.WCF.Auction.Biz;
 
 using Zalvira.WCF.Core;
-using Zalvira.UI.Auction.Views.Products;
 using Zalvira.UI.Commands;
+using Zalvira.UI.ViewModels;
 using Xamarin.Forms;
-using Zalvira.UI.Models;
 using Zalvira.WCF.Metadata;
 using Zalvira.Biz.Barcodes;
-using Zalvira.UI.Logging;
 using MivoTec.Common.Enumerators;
 using Zalvira.WCF.Shipping.Biz;
-using Zalvira.UI.Auction.ViewModels.Products.Inquiries;
 using MoreLinq;
-using Zalvira.WCF.Auction.Biz.Attributes;
-using Zalvira.WCF.Auction.Biz.Enumerators;
-using Zalvira.WCF.Auction.Commands;
 using Zalvira.TP.SellHound;
 using System.Collections.ObjectModel;
-using Zalvira.UI.Validation;
 using Zalvira.UI.Auction.Models;
 using Xamarin.Essentials;
 

@@ -5,13 +5,11 @@ using Zalvira.UI.Auction.Models.LocalPersistence;
 using Zalvira.UI.Auction.ViewModels.Products.Snippets;
 using Zalvira.UI.Commands;
 using Zalvira.UI.Controls.BannerMessages;
-using Zalvira.UI.Validation;
 using Zalvira.UI.ViewModels;
 using Zalvira.UI.Shipping;
 using Zalvira.WCF.Auction;
 using Zalvira.WCF.Auction.Biz;
 using Zalvira.WCF.Auction.Biz.ListingProfiles;
-using Zalvira.WCF.Auction.Biz.Snippets;
 using Zalvira.WCF.Core;
 using Zalvira.WCF.Metadata;
 using Zalvira.WCF.Metadata.Categories;
@@ -26,15 +24,10 @@ using MoreLinq;
 using System.Data.Common;
 using MivoTec.Common;
 using MivoTec.Common.Auction;
-using MivoTec.Common.Auction.ItemCondition;
-using MivoTec.Common.Auction.CategorySet;
-using WCF.Core;
-using WCF.Shipping;
 using Zalvira.WCF.Warehouse;
 using FluentValidation;
 using MivoTec.Common.Enumerators;
 using Zalvira.Biz.Barcodes;
-using Zalvira.Rest.eBay.Models;
 
 namespace Zalvira.UI.Auction.ViewModels.Products
 {

@@ -4,34 +4,22 @@ using System.Linq;
 using System.Threading.Tasks;
 using Zalvira.UI.Auction.Models;
 using Zalvira.UI.Auction.ViewModels;
-using Zalvira.UI.Auction.ViewModels.Products.Listing;
 using Zalvira.UI.Commands;
 using Zalvira.UI.ViewModels;
-using Zalvira.UI.Auction.ViewModels.Inventory;
 using Zalvira.WCF.Auction.Biz;
 using Zalvira.WCF.Metadata.Biz;
-using Zalvira.UI.ViewModels.Navigation;
-using Zalvira.UI.Validations;
-using Zalvira.WCF.Auction.Interface;
 using Biz = Zalvira.WCF.Auction.Biz;
 using System.ComponentModel;
 using System.ServiceModel;
-using Zalvira.UI.ViewModels.ViewModel;
 using Xamarin.Forms;
-using TVA = Zalvira.UI.ViewModels.ViewModel.ObservableStaticClassCollectionAnchorViewModelBase<Zalvira.UI.Auction.SerializeableData.FBAShipmentModel>.TrackedViewModel; 
 using MivoTec.Common.Enumerators;
 using Zalvira.Biz.Barcodes;
 using Zalvira.Biz.Common;
 using SkiaSharp;
-using Zalvira.WCF.Auction.Biz.Enums.Extensions;
 using System.Net.Http;
-using Zalvira.WCF.Auction.Biz.ShipStation;
 using Zalvira.UI.Controls.BannerMessages;
 using MoreLinq;
-using Zalvira.WCF.Auction.Biz.PostageOne.GetRates;
 using Zalvira.UI.Auction.ViewModels.Products;
-using PercentAdjustmentObj =
-    Zalvira.WCF.Auction.Biz.PercentAdjustment<Zalvira.WCF.Auction.Biz.ListingBusinessPolicy, string>;
 
 namespace Zalvira.UI.Auction.ViewModels.Products
 {

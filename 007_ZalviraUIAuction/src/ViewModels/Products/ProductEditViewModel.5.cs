@@ -7,20 +7,16 @@ using System.Threading.Tasks;
 using MoreLinq;
 using Zalvira.Biz.Barcodes;
 using Zalvira.Biz.Common;
-using Zalvira.Rest.eBay.eBayTrading;
 using Zalvira.TP.SellHound;
-using Zalvira.UI.Auction.Common.Products;
 using Zalvira.UI.Auction.Models;
-using Zalvira.UI.Auction.ViewModels.Listings.Common;
 using Zalvira.UI.Auction.ViewModels.TrackableDetails;
-using Zalvira.UI.Shipping.ViewModels.StatusHistory.Model;
 using Zalvira.WCF.Auction.Biz;
-using Zalvira.WCF.Auction.Client.Serialization;
 using Zalvira.WCF.Core;
 using MivoTec.Common;
 using MivoTec.Common.Auction;
 using MivoTec.Common.Enumerators;
 using SkiaSharp;
+using Zalvira.UI.ViewModels;
 
 namespace Zalvira.UI.Auction.ViewModels.Products
 {

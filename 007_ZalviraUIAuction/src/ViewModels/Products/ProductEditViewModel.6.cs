@@ -2,11 +2,9 @@ using MoreLinq;
 using Zalvira.Biz.Barcodes;
 using Zalvira.Rest.eBay.Commerce.Catalog.Models;
 using Zalvira.UI.Auction.Models;
-using Zalvira.UI.Auction.ViewModels.ListingScheduling;
 using Zalvira.UI.Auction.ViewModels.Products.CategoryAttributes;
 using Zalvira.UI.Auction.ViewModels.Products.eBay;
 using Zalvira.UI.ViewModels;
-using Zalvira.UI.ViewModels.ViewModel;
 using Zalvira.WCF.Auction.Biz;
 using Zalvira.WCF.Auction.Biz.ListingProfiles;
 using Zalvira.WCF.Auction.Biz.ListingProfiles.Effects;
@@ -24,6 +22,7 @@ using Xamarin.Essentials;
 using Xamarin.Forms;
 using Product = Zalvira.WCF.Auction.Biz.Product;
 using CatalogProduct = Zalvira.Rest.eBay.Commerce.Catalog.Models.Product;
+using Aspect = Zalvira.Rest.eBay.Commerce.Catalog.Models.Aspect;
 
 namespace Zalvira.UI.Auction.ViewModels.Products
 {

@@ -1,5 +1,4 @@
 using Zalvira.UI.Auction.Models;
-using Zalvira.UI.Auction.Models.Cache;
 using MivoTec.Common;
 using MivoTec.Common.Auction;
 using MivoTec.Common.Enumerators;
@@ -13,14 +12,15 @@ using System.Runtime.ExceptionServices;
 using System.Threading.Tasks;
 using Zalvira.UI.Commands;
 using Zalvira.WCF.Core;
-using static Zalvira.UI.Auction.Models.AuctionServiceClient;
 using Zalvira.UI.ViewModels;
 
 namespace Zalvira.UI.Auction.ViewModels.Products
 {
     public partial class ProductEditViewModel : DialogViewModel<bool>, Models.IAuctionServiceClientProvider
     {
-        public async Task<bool> FinalizeAsync(ProductStatus productStatus = ProductStatus.listed, bool skipImageUpload = false)
+        private void CopyTextCommandExecute(object param) => Xamarin.Essentials.Clipboard.SetTextAsync(param?.ToString());
+
+        public async Task<bool> SaveProductAsync(ProductStatus productStatus = ProductStatus.listed, bool skipImageUpload = false)
         {
             // A location barcode scan may still be running; waiting for it keeps validation and
             // export from reading a half-applied location.

@@ -7,7 +7,6 @@ using System.Threading.Tasks;
 using MoreLinq;
 using Zalvira.UI.Auction.Models;
 using Zalvira.UI.Auction.Models.LocalPersistence;
-using Zalvira.UI.Auction.ViewModels.Inventory;
 using Zalvira.UI.Auction.ViewModels.Products.Snippets;
 using Zalvira.UI.Commands;
 using Zalvira.UI.ViewModels;

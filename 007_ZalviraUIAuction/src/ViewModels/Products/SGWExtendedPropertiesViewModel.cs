@@ -1,6 +1,4 @@
-using ExtensionMethods;
 using Zalvira.Biz.Common;
-using Zalvira.TP.eBay;
 using Zalvira.UI;
 using Zalvira.UI.Commands;
 using Zalvira.UI.ViewModels;
@@ -8,13 +6,11 @@ using Zalvira.WCF.Auction;
 using Zalvira.WCF.Auction.Biz;
 using Zalvira.WCF.Core;
 using Zalvira.WCF.Warehouse;
-using MivoTecCommon.Logic;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 using System.Linq;
 using System.Threading.Tasks;
-using XamarinCommon.Config;
 
 namespace Zalvira.UI.Auction.ViewModels.Products
 {

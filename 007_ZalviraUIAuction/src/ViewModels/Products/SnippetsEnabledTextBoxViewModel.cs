@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 using System.Threading.Tasks;
 using System.Windows.Input;
-using Zalvira.UI.Auction.Services;
 using Zalvira.UI.Auction.ViewModels.Products.Snippets;
 using Zalvira.UI.Commands;
 using Zalvira.UI.ViewModels;

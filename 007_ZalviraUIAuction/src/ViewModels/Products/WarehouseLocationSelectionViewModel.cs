@@ -6,7 +6,6 @@ using System.Threading.Tasks;
 using Zalvira.Biz.Barcodes;
 using Zalvira.UI.Auction.ViewModels.Products;
 using Zalvira.UI.Commands;
-using Zalvira.UI.Shipping.Services;
 using Zalvira.UI.ViewModels;
 using Zalvira.WCF.Shipping;
 using Zalvira.WCF.Warehouse;

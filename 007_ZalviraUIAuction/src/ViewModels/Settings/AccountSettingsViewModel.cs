@@ -1,6 +1,5 @@
 using Zalvira.Biz.Common;
 using Zalvira.UI.Auction.Models;
-using Zalvira.UI.Auction.ViewModels.Tabs;
 using Zalvira.UI.Commands;
 using Zalvira.UI.ViewModels;
 using Zalvira.WCF.Auction;

@@ -1,7 +1,6 @@
 namespace Zalvira.UI.Auction.ViewModels.Settings
 {
 	using Zalvira.UI.Auction.Models;
-	using Zalvira.UI.Auction.ViewModels.Auction;
 	using Zalvira.UI.Commands;
 	using Zalvira.UI.ViewModels;
 	using Zalvira.WCF.Auction;

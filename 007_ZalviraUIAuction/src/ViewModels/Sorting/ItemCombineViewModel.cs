@@ -12,6 +12,7 @@ namespace Zalvira.UI.Auction.ViewModels.Sorting
 	using Zalvira.UI.Auction.Models;
 	using Zalvira.UI.Auction.Models.LocalPersistence;
 	using Zalvira.UI.Commands;
+	using Zalvira.UI.ViewModels;
 	using Zalvira.WCF.Auction;
 	using Zalvira.WCF.Auction.Biz;
 	using Zalvira.WCF.Core;

@@ -323,6 +323,8 @@ namespace Zalvira.UI.Auction.ViewModels.Sorting
 			this.ItemTitleEditMode = true;
 		}
 
+		private void CopyTextCommandExecute(object param) => Xamarin.Essentials.Clipboard.SetTextAsync(param?.ToString());
+
 		/// <summary>
 		/// Executes the command to view the item's details
 		/// </summary>

@@ -3,15 +3,12 @@ using Zalvira.Biz.Barcodes;
 using Zalvira.UI.Auction.Controls;
 using Zalvira.UI.Auction.Models;
 using Zalvira.UI.Auction.Models.LocalPersistence;
-using Zalvira.UI.Auction.ViewModels.Printing;
 using Zalvira.UI.Auction.ViewModels.Products;
 using Zalvira.UI.Auction.ViewModels.TrackableDetails;
 using Zalvira.UI.Commands;
-using Zalvira.UI.Shipping.ViewModels;
 using Zalvira.UI.ViewModels;
 using Zalvira.WCF.Auction;
 using Zalvira.WCF.Auction.Biz;
-using Zalvira.WCF.Auction.Services;
 using Zalvira.WCF.Warehouse.Biz;
 using MoreLinq;
 using System;
@@ -607,6 +604,8 @@ namespace Zalvira.UI.Auction.ViewModels.Sorting
 			ItemSortingViewModel = null;
 			ContainerSortingViewModel = null;
 		}
+
+		private void CopyTextCommandExecute(object param) => Xamarin.Essentials.Clipboard.SetTextAsync(param?.ToString());
 
 		private void ExecuteAddNewItem()
 		{

@@ -1,7 +1,5 @@
 using Zalvira.UI.Auction.Models;
 using Zalvira.UI.Commands;
-using Zalvira.UI.Shipping.ViewModels;
-using Zalvira.UI.Shipping.ViewModels.Activity;
 using Zalvira.UI.ViewModels;
 using Zalvira.WCF.Auction;
 using Zalvira.WCF.Auction.Biz;

@@ -1,5 +1,4 @@
 using Zalvira.TP.SellHound;
-using Zalvira.UI.Auction.Resources.LocalizedResources.TrackableDetailsViewPage;
 using Zalvira.UI.Commands;
 using Zalvira.UI.ViewModels;
 using Zalvira.WCF.Auction;

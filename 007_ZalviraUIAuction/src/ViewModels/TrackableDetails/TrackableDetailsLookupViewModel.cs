@@ -1,7 +1,4 @@
 using Zalvira.UI.Auction.Models.LocalPersistence;
-using Zalvira.UI.Auction.Printing;
-using Zalvira.UI.Auction.Resources.LocalizedResources.TrackableDetailsViewPage;
-using Zalvira.UI.Auction.ViewModels.Orders.Packing;
 using Zalvira.UI.Commands;
 using Zalvira.UI.ViewModels;
 using Zalvira.WCF.Auction;

@@ -1,5 +1,4 @@
 using Zalvira.Biz.Common;
-using Zalvira.TP.SellHound.Biz;
 using Zalvira.UI.Auction.Models.LocalPersistence;
 using Zalvira.UI.Auction.ViewModels.Products;
 using Zalvira.UI.Auction.ViewModels.Settings.ListingProfiles;

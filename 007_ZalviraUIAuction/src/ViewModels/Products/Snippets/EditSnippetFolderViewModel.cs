@@ -1,5 +1,4 @@
 using System;
-using Zalvira.UI.Auction.Services;
 using Zalvira.UI.Auction.ViewModels.Products.Snippets;
 using Zalvira.UI.Commands;
 using Zalvira.UI.ViewModels;

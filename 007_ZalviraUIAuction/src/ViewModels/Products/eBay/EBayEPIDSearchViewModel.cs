@@ -6,11 +6,11 @@ using Zalvira.Rest.eBay.Commerce.Catalog.Models;
 using Zalvira.UI.Auction.ViewModels.Products.Snippets;
 using Zalvira.UI.Commands;
 using Zalvira.UI.ViewModels;
-using Zalvira.UI.ViewModels.Ebay;
 using Zalvira.WCF.Auction;
 using Zalvira.WCF.Auction.Biz;
 using Zalvira.WCF.Metadata.Biz;
 using Zalvira.WCF.Metadata.Categories;
+using Product = Zalvira.Rest.eBay.Commerce.Catalog.Models.Product;
 
 namespace Zalvira.UI.Auction.ViewModels.Products.eBay
 {

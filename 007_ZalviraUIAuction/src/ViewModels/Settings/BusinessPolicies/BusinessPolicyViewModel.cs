@@ -7,6 +7,7 @@ using Zalvira.Biz.Common;
 using Zalvira.WCF.Auction;
 using Zalvira.WCF.Auction.Biz;
 using Zalvira.UI.Commands;
+using Zalvira.UI.ViewModels;
 using Zalvira.WCF.Core;
 using System.ComponentModel.DataAnnotations;
 using Zalvira.UI.Auction.Models.LocalPersistence;

@@ -2,6 +2,7 @@ using Zalvira.Biz.Common;
 using Zalvira.UI.Auction.Models;
 using Zalvira.UI.Auction.ViewModels.Products;
 using Zalvira.UI.Commands;
+using Zalvira.UI.ViewModels;
 using Zalvira.WCF.Auction;
 using Zalvira.WCF.Auction.Biz;
 using Zalvira.WCF.Auction.Biz.ListingProfiles;

@@ -6,7 +6,6 @@ using Zalvira.UI.Auction;
 using Zalvira.WCF.Auction.Biz.ListingProfiles;
 using Zalvira.WCF.Auction.Biz.ListingProfiles.Effects;
 using MivoTec.Common;
-using MivoTec.Common.Enumerators;
 using static Zalvira.Biz.Common.EnumEx;
 
 namespace Zalvira.UI.Auction.ViewModels.Settings.ListingProfiles.Effects

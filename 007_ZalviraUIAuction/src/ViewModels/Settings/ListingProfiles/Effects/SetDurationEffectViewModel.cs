@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Zalvira.Biz.Common;
 using Zalvira.UI.Auction.Models;
-using Zalvira.UI.Auction.ViewModels.Items;
 using Zalvira.WCF.Auction.Biz.ListingProfiles.Effects;
 using MivoTec.Common.Auction;
 using static Zalvira.UI.Auction.Models.OptionsProvider;

@@ -1,0 +1,9 @@
+using System.IO;
+
+namespace Zalvira.App.Mobile
+{
+	public interface ISoundPlayer
+	{
+		void PlaySound(Stream stream);
+	}
+}

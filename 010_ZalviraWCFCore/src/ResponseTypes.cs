@@ -1,0 +1,13 @@
+namespace Zalvira.WCF.Core
+{
+	/// <summary>
+	/// Kind of a ResponseMessage.
+	/// </summary>
+	public enum ResponseTypes
+	{
+		Error,
+		Info,
+		Warn,
+		FatalError
+	}
+}

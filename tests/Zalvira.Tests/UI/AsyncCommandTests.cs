@@ -1,0 +1,47 @@
+using System;
+using System.Threading.Tasks;
+using Xunit;
+using Zalvira.UI.Commands;
+
+namespace Zalvira.Tests.UI
+{
+    public class AsyncCommandTests
+    {
+        // A result type of its own, so the static handler is not shared with other tests.
+        private sealed class Probe { }
+
+        [Theory]
+        [InlineData(true)]
+        [InlineData(false)]
+        public async Task ExecuteAsync_Fault_AbsorbedOnlyWhenHandlerReturnsTrue(bool handled)
+        {
+            Exception seen = null;
+            AsyncCommand<Probe>.ExceptionHandler = e => { seen = e; return handled; };
+            var fault = new InvalidOperationException("scan failed");
+            var command = new AsyncCommand<Probe>(async (param, token) => { await Task.Yield(); throw fault; });
+
+            var run = command.ExecuteAsync(null);
+
+            if (handled)
+                await run;
+            else
+                Assert.Same(fault, await Assert.ThrowsAsync<InvalidOperationException>(() => run));
+            Assert.Same(fault, seen);
+            Assert.False(command.IsRunning);
+            Assert.True(command.Execution.IsFaulted);
+        }
+
+        [Fact]
+        public void CanExecute_PredicateThrows_HandledGivesFalse_UnhandledRethrows()
+        {
+            var command = new AsyncCommand<Probe>((param, token) => Task.FromResult<Probe>(null),
+                param => throw new InvalidOperationException("bad state"));
+
+            AsyncCommand<Probe>.ExceptionHandler = e => true;
+            Assert.False(command.CanExecute(null));
+
+            AsyncCommand<Probe>.ExceptionHandler = null;
+            Assert.Throws<InvalidOperationException>(() => command.CanExecute(null));
+        }
+    }
+}
