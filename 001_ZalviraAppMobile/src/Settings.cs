@@ -220,10 +220,11 @@ namespace Zalvira.App.Mobile
 			set => amazonS3Prefix = value;
 		}
         /// <summary>
-        /// These addresses are fixed and cannot be changed through this class.
+        /// The Web API and token addresses are read from Preferences like the other settings,
+        /// falling back to the production addresses; this class does not write them.
         /// </summary>
-        public string WebAPIServiceUrl => "https://webapi.example/2.61.0.5";
-        public string WebAPIServiceIdentityServerGetToken => "https://auth.example/connect/token";
+        public string WebAPIServiceUrl => Preferences.Get(nameof(WebAPIServiceUrl), "https://webapi.example/2.61.0.5");
+        public string WebAPIServiceIdentityServerGetToken => Preferences.Get(nameof(WebAPIServiceIdentityServerGetToken), "https://auth.example/connect/token");
         public string WebAPIServiceIdentityServerClientID => "YOUR_CLIENT_ID";
         public string WebAPIServiceIdentityServerClientSecret => "YOUR_CLIENT_SECRET";
 

@@ -10,15 +10,8 @@ namespace Zalvira.Rest.eBay.Commerce.Catalog.Models
     /// brand, EAN, ISBN, MPN and UPC. Each identifier uses ProductIdentifierForProductMetadata,
     /// which differs from ProductMetadataForCategories, so the two cannot be swapped.
     /// </summary>
-    public class ProductMetadata
+    public partial class ProductMetadata
     {
-        /// <summary>
-        /// Initializes a new instance of the ProductMetadata class.
-        /// </summary>
-        public ProductMetadata()
-        {
-        }
-
         /// <summary>
         /// Initializes a new instance of the ProductMetadata class.
         /// </summary>

@@ -10,16 +10,8 @@ namespace Zalvira.Rest.eBay.Commerce.Catalog.Models
     /// and UPC. It uses ProductIdentifier and CategoryAspect, unlike the per-product
     /// ProductMetadata.
     /// </summary>
-    public class ProductMetadataForCategories
+    public partial class ProductMetadataForCategories
     {
-        /// <summary>
-        /// Initializes a new instance of the ProductMetadataForCategories
-        /// class.
-        /// </summary>
-        public ProductMetadataForCategories()
-        {
-        }
-
         /// <summary>
         /// Initializes a new instance of the ProductMetadataForCategories
         /// class.

@@ -13,6 +13,9 @@ namespace Zalvira.WCF.Auction.Biz
         Complete = 3,
         Issues = 4,
         Canceled = 5,
-        NeedsAttention = 6
+        NeedsAttention = 6,
+        REJECTED = 7,
+        RETURNED = 8,
+        RETURN_PENDING = 9
     }
 }

@@ -69,13 +69,13 @@ namespace Zalvira.WCF.Auction.Biz
         /// <summary>
         /// Default constructor
         /// </summary>
-        public CategorySetting() : base(ascendancyOnly: true) { }
+        public CategorySetting() : base(true) { }
 
         /// <summary>
         /// The minimum constructor for navigation
         /// </summary>
         /// <param name="categorySettingID">The id of the category setting</param>
-        public CategorySetting(int categorySettingID) : base(ascendancyOnly: true) { this.CategorySettingID = categorySettingID; }
+        public CategorySetting(int categorySettingID) : base(true) { this.CategorySettingID = categorySettingID; }
 
         /// <summary>
         /// Constructor based on the required fields
@@ -87,7 +87,7 @@ namespace Zalvira.WCF.Auction.Biz
             int categorySettingID,
             int zalviraCategoryID,
             string breadcrumb
-        ) : base(ascendancyOnly: true)
+        ) : base(true)
         {
             this.CategorySettingID = categorySettingID;
             this.ZalviraCategoryID = zalviraCategoryID;

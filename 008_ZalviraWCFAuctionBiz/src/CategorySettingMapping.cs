@@ -33,7 +33,7 @@ namespace Zalvira.WCF.Auction.Biz
         /// <summary>
         /// Required by the Data Access Layer
         /// </summary>
-        public CategorySettingMapping() : base(ascendancyOnly: true) { }
+        public CategorySettingMapping() : base(true) { }
         #endregion
     }
 }

@@ -34,5 +34,17 @@ namespace Zalvira.WCF.Auction.Biz
         /// </summary>
         [DisplayOrder(8), EnumMember, Display(Name = "Received")]
         Received = 4,
+        [DisplayOrder(9), EnumMember, Display(Name = "Closed")]
+        Closed = 14,
+        [DisplayOrder(10), EnumMember, Display(Name = "Empty")]
+        Empty = 15,
+        [DisplayOrder(11), EnumMember, Display(Name = "In Process")]
+        InProcess = 16,
+        [DisplayOrder(12), EnumMember, Display(Name = "In Transit")]
+        InTransit = 17,
+        [DisplayOrder(13), EnumMember, Display(Name = "Initial")]
+        Initial = 18,
+        [DisplayOrder(14), EnumMember, Display(Name = "Shelved")]
+        Shelved = 19
     }
 }

@@ -147,7 +147,7 @@ namespace Zalvira.WCF.Auction.Biz
         #endregion
 
         #region Constructors
-        public CustomAttribute() : base(ascendancyOnly: true)
+        public CustomAttribute() : base(true)
         {
         }
 
@@ -163,7 +163,7 @@ namespace Zalvira.WCF.Auction.Biz
             bool? onlyAllowSuggestedValues,
             bool enableMultiSelect,
             int? listIndex
-        ) : base(ascendancyOnly: true)
+        ) : base(true)
         {
             this.CustomAttributeID = customAttributeID;
             this.Name = name;

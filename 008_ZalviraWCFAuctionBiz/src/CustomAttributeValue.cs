@@ -32,7 +32,7 @@ namespace Zalvira.WCF.Auction.Biz
         #endregion
 
         #region Constructors
-        public CustomAttributeValue() : base(ascendancyOnly: true) { }
+        public CustomAttributeValue() : base(true) { }
 
         /// <summary>
         /// Constructor based on the required fields
@@ -42,7 +42,7 @@ namespace Zalvira.WCF.Auction.Biz
         public CustomAttributeValue(
             int customAttributeValueID,
             string value
-        ) : base(ascendancyOnly: true)
+        ) : base(true)
         {
             this.CustomAttributeValueID = customAttributeValueID;
             this.Value = value;

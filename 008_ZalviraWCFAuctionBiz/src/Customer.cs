@@ -220,7 +220,7 @@ namespace Zalvira.WCF.Auction.Biz
         /// <summary>
         /// Required by the Data Access Layer.
         /// </summary>
-        public Customer() : base(ascendancyOnly: true) { }
+        public Customer() : base(true) { }
         #endregion
     }
 }

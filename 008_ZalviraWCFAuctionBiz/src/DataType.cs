@@ -10,6 +10,7 @@ namespace Zalvira.WCF.Auction.Biz
     public enum DataType
     {
         [EnumMember]
-        ListingProfiles = 0
+        ListingProfiles = 0,
+        ListingProfile = ListingProfiles
     }
 }

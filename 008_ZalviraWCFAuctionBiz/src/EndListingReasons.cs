@@ -13,6 +13,7 @@ namespace Zalvira.WCF.Auction.Biz
         OtherListingError = 3,		
 		CustomCode = 4,
         SellToHighBidder = 5,
-        Sold = 6
+        Sold = 6,
+        UnknownOrOtherValue = 7
     }
 }

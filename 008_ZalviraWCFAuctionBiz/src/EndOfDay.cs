@@ -6,7 +6,7 @@ namespace Zalvira.WCF.Auction.Biz
 {
     /// <summary>
     /// Carrier end-of-day report record. Property changes are tracked from construction, as
-    /// enablePropertyTracking is passed as true.
+    /// true is passed to the base.
     /// </summary>
     public class EndOfDay : Poco
     {
@@ -69,7 +69,7 @@ namespace Zalvira.WCF.Auction.Biz
         #endregion
 
         public EndOfDay()
-            : base(enablePropertyTracking: true)
+            : base(true)
         {
 
         }

@@ -88,7 +88,7 @@ namespace Zalvira.WCF.Auction.Biz
 
         #region Constructor
 
-        public EpickLocation() : base(enablePropertyTracking: true) { }
+        public EpickLocation() : base(true) { }
 
         #endregion
 

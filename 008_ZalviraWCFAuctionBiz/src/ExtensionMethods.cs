@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text.RegularExpressions;
-using Zalvira.WCF.Auction.Entities;
 using Zalvira.WCF.Auction.Biz;
 using MivoTec.Common.Auction;
 using Zalvira.WCF.Shipping.Biz;
@@ -41,7 +40,7 @@ namespace Zalvira.WCF.Auction.Biz
 		/// Recurses through child containers, preparing item products at every level. A null
 		/// container returns null.
 		/// </summary>
-		public static Container PrepareContainerNavObjProperties(Container container, bool isSerializing)
+		public static Container PrepareContainerNavObjProperties(this Container container, bool isSerializing = false)
 		{
 			if (container != null)
 			{
@@ -162,7 +161,7 @@ namespace Zalvira.WCF.Auction.Biz
 		/// The arguments take precedence in order: a supplied product replaces the navigation
 		/// object, then clearProduct nulls it, and only otherwise is the existing product prepared.
 		/// </summary>
-		public static Item PrepareItemNavObjProperties(Item item, bool isSerializing, bool clearProduct = false, Product product = null)
+		public static Item PrepareItemNavObjProperties(this Item item, bool isSerializing = false, bool clearProduct = false, Product product = null)
 		{
 			if (item != null)
 			{
@@ -419,6 +418,42 @@ namespace Zalvira.WCF.Auction.Biz
 				}
 			}
 			return category.Children.Find(productCategory.ZalviraCategoryID, false);
+		}
+
+
+
+		// A buyer's order on the listing: a winning bid, a buy-now or an accepted offer. It is voided by
+		// a later withdrawal (all bids retracted, canceled, refunded, recycled).
+		private static readonly QueuedMessageType[] orderMessageTypes = { QueuedMessageType.HighBid, QueuedMessageType.BuyNow, QueuedMessageType.Accept };
+		private static readonly QueuedMessageType[] withdrawalMessageTypes = { QueuedMessageType.AllBidsRetracted, QueuedMessageType.Canceled, QueuedMessageType.AutoCancel, QueuedMessageType.Refunded, QueuedMessageType.ItemRecycled };
+
+		public static bool HasPendingOrder(this IList<QueuedMessage> items)
+		{
+			var last = items.LastOrDefault(m => orderMessageTypes.Contains(m.MessageType) || withdrawalMessageTypes.Contains(m.MessageType));
+			return last != null && orderMessageTypes.Contains(last.MessageType);
+		}
+
+		/// <summary>
+		/// True when the pending order has a payment message after it.
+		/// </summary>
+		public static bool HasPendingOrderBeenPaid(this IList<QueuedMessage> items)
+		{
+			if (!items.HasPendingOrder()) return false;
+			int orderIndex = items.IndexOf(items.Last(m => orderMessageTypes.Contains(m.MessageType)));
+			return items.Skip(orderIndex + 1).Any(m => m.MessageType == QueuedMessageType.Payment);
+		}
+
+		public static bool HasEndedEarly(this IList<QueuedMessage> items)
+		{
+			return items.Any(m => m.MessageType == QueuedMessageType.ItemEndedEarly);
+		}
+
+		/// <summary>
+		/// The days all payment extensions granted add up to.
+		/// </summary>
+		public static int PaymentExtension(this IList<QueuedMessage> items)
+		{
+			return items.Where(m => m.MessageType == QueuedMessageType.PaymentExtended).Sum(m => m.ExtensionDays);
 		}
 
 

@@ -18,6 +18,7 @@ namespace Zalvira.WCF.Auction.Biz
         /// </summary>
         [Display(Name = "Unknown")]Unknown = 5,
         [Display(Name = "Item defect or smell (not depicted in the listing)")]Defect = 6,
-        [Display(Name = "Other customer service issues")]OtherCustomerServiceIssue = 7
+        [Display(Name = "Other customer service issues")]OtherCustomerServiceIssue = 7,
+        [Display(Name = "Unfulfilled Item Out Of Stock")]Unfulfilled_Item_Out_Of_Stock = 8
     }
 }

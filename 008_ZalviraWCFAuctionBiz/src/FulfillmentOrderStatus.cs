@@ -17,5 +17,10 @@ namespace Zalvira.WCF.Auction.Biz
         [Display(Name = "Pack Started")]PackStarted = 2,
         [Display(Name = "Pick Complete")]PickComplete = 3,
         [Display(Name = "Pick Started")]PickStarted = 4,
+        [Display(Name = "Completed")]Completed = 5,
+        [Display(Name = "GFAPacked")]GFAPacked = 6,
+        [Display(Name = "In Progress")]InProgress = 7,
+        [Display(Name = "Packed")]Packed = 8,
+        [Display(Name = "Picked")]Picked = 9
     }
 }

@@ -63,7 +63,7 @@ namespace Zalvira.WCF.Auction.Biz
 
         #region Constructor
 
-        public History() : base(enablePropertyTracking: true) { }
+        public History() : base(true) { }
 
         #endregion
     }

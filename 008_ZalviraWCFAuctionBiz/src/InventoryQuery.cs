@@ -17,7 +17,7 @@ namespace Zalvira.WCF.Auction.Biz
         #region Constructor
 
         public InventoryQuery()
-            : base(enablePropertyTracking: false)
+            : base(false)
         {
             
         }

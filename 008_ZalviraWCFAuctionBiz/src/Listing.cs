@@ -1,5 +1,4 @@
 using Zalvira.Biz.Core;
-using Zalvira.Biz.Exceptions;
 using Zalvira.WCF.Auction.Biz;
 using Zalvira.WCF.Core;
 using System;
@@ -8,7 +7,6 @@ using System.Linq;
 using System.Runtime.Serialization;
 using MivoTec.Common;
 using MivoTec.Common.Auction;
-using Zalvira.Biz.Common.Core;
 using Zalvira.Biz.Common;
 
 namespace Zalvira.WCF.Auction.Biz

@@ -11,6 +11,9 @@ namespace Zalvira.WCF.Auction.Biz
     {
         [EnumMember]Payment = 0,
         [EnumMember]Shipping = 1,
-        [EnumMember]Return = 2
+        [EnumMember]Return = 2,
+        PaymentPolicy = Payment,
+        ReturnPolicy = Return,
+        ShippingPolicy = Shipping
     }
 }

@@ -43,6 +43,25 @@ namespace Zalvira.WCF.Auction.Biz
         /// Value 10 must never be reused, because stored rows may still carry it.
         /// </summary>
         [DisplayOrder(11), EnumMember, Display(Name = "Deleted"), System.Obsolete("Listings are hard deleted now.", true)]
-        Deleted = 10
+        Deleted = 10,
+        [DisplayOrder(12), EnumMember, Display(Name = "Deactivated")]
+        Deactivated = 11,
+        [DisplayOrder(13), EnumMember, Display(Name = "Excluded")]
+        Excluded = 12,
+        [DisplayOrder(14), EnumMember, Display(Name = "Included")]
+        Included = 13,
+        [DisplayOrder(15), EnumMember, Display(Name = "Paused")]
+        Paused = 14,
+        [DisplayOrder(16), EnumMember, Display(Name = "Purged")]
+        Purged = 15,
+        [DisplayOrder(17), EnumMember, Display(Name = "Ready")]
+        Ready = 16,
+        [DisplayOrder(18), EnumMember, Display(Name = "Sold")]
+        Sold = 17,
+        [DisplayOrder(19), EnumMember, Display(Name = "Waiting")]
+        Waiting = 18,
+        [DisplayOrder(20), EnumMember, Display(Name = "Active")]
+        active = 19,
+        created = Created
     }
 }

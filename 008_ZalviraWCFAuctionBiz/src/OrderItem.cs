@@ -40,7 +40,7 @@ namespace Zalvira.WCF.Auction.Biz
         /// Starts as a not-set navigation rather than null, so the Order getter never returns null
         /// and OrderID can test HasValue directly.
         /// </summary>
-        private NavigationObject<Order> _Order = NavigationObject.CreateNotSet<Order>(basic: false);
+        private NavigationObject<Order> _Order = NavigationObject.CreateNotSet<Order>(false);
         private NavigationObject<Item> _Item;
         private int? _ItemID;
         private int? _Bids;

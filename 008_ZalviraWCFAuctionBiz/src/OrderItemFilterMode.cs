@@ -18,6 +18,13 @@ namespace Zalvira.WCF.Auction.Biz
 		ExpiredPayment = 9,
 		Packed = 10,
 		AwaitingResolution = 11,
-		GWF_Paid = 12
+		GWF_Paid = 12,
+		Inventory = 13,
+		ItemsForConsignmentsOnly = 14,
+		None = 15,
+		OrderItems = 16,
+		Orders = 17,
+		PackedMultiOrders = 18,
+		PackedSingleOrders = 19
 	}
 }

@@ -46,5 +46,38 @@ namespace Zalvira.WCF.Auction.Biz
         /// </summary>
         [DisplayOrder(14), EnumMember, Display(Name = "Paid - GoodwillFinds")]
         GWF_Paid = 13,
+        [DisplayOrder(15), EnumMember, Display(Name = "Awaiting Payment")]
+        AwaitingPayment = 14,
+        [DisplayOrder(16), EnumMember, Display(Name = "Being Shipped")]
+        BeingShipped = 15,
+        Cancelled = Canceled,
+        [DisplayOrder(17), EnumMember, Display(Name = "Completed")]
+        Completed = 16,
+        [DisplayOrder(18), EnumMember, Display(Name = "Fulfilled")]
+        Fulfilled = 17,
+        [DisplayOrder(19), EnumMember, Display(Name = "Invoice Sent")]
+        InvoiceSent = 18,
+        [DisplayOrder(20), EnumMember, Display(Name = "New")]
+        New = 19,
+        [DisplayOrder(21), EnumMember, Display(Name = "Not Found")]
+        NotFound = 20,
+        [DisplayOrder(22), EnumMember, Display(Name = "On Hold")]
+        OnHold = 21,
+        [DisplayOrder(23), EnumMember, Display(Name = "Pending")]
+        Pending = 22,
+        [DisplayOrder(24), EnumMember, Display(Name = "Pending Payment")]
+        PendingPayment = 23,
+        [DisplayOrder(25), EnumMember, Display(Name = "Pending Shipment")]
+        PendingShipment = 24,
+        [DisplayOrder(26), EnumMember, Display(Name = "Picked")]
+        Picked = 25,
+        [DisplayOrder(27), EnumMember, Display(Name = "Processing")]
+        Processing = 26,
+        [DisplayOrder(28), EnumMember, Display(Name = "Processing Error")]
+        ProcessingError = 27,
+        [DisplayOrder(29), EnumMember, Display(Name = "Shipping Label Created")]
+        ShippingLabelCreated = 28,
+        [DisplayOrder(30), EnumMember, Display(Name = "Void")]
+        Void = 29
     }
 }

@@ -118,7 +118,7 @@ namespace Zalvira.WCF.Auction.Biz
                     // it has been saved.
                     if (Items.HasValue && (Items.Value.Count > 0) && Items.Value.First().ItemID > 0)
                     {
-                        return ((Barcode)Items.Value.First().Barcode).Value;
+                        return Items.Value.First().Barcode.Value;
                     }
                 }
                 // An empty-string value with no saved item is returned as the empty string, not as
@@ -1227,7 +1227,7 @@ namespace Zalvira.WCF.Auction.Biz
         /// has no cycles, and effects are converted to serializable models. With false, both are
         /// restored. Call it with true before sending and with false after receiving.
         /// </summary>
-        public static Product PrepareProductNavObjProperties(Product product, bool isSerializing, bool ignoreItemsProperties = false)
+        public static Product PrepareProductNavObjProperties(Product product, bool isSerializing = false, bool ignoreItemsProperties = false)
         {
             if (product != null)
             {

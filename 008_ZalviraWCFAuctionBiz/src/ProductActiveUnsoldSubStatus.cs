@@ -13,6 +13,10 @@ namespace Zalvira.WCF.Auction.Biz
         [EnumMember, Display(Name = "Ready to Pick"), DisplayOrder(2)]
         ReadyToPick = 0,
         [EnumMember, Display(Name = "Action Required"), DisplayOrder(1)]
-        ActionRequired = 1
+        ActionRequired = 1,
+        [EnumMember, Display(Name = "Clear"), DisplayOrder(3)]
+        Clear = 2,
+        [EnumMember, Display(Name = "First Active"), DisplayOrder(4)]
+        FirstActive = 3
     }
 }

@@ -21,6 +21,7 @@ namespace Zalvira.WCF.Auction.Biz
         IncompleteAuthenticationUnpaid = 12,
         IncompleteAuthenticationNeedsAttention = 13,
         SellHoundAwaitingCompletion = 14,
-        SellHoundNeedsAttention = 15
+        SellHoundNeedsAttention = 15,
+        Query = 16
     }
 }

@@ -32,5 +32,11 @@ namespace Zalvira.WCF.Auction.Biz
         SellHoundAwaitingCompletion = 6,
         [EnumMember, Display(Name = "SellHound Needs Attention"), DisplayOrder(6)]
         SellHoundNeedsAttention = 7,
+        [EnumMember, Display(Name = "Descriptions Review"), DisplayOrder(7)]
+        DescriptionsReview = 8,
+        [EnumMember, Display(Name = "None"), DisplayOrder(8)]
+        None = 9,
+        [EnumMember, Display(Name = "Requested Sell Hound Suggestions"), DisplayOrder(9)]
+        RequestedSellHoundSuggestions = 10
     }
 }

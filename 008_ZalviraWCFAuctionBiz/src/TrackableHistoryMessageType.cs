@@ -1,3 +1,5 @@
+using Zalvira.Legacy.Biz;
+
 namespace Zalvira.WCF.Auction.Biz
 {
     /// <summary>

@@ -85,7 +85,8 @@ namespace Zalvira.WCF.Auction.Biz
             SortContainer = 103,
             ArchiveContainer = 104,
             ReceivedContainer = 105,
-            MissingContainer = 106
+            MissingContainer = 106,
+            Sorted = SortContainer
         }
     }
 }

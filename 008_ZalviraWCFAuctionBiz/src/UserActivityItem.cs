@@ -124,7 +124,13 @@ namespace Zalvira.WCF.Auction.Biz
             UnshelvedDuringAudit = 13,
 
             [Display(Name = "Fresh Listing")]
-            FreshListing = 14
+            FreshListing = 14,
+
+            ToteSorted = Sorted,
+            ProductPhotography = Photographed,
+            ItemToShelf = Shelved,
+            ProductSubmittedForApproval = AwaitingReview,
+            ProductApproved = Approved
         }
     }
 }

@@ -121,6 +121,16 @@ namespace Zalvira.WCF.Core
             });
         }
 
+        public static string EmptyIfNull(this string value)
+        {
+            return value ?? string.Empty;
+        }
+
+        public static string NullIfEmpty(this string value)
+        {
+            return string.IsNullOrEmpty(value) ? null : value;
+        }
+
         //
         // MARK: Marketplace LINQ extension methods
         //

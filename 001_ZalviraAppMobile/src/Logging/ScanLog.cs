@@ -49,7 +49,7 @@ namespace Zalvira.App.Mobile.Logging
 				Context = e.Context,
 				Username = e.Username,
 				Message = e.Message,
-				Timestamp = e.Timestamp
+				ScanDate = e.ScanDate
 			}).ToList());
 
 			foreach (var entry in unsynced)

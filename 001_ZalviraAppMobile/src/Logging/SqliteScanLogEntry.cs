@@ -25,7 +25,7 @@ namespace Zalvira.App.Mobile.Logging
 		/// <summary>
 		/// UTC time of the scan; entries are made when the scan starts.
 		/// </summary>
-		public DateTime Timestamp { get; set; } = DateTime.UtcNow;
+		public DateTime ScanDate { get; set; } = DateTime.UtcNow;
 
 		[Indexed]
 		public bool IsSynced { get; set; }

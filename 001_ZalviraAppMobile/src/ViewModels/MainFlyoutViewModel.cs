@@ -98,6 +98,68 @@ namespace Zalvira.App.Mobile.ViewModels
 
         public Appstate Appstate { get; private set; }
 
+        public MainFlyoutViewModel(IAuctionServiceClient auctionServiceClient, ICategoryTree categoryTree, IMetadataServiceClient metadataServiceClient, IDirectLinkServiceClient directLinkServiceClient,
+            IAuthentication authentication, IPresentationService presentationService, BarcodeReader barcodeReader, ISettings settings, ScanLog scanLog, Func<Task<List<System.IO.Stream>>> getGalleryImages)
+        {
+            this.auctionServiceClient = auctionServiceClient ?? throw new ArgumentNullException(nameof(auctionServiceClient));
+            this.categoryTree = categoryTree ?? throw new ArgumentNullException(nameof(categoryTree));
+            this.directLinkServiceClient = directLinkServiceClient ?? throw new ArgumentNullException(nameof(directLinkServiceClient));
+            this.authentication = authentication ?? throw new ArgumentNullException(nameof(authentication));
+            this.presentationService = presentationService ?? throw new ArgumentNullException(nameof(presentationService));
+            this.settings = settings ?? throw new ArgumentNullException(nameof(settings));
+            this.scanLog = scanLog ?? throw new ArgumentNullException(nameof(scanLog));
+            if (barcodeReader is null) throw new ArgumentNullException(nameof(barcodeReader));
+            if (getGalleryImages is null) throw new ArgumentNullException(nameof(getGalleryImages));
+
+            Appstate = (Appstate)settings.Appstate;
+            var soundPlayer = new SoundPlayer(settings);
+            loginViewModel = new LoginViewModel(authentication, presentationService, settings);
+
+            ListingMenuItem = new LinkMenuItem(AppResources.Listing_Header, "item.png", typeof(ListingPage),
+                CreateListingViewModel(metadataServiceClient, barcodeReader, getGalleryImages));
+            PhotographyMenuItem = new LinkMenuItem(AppResources.Photography_Header, "camera.png", typeof(PhotographySelectionPage),
+                new PhotographySelectionViewModel(presentationService, auctionServiceClient,
+                    () => new PhotographyViewModel(auctionServiceClient, directLinkServiceClient, presentationService, settings, barcodeReader, getGalleryImages),
+                    () => new SellHoundScanViewModel(auctionServiceClient, directLinkServiceClient, presentationService, barcodeReader, settings)));
+            ShelvingMenuItem = new LinkMenuItem(AppResources.Tracking_Header, "shelving.png", typeof(ShelvingSetupPage),
+                new ShelvingSetupViewModel(presentationService,
+                    () => new ShelvingViewModel(auctionServiceClient, presentationService, settings, soundPlayer, barcodeReader, scanLog, Appstate),
+                    () => new TrackableDetailsViewModel(auctionServiceClient, presentationService, settings, soundPlayer, barcodeReader),
+                    () => new ShelvingAuditViewModel(auctionServiceClient, presentationService, settings, soundPlayer, barcodeReader, scanLog),
+                    () => new ShelvingByManifestViewModel(auctionServiceClient, presentationService, settings, soundPlayer, scanLog, Appstate, barcodeReader)));
+            PickingMenuItem = new LinkMenuItem(AppResources.Picking_Header, "picking.png", typeof(PickingSetupPage),
+                new PickingSetupViewModel(presentationService, Appstate, auctionServiceClient, settings, soundPlayer, barcodeReader, scanLog));
+            LoginMenuItem = new LinkMenuItem(AppResources.Login_Header, null, typeof(LoginPage), loginViewModel, displayModally: true);
+            SettingMenuItem = new LinkMenuItem(AppResources.Settings_Header, "settings.png", typeof(SettingsPage),
+                new SettingsViewModel(settings, authentication, presentationService, auctionServiceClient));
+
+            // The listing entry is added by RefreshMenuItems once the permission is known.
+            MenuItems.Add(PhotographyMenuItem);
+            MenuItems.Add(ShelvingMenuItem);
+            MenuItems.Add(PickingMenuItem);
+            MenuItems.Add(LoginMenuItem);
+            MenuItems.Add(SettingMenuItem);
+
+            auctionServiceConnectionMonitor = new ConnectionMonitor(auctionServiceClient.IsServiceAvailableAsync);
+            directLinkProxyConnectionMonitor = new ConnectionMonitor(directLinkServiceClient.IsServiceAvailableAsync);
+            auctionServiceConnectionMonitor.PropertyChanged += ConnectionMonitor_PropertyChanged;
+            directLinkProxyConnectionMonitor.PropertyChanged += ConnectionMonitor_PropertyChanged;
+
+            // Typing a service address changes the setting on every key, so the status is checked
+            // once the typing has paused.
+            refreshDeferredAction = new DeferredAction(RefreshConnectionStatusAsync, TimeSpan.FromSeconds(2));
+            settings.PropertyChanged += (sender, e) =>
+            {
+                if (e.PropertyName == nameof(ISettings.AuctionServiceAddress) || e.PropertyName == nameof(ISettings.IsDirectLinkEnabled))
+                {
+                    refreshDeferredAction.Request();
+                }
+            };
+
+            RefreshConnectionStatusCommand = new AsyncCommand(RefreshConnectionStatusAsync);
+            authentication.CredentialsChanged += Authentication_CredentialsChanged;
+        }
+
         public async Task LoadAsync()
         {
             var result = await authentication.LoginAsync();
@@ -138,6 +200,31 @@ namespace Zalvira.App.Mobile.ViewModels
             {
                 Logger.LogException(ex);
             }
+        }
+
+        /// <summary>
+        /// The listing page's model with the phone's services: no label printer or scale, the
+        /// SkiaSharp image editor, and the product editor built per product.
+        /// </summary>
+        private ListingViewModel CreateListingViewModel(IMetadataServiceClient metadataServiceClient, BarcodeReader barcodeReader, Func<Task<List<System.IO.Stream>>> getGalleryImages)
+        {
+            var labelPrinter = new DeviceLabelPrinter();
+            var directLinkService = new DeviceDirectLinkService();
+            var imageEditorFactory = new ImageEditorFactory();
+            var scaleHelper = new DeviceScaleHelper();
+
+            return new ListingViewModel(auctionServiceClient, categoryTree, labelPrinter, Appstate, directLinkService, presentationService,
+                (product, isInReview, isReadOnly) => new ProductEditViewModel(product, auctionServiceClient, metadataServiceClient, categoryTree, Appstate, labelPrinter, presentationService, directLinkService,
+                    new CategoryAttributesViewModel(auctionServiceClient, metadataServiceClient, (IAttributeCache)categoryTree, presentationService),
+                    new CategorySelectionAbstractionViewModel(auctionServiceClient, categoryTree, product.Categories.Value),
+                    new ImagesPickerViewModel(auctionServiceClient, presentationService,
+                        () => new ImageEditViewModel(imageEditorFactory, Appstate, auctionServiceClient),
+                        picker => new PhotoTaker(presentationService, settings, (data, photoType) => picker.AddNewImage(data), (stream, photoType) => picker.AddNewImageAsync(stream), getGalleryImages)),
+                    scaleHelper,
+                    (marketplace, htmlTemplates, generateHtml) => new ProductHtmlTemplateViewModel(marketplace, htmlTemplates, generateHtml, presentationService),
+                    isInReview, isReadOnly),
+                // The listing page has no list to update after a sort; the sorting model closes itself.
+                (item, accountSettings) => new ItemSortingViewModel(item, auctionServiceClient, labelPrinter, Appstate, categoryTree, presentationService, accountSettings, e => Task.CompletedTask));
         }
 
         private async Task RefreshMenuItems()

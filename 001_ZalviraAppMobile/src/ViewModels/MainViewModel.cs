@@ -56,7 +56,7 @@ namespace Zalvira.App.Mobile.ViewModels
 
 			// The contract is built through a factory method, so after InvalidateContract the
 			// client can build a new proxy from the current settings.
-			this.auctionServiceClient = new AuctionServiceClient(CreateAuctionContract, setAndUseWebAuth: true, additionalHeaders);
+			this.auctionServiceClient = new AuctionServiceClient(CreateAuctionContract, useTokenPermissions: true, additionalHeaders);
 			// The metadata client gets a factory that returns null, so it has no contract of its
 			// own here.
 			this.metadataServiceClient = new MetadataServiceClient(() => null, additionalHeaders);

@@ -1,5 +1,6 @@
 using Zalvira.UI.Auction.ViewModels;
 using Zalvira.WCF.Auction.Biz;
+using Zalvira.WCF.Warehouse;
 using System.Threading.Tasks;
 
 namespace Zalvira.UI.Auction.Models
@@ -23,5 +24,10 @@ namespace Zalvira.UI.Auction.Models
         /// This overload prints with the given XAML template.
         /// </summary>
         Task PrintItemLabelAsync(Item item, string xamlTemplate);
+
+        /// <summary>
+        /// Prints a warehouse location label with the given XAML template.
+        /// </summary>
+        Task PrintWarehouseLocationLabelAsync(WarehouseNodeRow warehouseNode, string xamlTemplate);
     }
 }

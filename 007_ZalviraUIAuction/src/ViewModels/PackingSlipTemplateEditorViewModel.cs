@@ -1,10 +1,12 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Threading.Tasks;
 using Zalvira.UI.Commands;
 using Zalvira.UI.ViewModels;
 using Zalvira.WCF.Auction;
 using Zalvira.WCF.Auction.Biz;
+using MivoTec.Common.Auction;
 
 namespace Zalvira.UI.Auction.ViewModels
 {
@@ -110,6 +112,13 @@ namespace Zalvira.UI.Auction.ViewModels
 
                 SaveNotification = "Templates Saved.";
             }
+        }
+
+        public async Task LoadAsync()
+        {
+            Templates = await this.auctionServiceClient.GetTemplatesAsync(TemplateTypes.PackingSlip);
+            NotifyPropertyChanged(nameof(Templates));
+            SelectedTemplate = Templates.FirstOrDefault();
         }
 
         private Task TestPrintCommandExecuteAsync()

@@ -1,5 +1,4 @@
 using Zalvira.WCF.Auction.Biz.ListingProfiles.Effects;
-using Zalvira.WCF.Core.Core;
 using MivoTec.Common.Enumerators;
 using System;
 using System.Collections.Generic;
@@ -325,7 +324,7 @@ namespace Zalvira.WCF.Auction.Biz.ListingProfiles
         /// Wraps each effect in a serializer model holding its type name and the effect in the
         /// field for that type; the effect object is stored, not copied.
         /// </summary>
-        public static List<ListingProfileActionEffectSerializerModel> ConvertToSerializableModel(List<ListingProfileActionEffect> items)
+        public static List<ListingProfileActionEffectSerializerModel> ConvertToSerializableModel(this List<ListingProfileActionEffect> items)
         {
             var serializedEffects = new List<ListingProfileActionEffectSerializerModel>();
             foreach (var effect in items)
@@ -425,7 +424,7 @@ namespace Zalvira.WCF.Auction.Biz.ListingProfiles
         /// Reverses ConvertToSerializableModel by matching the stored type name against the enum
         /// member names.
         /// </summary>
-        public static List<ListingProfileActionEffect> ConvertToBizModel(List<ListingProfileActionEffectSerializerModel> items)
+        public static List<ListingProfileActionEffect> ConvertToBizModel(this List<ListingProfileActionEffectSerializerModel> items)
         {
             var bizEffects = new List<ListingProfileActionEffect>();
             foreach (var serializedEffect in items)

@@ -147,7 +147,7 @@ namespace Zalvira.WCF.Auction.Biz.ListingProfiles
         /// Applies this action's effects to the listing in ExecutionOrder and marks it waiting to
         /// be listed; returns the listing as the last effect left it.
         /// </summary>
-        public Biz.Listings.Listing Execute(Biz.Listings.Listing listing, bool doNotApplyEffects)
+        public Biz.Listing Execute(Biz.Listing listing, bool doNotApplyEffects)
         {
             // Reading listing.Product.Value for the message means a listing without a product
             // fails here with a different exception.
@@ -176,7 +176,7 @@ namespace Zalvira.WCF.Auction.Biz.ListingProfiles
             }
 
             // Set after all effects, so an effect that changes ListingStatus is always overridden.
-            listing.ListingStatus = Biz.Listings.ListingStatus.WaitingToBeListed;
+            listing.ListingStatus = Biz.ListingStatus.WaitingToBeListed;
 
             return listing;
         }

@@ -54,7 +54,7 @@ namespace Zalvira.WCF.Auction.Biz.ListingProfiles
         public abstract List<string> ToArgs();
 
         // Returns the listing to pass on to the next effect.
-        public abstract Biz.Listings.Listing Execute(Biz.Listings.Listing listing);
+        public abstract Biz.Listing Execute(Biz.Listing listing);
 
         #endregion
 

@@ -16,6 +16,10 @@ namespace Zalvira.WCF.Auction.Biz.ListingProfiles
 
         [EnumMember]
         [Display(Name = "Auction")]
-        Auction = 1
+        Auction = 1,
+        AuctionAction = Auction,
+        [EnumMember]
+        [Display(Name = "Relist As New")]
+        RelistAsNew = 2
     }
 }

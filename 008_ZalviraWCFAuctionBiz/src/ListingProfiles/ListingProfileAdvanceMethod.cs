@@ -8,6 +8,7 @@ namespace Zalvira.WCF.Auction.Biz.ListingProfiles
         /// <summary>
         /// NextStep is 0 and is the default when no method is set.
         /// </summary>
-        NextStep, RepeatLastStep, RestartToFirstStep
+        NextStep, RepeatLastStep, RestartToFirstStep,
+        None
     }
 }

@@ -5,7 +5,7 @@ using Zalvira.WCF.Core;
 namespace Zalvira.WCF.Auction.Biz.ListingProfiles
 {
     /// <summary>
-    /// Records one category as a profile default. It passes isSerializing true to the base in both
+    /// Records one category as a profile default. It passes true to the base in both
     /// constructors.
     /// </summary>
     public class ListingProfileCategoryDefault : Poco
@@ -14,7 +14,7 @@ namespace Zalvira.WCF.Auction.Biz.ListingProfiles
         public int CategoryID { get; set; }
 
         public ListingProfileCategoryDefault()
-            : base(isSerializing: true)
+            : base(true)
         { }
 
         /// <summary>
@@ -22,7 +22,7 @@ namespace Zalvira.WCF.Auction.Biz.ListingProfiles
         /// directly.
         /// </summary>
         public ListingProfileCategoryDefault(int categoryID)
-            : base(isSerializing: true)
+            : base(true)
         {
             CategoryID = categoryID;
         }

@@ -12,14 +12,14 @@ namespace Zalvira.WCF.Auction.Biz.ListingProfiles
     public class ListingProfileHtmlTemplateDefault : Poco
     {
         public ListingProfileHtmlTemplateDefault()
-            : base(isSerializing: true)
+            : base(true)
         { }
 
         /// <summary>
         /// A null htmlTemplateID means no template is chosen for that marketplace.
         /// </summary>
         public ListingProfileHtmlTemplateDefault(AuctionTypes marketplace, int? htmlTemplateID)
-            : base(isSerializing: true)
+            : base(true)
         {
             Marketplace = marketplace;
             HtmlTemplateID = htmlTemplateID;

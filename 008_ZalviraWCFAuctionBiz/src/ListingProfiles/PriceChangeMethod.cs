@@ -8,6 +8,7 @@ namespace Zalvira.WCF.Auction.Biz.ListingProfiles
     {
         [System.ComponentModel.DataAnnotations.Display(Name = "Percentage")]
         Percentage, [System.ComponentModel.DataAnnotations.Display(Name = "Fixed")]
-        Fixed
+        Fixed,
+        Flat = Fixed
     }
 }

@@ -38,6 +38,10 @@ namespace MivoTec.Common.Auction
         [Display(Name = "Buy-it-now, fixed price only")]
         [DisplayOrder(2)]
         [EnumMember]
-        BINOnly
+        BINOnly,
+        None = Invalid,
+        Standard = Auction,
+        Reserve = AuctionWithBIN,
+        FixedPrice = BINOnly
     }
 }

@@ -74,5 +74,10 @@ namespace MivoTec.Common.Auction
         [DisplayOrder(9)]
         [EnumMember]
         WebAuction,
+        [Display(Name = "shopgoodwill.com fixed price")]
+        [DisplayOrder(10)]
+        [EnumMember]
+        SgwFixed,
+        Sgw = Shopgoodwill,
     }
 }

@@ -284,7 +284,7 @@ namespace Zalvira.App.Mobile.ViewModels.Photo
                     }
                     else
                     {
-                        await presentationService.NavigateToModalAsync(new DirectLinkPhotoViewModel(directLinkServiceClient, presentationService), addNavbar: false);
+                        await presentationService.NavigateToModalAsync(new DirectLinkPhotoViewModel(directLinkServiceClient, presentationService), wrapWithHeader: false);
                     }
 
                     return;
@@ -302,7 +302,7 @@ namespace Zalvira.App.Mobile.ViewModels.Photo
                 // Upload jobs created in the photo screen come back through
                 // HandleNewPhotosUploadJob.
                 standalonePhotoViewModel = new StandalonePhotoViewModel(barcode, item.Product, auctionServiceClient, presentationService, settings, HandleNewPhotosUploadJob, GetGalleryImages);
-                await presentationService.NavigateToModalAsync(standalonePhotoViewModel, addNavbar: true);
+                await presentationService.NavigateToModalAsync(standalonePhotoViewModel, wrapWithHeader: true);
                 await standalonePhotoViewModel.LoadAsync();
             }
             catch (Exception ex)
@@ -392,7 +392,7 @@ namespace Zalvira.App.Mobile.ViewModels.Photo
                     }
                     else
                     {
-                        await presentationService.NavigateToModalAsync(new DirectLinkPhotoViewModel(directLinkServiceClient, presentationService), addNavbar: false);
+                        await presentationService.NavigateToModalAsync(new DirectLinkPhotoViewModel(directLinkServiceClient, presentationService), wrapWithHeader: false);
                     }
 
                     return;
@@ -405,7 +405,7 @@ namespace Zalvira.App.Mobile.ViewModels.Photo
                 }
 
                 standalonePhotoViewModel = new StandalonePhotoViewModel(item.Barcode, item.Product, auctionServiceClient, presentationService, settings, HandleNewPhotosUploadJob, GetGalleryImages);
-                await presentationService.NavigateToModalAsync(standalonePhotoViewModel, addNavbar: true);
+                await presentationService.NavigateToModalAsync(standalonePhotoViewModel, wrapWithHeader: true);
                 await standalonePhotoViewModel.LoadAsync();
             }
             catch (Exception ex)
@@ -505,7 +505,7 @@ namespace Zalvira.App.Mobile.ViewModels.Photo
             {
                 // Account settings are forced fresh for every image so the current resolution and
                 // JPEG quality limits are used.
-                var accountSettings = await auctionServiceClient.GetAccountSettingsAsync(force: true);
+                var accountSettings = await auctionServiceClient.GetAccountSettingsAsync(useCache: false);
                 // Every image is re-encoded to JPEG, which is why the extension passed below is
                 // always "jpg".
                 byte[] imageData = ImageUtility.ExportImage(await ImageUtility.DecodeBitmapAsync(imageStream), accountSettings.Images_UploadMaxResolution, SkiaSharp.SKEncodedImageFormat.Jpeg, accountSettings.Images_UploadJpegQuality);

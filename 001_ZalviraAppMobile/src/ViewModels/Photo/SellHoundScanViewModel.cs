@@ -310,7 +310,7 @@ namespace Zalvira.App.Mobile.ViewModels.Photo
                     }
 
                     else
-                        await presentationService.NavigateToModalAsync(new DirectLinkPhotoViewModel(directLinkServiceClient, presentationService), animated: false);
+                        await presentationService.NavigateToModalAsync(new DirectLinkPhotoViewModel(directLinkServiceClient, presentationService), wrapWithHeader: false);
                 }
 
                 else
@@ -331,7 +331,7 @@ namespace Zalvira.App.Mobile.ViewModels.Photo
 
                     await standalonePhotoViewModel.CaptureInitialPhotosAsync();
 
-                    await presentationService.NavigateToModalAsync(standalonePhotoViewModel, animated: true);
+                    await presentationService.NavigateToModalAsync(standalonePhotoViewModel, wrapWithHeader: true);
                 }
                 
             }

@@ -337,7 +337,7 @@ namespace Zalvira.App.Mobile.ViewModels.Picking
                         gwfEnabled = auctionServiceClient.Neatoken.IsAuctionGoodwillFindsEnabled;
 
                         // Fetch the available buildings.
-                        List<Building> buildings = await auctionServiceClient.GetBuildingsAsync(includeOperationStatisticCategories: true, defaultIfNoBuildings: true);
+                        List<Building> buildings = await auctionServiceClient.GetBuildingsAsync(useCache: true, enabledOnly: true);
 
                         // Adds an "All Buildings" entry at the top with only a friendly name set.
                         // Later code finds it by display name, not by ID, and treats it as "no
@@ -619,7 +619,7 @@ namespace Zalvira.App.Mobile.ViewModels.Picking
                 filteredQuery.SortWarehouseLocation = null;
                 // Multi-item results are not sorted by location on the server; they are sorted in
                 // memory after being narrowed to one order.
-                cachedOrderItems = await auctionServiceClient.GetOrderItemsAsync(OrderItemFilterMode.Orders, filteredQuery, 0, MulitOrderItemQueryLimit, includeOrderItemProperties: true);
+                cachedOrderItems = await auctionServiceClient.GetOrderItemsAsync(OrderItemFilterMode.Orders, filteredQuery, 0, MulitOrderItemQueryLimit, useBareBones: false);
             }
             else
             {

@@ -13,6 +13,7 @@ using Zalvira.UI.Auction.ViewModels;
 using Zalvira.UI.Auction.Models.LocalPersistence;
 using Zalvira.WCF.Auction;
 using Zalvira.WCF.Auction.Biz;
+using Container = Zalvira.WCF.Auction.Biz.Container;
 using Zalvira.App.Mobile.Logging;
 using Zalvira.App.Mobile.Properties;
 
@@ -413,7 +414,7 @@ namespace Zalvira.App.Mobile.ViewModels.Tracking
                 // The empty collection also makes OnBackButtonPressedAsync skip its status change.
                 ContainerContents.Clear();
 
-                if (await presentation.ShowAlertYesNoAsync(ContainerBarcode.Value, "All trackables contained in this manifest have been shelved! Would you like to retire the container?", dialogIcon: PresentationAlertIcon.Question))
+                if (await presentation.ShowAlertYesNoAsync(ContainerBarcode.Value, "All trackables contained in this manifest have been shelved! Would you like to retire the container?", image: PresentationAlertIcon.Question))
                 {
                     Container localContainer = await serviceClient.GetContainerAsync(ContainerBarcode);
                     // Retiring is optional. A failure is reported but leaves the container in its

@@ -1029,7 +1029,7 @@ namespace Zalvira.App.Mobile.ViewModels.Tracking
                         case ProductStatus.Active:
                             {
                                 //End the item if its active.
-                                await this.auctionServiceClient.EndProductAsync(freshProductToPurge.ProductID).ConfigureAwait(true);
+                                await this.auctionServiceClient.EndProductAsync(freshProductToPurge.ProductID, EndListingReasons.NotAvailable).ConfigureAwait(true);
 
                                 //Get a fresh copy.
 
@@ -1107,7 +1107,7 @@ namespace Zalvira.App.Mobile.ViewModels.Tracking
                             case ProductStatus.Active:
                             {
                                 //End the item if its active.
-                                await this.auctionServiceClient.EndProductAsync(freshProduct.ProductID).ConfigureAwait(true);
+                                await this.auctionServiceClient.EndProductAsync(freshProduct.ProductID, EndListingReasons.NotAvailable).ConfigureAwait(true);
 
                                 //Get a fresh copy.
 

@@ -11,6 +11,7 @@ using Zalvira.UI.Auction.ViewModels;
 using Zalvira.UI.Auction.Models.LocalPersistence;
 using Zalvira.WCF.Auction;
 using Zalvira.WCF.Auction.Biz;
+using Container = Zalvira.WCF.Auction.Biz.Container;
 using Zalvira.App.Mobile.Logging;
 using Zalvira.App.Mobile.Properties;
 

@@ -5,6 +5,7 @@ using Zalvira.UI.Commands;
 using Zalvira.UI.ViewModels;
 using Zalvira.WCF.Auction;
 using Zalvira.WCF.Auction.Biz;
+using Container = Zalvira.WCF.Auction.Biz.Container;
 using System;
 using System.ComponentModel;
 using System.Linq;

@@ -1,12 +1,6 @@
 namespace Zalvira.App.Mobile.Views.Picking
 {
-    using Buyer;
-    using Core.Classes;
-    using Core.Common;
-    using Core.Enums;
     using MivoTec.Common.Enumerators;
-    using MivoTec.Common.Json;
-    using UI.Common.Classes;
     using Xamarin.Forms;
     using Xamarin.Forms.Xaml;
 

@@ -42,7 +42,7 @@ namespace Zalvira.App.Mobile.Views.Picking
 
 		protected override void OnDisappearing()
 		{
-			base.OnAppearing();
+			base.OnDisappearing();
 
 			if (BindingContext is ViewModelBase_BarcodeReader viewModel)
 			{

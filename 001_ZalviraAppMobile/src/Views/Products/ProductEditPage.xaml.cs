@@ -1,5 +1,4 @@
 using System;
-using System.CodeDom.Compiler;
 using System.Collections.Generic;
 using System.Linq;
 using Zalvira.UI.Auction.ViewModels.Products;
@@ -12,24 +11,6 @@ namespace Zalvira.App.Mobile.Views.Products
     public partial class ProductEditPage : ContentPage
     {
         public List<Entry> ShippingEntries { get; set; }
-
-        [GeneratedCode("Xamarin.Forms.Build.Tasks.XamlG", "2.0.0.0")]
-        private Entry UnitWeight;
-
-        [GeneratedCode("Xamarin.Forms.Build.Tasks.XamlG", "2.0.0.0")]
-        private Entry UnitLength;
-
-        [GeneratedCode("Xamarin.Forms.Build.Tasks.XamlG", "2.0.0.0")]
-        private Entry UnitWidth;
-
-        [GeneratedCode("Xamarin.Forms.Build.Tasks.XamlG", "2.0.0.0")]
-        private Entry UnitHeight;
-
-        [GeneratedCode("Xamarin.Forms.Build.Tasks.XamlG", "2.0.0.0")]
-        private IndicatorView indicatorView1;
-
-        [GeneratedCode("Xamarin.Forms.Build.Tasks.XamlG", "2.0.0.0")]
-        private IndicatorView indicatorView2;
 
         public ProductEditPage()
         {

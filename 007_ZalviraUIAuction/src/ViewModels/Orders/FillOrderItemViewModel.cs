@@ -233,7 +233,7 @@ namespace Zalvira.UI.Auction.ViewModels.Orders
 					case FillOrderItemViewModelMode.CancelThis:
 
 						if (OrderItem.Order.Value.PaymentDate == null) await auctionServiceClient.MarkOrderItemAsCancelledAsync(orderItemID);
-						else await auctionServiceClient.MarkOrderItemAsRefundedAsync(orderItemID, OrderItem.SalePrice, "Out of stock");
+						else await auctionServiceClient.MarkOrderItemAsRefundedAsync(orderItemID, OrderItem.SalePrice, "Out of stock", false, false);
 
 						// Closes at once with no OK step, since there is nothing for the user to
 						// act on.
@@ -328,6 +328,11 @@ namespace Zalvira.UI.Auction.ViewModels.Orders
 				// Every mode except CancelThis stays open to show StatusText until OK is pressed.
 				IsOkButtonVisible = true;
 			}
+		}
+
+		private void CopyOrderItemExternalOrderIDCommandExecute(OrderItem orderItem)
+		{
+			Clipboard.SetTextAsync(orderItem.Order.Value.ExternalOrderID);
 		}
 
 		private void CancelCommandExecute()

@@ -4,6 +4,7 @@ using System.ComponentModel.DataAnnotations;
 using System.Linq;
 using System.Threading.Tasks;
 using MoreLinq;
+using Zalvira.UI.Auction.Models;
 using Zalvira.UI.Auction.ViewModels.Products.CategoryAttributes;
 using Zalvira.UI.ViewModels;
 using Zalvira.WCF.Auction;

@@ -51,7 +51,7 @@ namespace Zalvira.UI.Auction.ViewModels.Products
         {
             await categoryTree.LoadTask;
 
-            accountSettings = await auctionServiceClient.GetAccountSettingsAsync(throwOnError: true);
+            accountSettings = await auctionServiceClient.GetAccountSettingsAsync();
 
             if (auctionServiceClient.Neatoken == null)
                 await auctionServiceClient.TryAuthenticateAsync();
@@ -60,7 +60,7 @@ namespace Zalvira.UI.Auction.ViewModels.Products
             // produced a token.
             var enabledCategoryTypes = Models.OptionsProvider.GetEnabledCategoryTypes(accountSettings, auctionServiceClient.Neatoken.IsAuctionSgwEnabled, auctionServiceClient.Neatoken.IsAuctionShopifyEnabled, auctionServiceClient.Neatoken.IsAuctionGoodwillFindsEnabled);
 
-            this.categorySettings = await auctionServiceClient.GetCategorySettingsAsync(throwOnError: true);
+            this.categorySettings = await auctionServiceClient.GetCategorySettingsAsync();
 
             var hasOnlySGWSellToCategories = accountSettings?.Listing_EnableSGWSingleCategory ?? false;
 
@@ -79,7 +79,7 @@ namespace Zalvira.UI.Auction.ViewModels.Products
                 if (type == MetadataBiz.CategoryType.Auction)
                     viewModel.AllowNonLeafSelections = true;
 
-                RegisterChildViewModel(viewModel, takeOwnership: true);
+                RegisterChildViewModel(viewModel, validates: true);
                 CategorySelectionViewModels.Add(viewModel);
             }
 
@@ -126,7 +126,7 @@ namespace Zalvira.UI.Auction.ViewModels.Products
             // dereferenced directly. Every other marketplace's view model is removed.
             if (cVm.SelectedCategory != null)
             {
-                RegisterChildViewModel(cVm, takeOwnership: true);
+                RegisterChildViewModel(cVm, validates: true);
                 CategorySelectionViewModels.Add(cVm);
             }
             else
@@ -135,7 +135,7 @@ namespace Zalvira.UI.Auction.ViewModels.Products
                 if (type == MetadataBiz.CategoryType.Auction)
                     viewModel.AllowNonLeafSelections = true;
 
-                RegisterChildViewModel(viewModel, takeOwnership: true);
+                RegisterChildViewModel(viewModel, validates: true);
                 CategorySelectionViewModels.Add(viewModel);
             }
         }

@@ -64,7 +64,7 @@ namespace Zalvira.UI.Auction.ViewModels.Products
                         else
                             QueryText = String.Empty;
                     }
-                    NotifyPropertyChanged();
+                    NotifyPropertyChanged(nameof(IsTyping));
                 }
 
                 // Any change to typing mode, even a repeated value, clears the active browse node.

@@ -98,6 +98,17 @@ namespace Zalvira.UI.Auction.ViewModels.Products
         public AuctionItemBarcode Barcode
         { get { return this.originalItem.Barcode; } }
 
+        /// <summary>
+        /// Writes the edited status, origin building and location back onto the item.
+        /// </summary>
+        public Item ToItem()
+        {
+            this.originalItem.Status = this.ItemStatus;
+            this.originalItem.OriginBuilding = this.SelectedOriginBuilding;
+            this.originalItem.WarehouseLocation = this.WarehouseLocationSelectionViewModel.WarehouseLocation;
+            return this.originalItem;
+        }
+
         public RelayCommand ActivateCommand { get; }
         public RelayCommand DeactivateCommand { get; }
         public RelayCommand ReprintCommand { get; }

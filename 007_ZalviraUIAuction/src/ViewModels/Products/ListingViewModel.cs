@@ -288,7 +288,7 @@ namespace Zalvira.UI.Auction.ViewModels.Products
             {
                 // Warehouse nodes are preloaded in the background without being awaited, so their
                 // failure does not block the screen load.
-                RunTaskAndForget(() => auctionServiceClient.GetWarehouseNodesAsync(loadAncestors: true));
+                RunTaskAndForget(() => auctionServiceClient.GetWarehouseNodesAsync());
                 OriginOptions = await this.auctionServiceClient.GetBuildingsAsync(true, true);
                 NotifyPropertyChanged(nameof(OriginOptions));
 

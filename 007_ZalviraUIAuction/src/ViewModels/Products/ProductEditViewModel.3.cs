@@ -109,11 +109,11 @@ namespace Zalvira.UI.Auction.ViewModels.Products
             // this.Product.
             Product = product ?? throw new ArgumentNullException(nameof(product));
 
-            this.PropertyBinding.SetHandler(this, nameof(this.UnitWidth), RefreshShippingBoxOptions);
-            this.PropertyBinding.SetHandler(this, nameof(this.UnitHeight), RefreshShippingBoxOptions);
-            this.PropertyBinding.SetHandler(this, nameof(this.UnitLength), RefreshShippingBoxOptions);
-            this.PropertyBinding.SetHandler(this, nameof(this.PackagePadding), RefreshShippingBoxOptions);
-            this.PropertyBinding.SetHandler(this, nameof(this.FirstValidationErrorMessage), delegate
+            PropertyBinding.SetHandler(this, nameof(this.UnitWidth), RefreshShippingBoxOptions);
+            PropertyBinding.SetHandler(this, nameof(this.UnitHeight), RefreshShippingBoxOptions);
+            PropertyBinding.SetHandler(this, nameof(this.UnitLength), RefreshShippingBoxOptions);
+            PropertyBinding.SetHandler(this, nameof(this.PackagePadding), RefreshShippingBoxOptions);
+            PropertyBinding.SetHandler(this, nameof(this.FirstValidationErrorMessage), delegate
             {
                 NotifyPropertyChanged(nameof(FirstValidationErrorVisible));
             });
@@ -131,7 +131,7 @@ namespace Zalvira.UI.Auction.ViewModels.Products
             this.CategorySelectionAbstractionViewModel = categorySelectionAbstractionViewModel ?? throw new ArgumentNullException(nameof(categorySelectionAbstractionViewModel));
             // Re-runs category handling whenever the category selector's chosen category changes,
             // so the handler must tolerate being called during construction-time binding.
-            this.PropertyBinding.SetHandler(this.CategorySelectionAbstractionViewModel, nameof(this.CategorySelectionAbstractionViewModel.SelectedNeatoscanCategory), NeatoscanSelectedCategoryChangedHandler);
+            PropertyBinding.SetHandler(this.CategorySelectionAbstractionViewModel, nameof(this.CategorySelectionAbstractionViewModel.SelectedNeatoscanCategory), NeatoscanSelectedCategoryChangedHandler);
 
             this.RegisterChildViewModel(this.CategorySelectionAbstractionViewModel);
             CreateListingEditViewModel();

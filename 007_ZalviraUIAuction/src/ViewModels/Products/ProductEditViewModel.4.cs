@@ -372,7 +372,7 @@ namespace Zalvira.UI.Auction.ViewModels.Products
                     { return; }
 
                     this.BannerMessagesViewModel.PushMessage(bannerMessageTag_unresolvedOrders,
-                        BannerMessageIcon.Stop,
+                        BannerMessageIcon.Error,
                         $"This product has {statusName} order. You should resolve the order first before relisting to avoid issues with quantity in stock. If you intended to make edits to the order's details, you can do that by right clicking the order from Auction Management and editing the extended properties.");
                 }
             }
@@ -405,6 +405,19 @@ namespace Zalvira.UI.Auction.ViewModels.Products
             this.DescriptionViewModel.PropertyChanged += csz;
             this.PrivateDescriptionViewModel.PropertyChanged += csz;
             this.CategoryAttributesViewModel.ConditionNotesViewModel.PropertyChanged += csz;
+        }
+
+        /// <summary>
+        /// Keeps the product's texts in step with the snippet-enabled text boxes.
+        /// </summary>
+        private void csz(object sender, PropertyChangedEventArgs e)
+        {
+            if (e.PropertyName != nameof(SnippetsEnabledTextBoxViewModel.Text))
+                return;
+
+            Product.Description = DescriptionViewModel.Text;
+            Product.PrivateDescription = PrivateDescriptionViewModel.Text;
+            Product.ConditionNotes = CategoryAttributesViewModel.ConditionNotesViewModel.Text;
         }
 
         async Task DescriptionAssistCommandExecute()

@@ -7,6 +7,8 @@ namespace Zalvira.UI.Auction.ViewModels.Products
     {
         EditingToBeReviewed,
         EditingForSubmit,
-        Reviewing
+        Reviewing,
+        ListingAndShipping,
+        InventorySearch
     }
 }

@@ -112,7 +112,7 @@ namespace Zalvira.UI.Auction.ViewModels.Products
             {
                 // Handlers are attached only after the stored choices are applied, so loading does
                 // not raise HtmlTemplateChanged.
-                phtvm.SetHandler(nameof(phtvm.SelectedHtmlTemplateViewModel), () =>
+                PropertyBinding.SetHandler(phtvm, nameof(phtvm.SelectedHtmlTemplateViewModel), () =>
                 {
                     HtmlTemplateChanged?.Invoke(this, EventArgs.Empty);
                 });

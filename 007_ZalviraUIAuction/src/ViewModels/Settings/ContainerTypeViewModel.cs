@@ -192,6 +192,15 @@ namespace Zalvira.UI.Auction.ViewModels.Settings
             return result;
         }
 
+        /// <summary>
+        /// Drops the template edits, going back to the container type's saved templates.
+        /// </summary>
+        private void ResetToDefault()
+        {
+            XamlTemplate = TestContainer.ContainerType.XamlTemplate;
+            XamlManifestTemplate = TestContainer.ContainerType.XamlManifestTemplate;
+        }
+
         private void Cancel()
         {
             OnCloseDialogRequest(true, null);

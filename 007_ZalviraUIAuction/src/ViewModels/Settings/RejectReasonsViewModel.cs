@@ -76,7 +76,7 @@ namespace Zalvira.UI.Auction.ViewModels.Settings
             {
                 // Replaces the whole list on each refresh. Handlers attached to the previous
                 // objects are not removed, so those objects still raise into this view model.
-                RejectReasons = await this.auctionServiceClient.GetRejectReasonsAsync(includeAll: false);
+                RejectReasons = await this.auctionServiceClient.GetRejectReasonsAsync();
                 MoreEnumerable.ForEach(RejectReasons, i =>
                 {
                     // Lets a live Enabled toggle from the edit dialog refilter the displayed list

@@ -14,6 +14,7 @@ using Zalvira.WCF.Auction;
 using Zalvira.WCF.Auction.Biz;
 using Zalvira.WCF.Core;
 using Zalvira.WCF.Shipping.Biz;
+using EndorsmentType = Zalvira.WCF.Shipping.Biz.EndorsmentType;
 
 namespace Zalvira.UI.Auction.ViewModels.Settings
 {
@@ -517,6 +518,25 @@ namespace Zalvira.UI.Auction.ViewModels.Settings
                     .OrderByVolume()
                     .ToList();
             }
+        }
+
+        /// <summary>
+        /// No printer is given to this view model, so like the packing slip editor's test print
+        /// this does nothing.
+        /// </summary>
+        private Task TestPrintCommandExecuteAsync()
+        {
+            return Task.CompletedTask;
+        }
+
+        /// <summary>
+        /// Shipper IDs are issued by Pitney Bowes, which the auction service does not reach, so
+        /// the user is told to enter the ID from the merchant site.
+        /// </summary>
+        private Task RequestPitneyBowesShipperId()
+        {
+            PitneyBowesRegistrationError = "A shipper ID cannot be requested here. Enter the shipper ID shown on the Pitney Bowes merchant site.";
+            return Task.CompletedTask;
         }
 
         private async Task ExecuteSyncBoxes()

@@ -83,14 +83,14 @@ namespace Zalvira.UI.Auction.ViewModels.Settings
 		{
 			using (new ViewModel.BusyHold(this))
 			{
-				var templates = await auctionServiceClient.GetTemplatesAsync(TemplateTypes.WarehouseLocationLabel, false);
+				var templates = await auctionServiceClient.GetTemplatesAsync(TemplateTypes.WarehouseLabel, false);
 				originalTemplate = templates.FirstOrDefault();
 
 				if (originalTemplate == null)
 				{
 					originalTemplate = new WCF.Auction.Biz.AuctionTemplate()
 					{
-						TemplateType = TemplateTypes.WarehouseLocationLabel  
+						TemplateType = TemplateTypes.WarehouseLabel  
 					};
 
 					// Order matters: the reset must set XamlTemplate before Save copies it into
@@ -130,13 +130,18 @@ namespace Zalvira.UI.Auction.ViewModels.Settings
 			XamlTemplate = originalTemplate.Template;
 			templateHasChanges = false;
 		}
+		private Task TestPrintAsync()
+		{
+			return labelPrinter.PrintWarehouseLocationLabelAsync(TestItem, XamlTemplate);
+		}
+
 		/// <summary>
 		/// Sets the default text as an unsaved edit; if the server returns no default, the template
 		/// becomes null.
 		/// </summary>
 		private async Task ResetToDefaultAsync()
 		{
-			var defaultTemplate = await auctionServiceClient.GetTempateDefaultsAsync(TemplateTypes.WarehouseLocationLabel);
+			var defaultTemplate = await auctionServiceClient.GetTempateDefaultsAsync(TemplateTypes.WarehouseLabel);
 			XamlTemplate = defaultTemplate.FirstOrDefault()?.Template;
 		}
 

@@ -178,7 +178,7 @@ namespace Zalvira.UI.Auction.ViewModels.TrackableDetails
         /// The command is enabled only when the view is editable and at least one active listing
         /// has not already ended.
         /// </summary>
-        bool CanEndProductCommandExecute() => ReadOnly == false && Product.ActiveListings.Any(l => l.ListingStatus != Listing.ListingStatusTypes.Ended);
+        bool CanEndProductCommandExecute() => ReadOnly == false && Product.ActiveListings.Any(l => l.ListingStatus != ListingStatus.Ended);
 
         async Task EndProductCommandExecuteAsync()
         {

@@ -117,9 +117,9 @@ namespace Zalvira.UI.Auction.ViewModels.TrackableDetails
                         product, orderItems[0].OrderID, orderItems[0].OrderItemID,
                         this.presentation,
                         this.appstate,
-                        autoComplete: true,
+                        readOnly: true,
                         this.xamlPrinter,
-                        isFromOrders: false);
+                        showPII: false);
                     // Errors raised by the details view model are passed on through this view
                     // model's own event.
                     this.TrackableDetailsViewModel.ErrorOccurred += this.RaiseErrorOccurredEvent;
@@ -137,7 +137,7 @@ namespace Zalvira.UI.Auction.ViewModels.TrackableDetails
                         product,
                         this.presentation,
                         this.appstate,
-                        autoComplete: true);
+                        readOnly: true);
                     this.TrackableDetailsViewModel.ErrorOccurred += this.RaiseErrorOccurredEvent;
 
                     await this.TrackableDetailsViewModel.LoadDataAsync();

@@ -8,6 +8,7 @@ using Zalvira.WCF.Auction;
 using Zalvira.WCF.Auction.Biz;
 using Zalvira.WCF.Shipping;
 using Zalvira.WCF.Metadata.Categories;
+using MivoTec.Common;
 using MivoTec.Common.Auction;
 using SkiaSharp;
 using System;
@@ -580,6 +581,10 @@ namespace Zalvira.UI.Auction.ViewModels.TrackableDetails
         {
             await base.SuggestParentRefreshAsync();
         }
+
+        private void SetClipboard(object param) => Xamarin.Essentials.Clipboard.SetTextAsync(param?.ToString());
+
+        private void CopyListingErrorMessageCommandExecute(ListingErrorMessage message) => SetClipboard(message?.ShortMessage);
 
         private void CloseCommandExecute(object param)
         {

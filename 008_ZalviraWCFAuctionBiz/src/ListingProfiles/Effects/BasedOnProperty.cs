@@ -7,6 +7,7 @@ namespace Zalvira.WCF.Auction.Biz.ListingProfiles.Effects
     {
         [PropertyName("Weight")]
         [System.ComponentModel.DataAnnotations.Display(Name = "Weight")]
-        Weight = 0        
+        Weight = 0,
+        SgwWeight = Weight
     }
 }

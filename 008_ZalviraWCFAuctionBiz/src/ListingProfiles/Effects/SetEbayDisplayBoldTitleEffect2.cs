@@ -1,4 +1,3 @@
-using MivoTec.Common.Biz;
 using Zalvira.WCF.Core;
 using System;
 using System.Collections.Generic;

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Runtime.Serialization;
 using MivoTec.Common.Auction;
-using MivoTec.Common.Biz;
 using Zalvira.WCF.Core;
 
 namespace Zalvira.WCF.Auction.Biz.ListingProfiles.Effects

@@ -1,4 +1,3 @@
-using MivoTec.Common.Biz;
 using Zalvira.Biz.Common;
 using Zalvira.WCF.Core;
 using System;

@@ -432,7 +432,7 @@ namespace Zalvira.UI.Auction.ViewModels.Settings.ListingProfiles
 				{
 					ProductQuantityMin = 2,
 					ListingProfileID = originalListingProfile.ListingProfileID
-				}, pageSize: 5);
+				}, limit: 5);
 
 				// Any multi-quantity product blocks the save outright; unlike the category
 				// warning, there is no option to continue.

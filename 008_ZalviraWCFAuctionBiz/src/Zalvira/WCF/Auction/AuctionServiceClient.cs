@@ -16,6 +16,9 @@ using System.Linq;
 using System.Net;
 using System.ServiceModel;
 using System.Threading.Tasks;
+using Product = Zalvira.WCF.Auction.Biz.Product;
+using EndOfDay = Zalvira.WCF.Auction.Biz.EndOfDay;
+using CarrierType = Zalvira.WCF.Auction.Biz.CarrierType;
 
 namespace Zalvira.WCF.Auction
 {
@@ -1445,6 +1448,18 @@ namespace Zalvira.WCF.Auction
             authenticateOrder.Product.Value = Product.PrepareProductNavObjProperties(authenticateOrder.Product.Value);
 
             return authenticateOrder;
+        }
+
+        public async Task<List<AuthenticateOrder>> GetProductAuthenticateOrders(ProductID productID)
+        {
+            var orders = await ExecutePost<List<AuthenticateOrder>>("AuthenticationServices/GetProductAuthenticateOrders", productID);
+
+            foreach (var order in orders)
+            {
+                order.Product.Value = Product.PrepareProductNavObjProperties(order.Product.Value);
+            }
+
+            return orders;
         }
 
         public async Task AuthenticateOrderSimulateAuthentic(int authenticateOrderID, bool authentic)

@@ -16,6 +16,9 @@ using BlockedShippingOption = Zalvira.WCF.Auction.Biz.BlockedShippingOption;
 using Product = Zalvira.WCF.Auction.Biz.Product;
 using System.Data;
 using ShippingScanLog = Zalvira.WCF.Shipping.Biz.ShippingScanLog;
+using ListingProfiles = Zalvira.WCF.Auction.Biz.ListingProfiles;
+using EndOfDay = Zalvira.WCF.Auction.Biz.EndOfDay;
+using CarrierType = Zalvira.WCF.Auction.Biz.CarrierType;
 
 namespace Zalvira.WCF.Auction
 {

@@ -10,6 +10,9 @@ using System;
 using System.Collections.Generic;
 using System.ServiceModel;
 using System.Threading.Tasks;
+using ListingProfiles = Zalvira.WCF.Auction.Biz.ListingProfiles;
+using EndOfDay = Zalvira.WCF.Auction.Biz.EndOfDay;
+using CarrierType = Zalvira.WCF.Auction.Biz.CarrierType;
 
 namespace Zalvira.WCF.Contracts
 {

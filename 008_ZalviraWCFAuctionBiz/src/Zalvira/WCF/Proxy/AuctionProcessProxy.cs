@@ -23,10 +23,9 @@ namespace Zalvira.WCF.Proxy
         private AuctionProcessProxy() { }
         private AuctionProcessProxy(System.ServiceModel.Channels.Binding binding, EndpointAddress address) : base(binding, address) { }
         /// <summary>
-        /// Binding settings come from the named endpoint configuration; only its address is
-        /// replaced by url.
+        /// Basic HTTP binding to url, with transport security when url is https.
         /// </summary>
-        private AuctionProcessProxy(string url) : base("Zalvira.WCF.Contracts.IAuctionProcess", url) { }
+        private AuctionProcessProxy(string url) : base(new BasicHttpBinding(url.StartsWith("https") ? BasicHttpSecurityMode.Transport : BasicHttpSecurityMode.None), new EndpointAddress(url)) { }
 
         public Result<bool> IsWCFServiceAvailable()
         {

@@ -12,6 +12,9 @@ using System.ServiceModel;
 using System.ServiceModel.Channels;
 using System.Text;
 using System.Threading.Tasks;
+using ListingProfiles = Zalvira.WCF.Auction.Biz.ListingProfiles;
+using EndOfDay = Zalvira.WCF.Auction.Biz.EndOfDay;
+using CarrierType = Zalvira.WCF.Auction.Biz.CarrierType;
 
 namespace Zalvira.WCF.Proxy
 {
@@ -1055,7 +1058,7 @@ namespace Zalvira.WCF.Proxy
             return Channel.RelistActiveUnsoldProducts(token, inventoryQuery);
         }
 
-        public List<(int listingID, string message)> RelistExpiredPaymentOrderItems(NeatokenSlim token, InventoryQuery inventoryQuery, ListingProfiles.ListingProfileAdvanceMethod profileAdvanceMethod)
+        public List<(int OrderItemID, string ErrorMessage)> RelistExpiredPaymentOrderItems(NeatokenSlim token, InventoryQuery inventoryQuery, ListingProfiles.ListingProfileAdvanceMethod profileAdvanceMethod)
         {
             return Channel.RelistExpiredPaymentOrderItems(token, inventoryQuery, profileAdvanceMethod);
         }
@@ -1083,6 +1086,16 @@ namespace Zalvira.WCF.Proxy
         public bool AuthenticateFirstCheckChanelSerialNumber(NeatokenSlim token, string serialNumber)
         {
             return Channel.AuthenticateFirstCheckChanelSerialNumber(token, serialNumber);
+        }
+
+        public Task<AuthenticateOrder> AuthenticateUpdateOrder(NeatokenSlim neatoken, AuthenticateOrder authenticateOrder, bool createWithThirdParty, bool validateStatus = true)
+        {
+            return Channel.AuthenticateUpdateOrder(neatoken, authenticateOrder, createWithThirdParty, validateStatus);
+        }
+
+        public Task AuthenticateFirstSubmitAdditionalImage(NeatokenSlim token, int productImageID)
+        {
+            return Channel.AuthenticateFirstSubmitAdditionalImage(token, productImageID);
         }
 
         public List<ShopifySalesChannel> GetShopifySalesChannels(NeatokenSlim token)

@@ -1,4 +1,5 @@
 using Zalvira.WCF.Auction.Biz;
+using Zalvira.WCF.Auction.Biz.ListingProfiles;
 
 using System.Collections.Generic;
 using System.Linq;

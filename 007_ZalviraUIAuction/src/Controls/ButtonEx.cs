@@ -1,0 +1,11 @@
+using Xamarin.Forms;
+
+namespace Zalvira.UI.Auction.Controls
+{
+    /// <summary>
+    /// The app's plain button.
+    /// </summary>
+    public class ButtonEx : Button
+    {
+    }
+}

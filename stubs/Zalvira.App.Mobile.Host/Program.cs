@@ -1,0 +1,64 @@
+// Phone stand-in: starts the app as the Android head's MainActivity does - the Forms platform, the
+// device services, then new App(reader, gallery) with start, sleep and resume - and hands the screen
+// to the command loop.
+using System;
+using System.IO;
+using System.Reflection;
+using System.Threading;
+using Xamarin.Essentials;
+using Xamarin.Forms;
+using Xamarin.Forms.Internals;
+
+[assembly: AssemblyInformationalVersion("2.61.0")]
+
+namespace Zalvira.App.Mobile.Host
+{
+	public static class Program
+	{
+		public static int Main(string[] args) => Run(args, Console.In, Console.Out);
+
+		/// <summary>Runs the app on this thread with commands from <paramref name="input"/> and the screen
+		/// (also everything the other stand-ins print) on <paramref name="output"/>.
+		/// Arguments: --set KEY=VALUE (repeatable) stores a Preference before the app starts.</summary>
+		public static int Run(string[] args, TextReader input, TextWriter output)
+		{
+			Console.SetOut(output);
+			for (int i = 0; i < args.Length; i++)
+			{
+				var pair = args[i] == "--set" && i + 1 < args.Length ? args[++i].Split('=', 2) : null;
+				if (pair?.Length != 2)
+				{
+					Console.Error.WriteLine($"unknown argument {args[i]}; usage: Zalvira.App.Mobile.Host [--set KEY=VALUE]...");
+					return 2;
+				}
+				if (bool.TryParse(pair[1], out var flag)) Preferences.Set(pair[0], flag);
+				else Preferences.Set(pair[0], pair[1]);
+			}
+
+			var main = new MainThread();
+			SynchronizationContext.SetSynchronizationContext(main);
+			Device.PlatformServices = new PlatformServices(main);
+			Device.Info = new PhoneInfo();
+			DependencyService.Register<ISystemResourcesProvider, SystemResources>();
+
+			var screen = new Screen();
+			var phone = new Phone(screen);
+			DependencyService.RegisterSingleton<UI.IMessage>(phone);
+			DependencyService.RegisterSingleton<ICameraFileChecker>(phone);
+			DependencyService.RegisterSingleton<IStatusBar>(phone);
+			try
+			{
+				var app = new App(phone.Reader, phone.PickImagesAsync);
+				phone.App = app;
+				app.SendStart();
+				Session.Run(main, screen, phone, input);
+				return 0;
+			}
+			catch (Exception e)
+			{
+				Console.Out.WriteLine($"[app stopped] {e}");
+				return 1;
+			}
+		}
+	}
+}

@@ -1,0 +1,239 @@
+// Phone stand-in: the screen and the finger. Brings pages on screen as the platform's renderers do
+// (enabled, Appearing/Disappearing), prints the visible page as text, shows dialogs and acts on elements.
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Linq;
+using System.Reflection;
+using System.Threading.Tasks;
+using Xamarin.Forms;
+using Xamarin.Forms.Internals;
+
+namespace Zalvira.App.Mobile.Host
+{
+	public sealed class Screen
+	{
+		sealed class Dialog { public string Text; public Func<string, bool> Answer; public Action Cancel; }
+
+		readonly List<Dialog> dialogs = new List<Dialog>();
+		readonly List<Func<string, string>> items = new List<Func<string, string>>();
+		List<Page> visible = new List<Page>();
+		Page shown;
+
+		/// <summary>Raised for each page that comes on screen (where a renderer would be made).</summary>
+		public event Action<Page> PageShown;
+
+		public Screen()
+		{
+			MessagingCenter.Subscribe<Page, AlertArguments>(this, Page.AlertSignalName, (p, a) => Open(
+				$"[alert] {a.Title}: {a.Message}" + Buttons(a.Accept, a.Cancel),
+				s => Is(s, a.Accept) ? Done(() => a.SetResult(true)) : Is(s, a.Cancel) && Done(() => a.SetResult(false)), () => a.SetResult(false)));
+			MessagingCenter.Subscribe<Page, ActionSheetArguments>(this, Page.ActionSheetSignalName, (p, a) =>
+			{
+				var buttons = (a.Buttons ?? new string[0]).Append(a.Destruction).Append(a.Cancel).Where(b => b != null).ToArray();
+				Open($"[action sheet] {a.Title}:" + Buttons(buttons),
+					s => buttons.FirstOrDefault(b => Is(s, b)) is string b && Done(() => a.SetResult(b)), () => a.SetResult(a.Cancel));
+			});
+			MessagingCenter.Subscribe<Page, PromptArguments>(this, Page.PromptSignalName, (p, a) => Open(
+				$"[prompt] {a.Title}: {a.Message} \"{a.Placeholder}\"{Buttons(a.Accept, a.Cancel)} (answer TEXT, or {a.Cancel})",
+				s => Done(() => a.SetResult(Is(s, a.Cancel) ? null : s)), () => a.SetResult(null)));
+		}
+
+		static string Buttons(params string[] buttons) => string.Concat(buttons.Where(b => b != null).Select(b => $" [{b}]"));
+
+		static bool Done(Action act) { act(); return true; }
+
+		static string Set(Action act) { act(); return null; }
+
+		public static bool Is(string answer, string button) => button != null && string.Equals(answer.Trim(), button, StringComparison.OrdinalIgnoreCase);
+
+		/// <summary>Opens a dialog: printed now, answered later (oldest first).</summary>
+		public void Open(string text, Func<string, bool> answer, Action cancel)
+		{
+			var d = new Dialog { Text = text, Answer = answer, Cancel = cancel };
+			dialogs.Add(d);
+			Console.Out.WriteLine(text);
+		}
+
+		public string Answer(string text)
+		{
+			if (dialogs.Count == 0) return "no dialog is open";
+			if (!dialogs[0].Answer(text)) return "not a button of: " + dialogs[0].Text;
+			dialogs.RemoveAt(0);
+			return null;
+		}
+
+		/// <summary>The pages on screen, outermost first: the top modal (else the main page) and the pages it shows.</summary>
+		public static List<Page> VisiblePages()
+		{
+			var app = Application.Current;
+			var chain = new List<Page>();
+			for (var page = app?.MainPage?.Navigation.ModalStack.LastOrDefault() ?? app?.MainPage; page != null;)
+			{
+				chain.Add(page);
+				page = page switch
+				{
+					FlyoutPage f => f.Detail,
+					NavigationPage n => n.CurrentPage,
+					MultiPage<Page> m => m.CurrentPage,
+					_ => null
+				};
+			}
+			return chain;
+		}
+
+		/// <summary>After each piece of main-thread work: pages that left the screen disappear, new ones appear enabled.</summary>
+		public void Sync()
+		{
+			var now = VisiblePages();
+			if (now.SequenceEqual(visible)) return;
+			foreach (var page in visible.Except(now).Reverse()) page.SendDisappearing();
+			var shownNow = now.Except(visible).ToList();
+			visible = now;
+			foreach (var page in shownNow)
+			{
+				page.IsPlatformEnabled = true;
+				if (page is FlyoutPage f) f.Flyout.IsPlatformEnabled = true;
+				PageShown?.Invoke(page);
+				page.SendAppearing();
+			}
+		}
+
+		/// <summary>Prints the page when another one is on screen.</summary>
+		public void ShowIfChanged()
+		{
+			var top = visible.LastOrDefault();
+			if (top != shown) Show();
+		}
+
+		public void Show()
+		{
+			shown = visible.LastOrDefault();
+			items.Clear();
+			if (shown == null) { Console.Out.WriteLine("== (no page) =="); return; }
+			Console.Out.WriteLine($"== {shown.GetType().Name} \"{shown.Title}\" ==");
+			Walk(shown, "");
+			var toolbar = visible.SelectMany(p => p.ToolbarItems).ToList();
+			foreach (var t in toolbar) Add("", $"Toolbar [{t.Text}]", _ => ((IMenuItemController)t).Activate());
+			if (visible.OfType<FlyoutPage>().FirstOrDefault() is FlyoutPage flyout)
+			{
+				Console.Out.WriteLine("-- menu --");
+				Walk(flyout.Flyout, "");
+			}
+			foreach (var d in dialogs) Console.Out.WriteLine(d.Text);
+		}
+
+		void Add(string indent, string text, Action<string> act) => Add(indent, text, act == null ? null : s => { act(s); return null; });
+
+		void Add(string indent, string text, Func<string, string> act)
+		{
+			items.Add(act);
+			Console.Out.WriteLine($"{indent}{items.Count} {text}");
+		}
+
+		void Walk(Element e, string indent, bool inRow = false)
+		{
+			if (e is VisualElement v && !v.IsVisible) return;
+			var tap = (e as View)?.GestureRecognizers.OfType<TapGestureRecognizer>().FirstOrDefault();
+			Action<string> tapped = tap == null ? null : _ => tap.SendTapped((View)e);
+			switch (e)
+			{
+				case Label l:
+					var text = l.FormattedText?.ToString() ?? l.Text;
+					if (!inRow && !string.IsNullOrEmpty(text) || tapped != null) Add(indent, (tapped != null ? "Tap " : "") + text, tapped);
+					return;
+				case Button b: Add(indent, $"Button [{b.Text}]", _ => b.SendClicked()); return;
+				case ImageButton ib: Add(indent, $"ImageButton [{Name(ib.Source)}]", _ => ib.SendClicked()); return;
+				case Image im when tapped != null: Add(indent, $"Tap image [{Name(im.Source)}]", tapped); return;
+				case SearchBar sb:
+					Add(indent, $"SearchBar \"{sb.Placeholder}\": {sb.Text}", s => { sb.Text = s; sb.OnSearchButtonPressed(); });
+					return;
+				case Entry en:
+					Add(indent, $"Entry \"{en.Placeholder}\": {(en.IsPassword ? new string('*', en.Text?.Length ?? 0) : en.Text)}", s => { en.Text = s; en.SendCompleted(); });
+					return;
+				case Editor ed: Add(indent, $"Editor \"{ed.Placeholder}\": {ed.Text}", s => { ed.Text = s; ed.SendCompleted(); }); return;
+				case Switch sw: Add(indent, $"Switch {(sw.IsToggled ? "on" : "off")}", _ => sw.IsToggled = !sw.IsToggled); return;
+				case CheckBox cb: Add(indent, $"CheckBox {(cb.IsChecked ? "checked" : "unchecked")}", _ => cb.IsChecked = !cb.IsChecked); return;
+				case Picker pk:
+					var options = pk.Items.ToList();
+					Add(indent, $"Picker \"{pk.Title}\": {pk.SelectedItem ?? (pk.SelectedIndex >= 0 ? options[pk.SelectedIndex] : "")} (options: {string.Join(" | ", options)})",
+						s => (pk.SelectedIndex = options.FindIndex(o => Is(s, o))) < 0 ? "no such option" : null);
+					return;
+				case TimePicker tp:
+					Add(indent, $"TimePicker {tp.Time:hh\\:mm}", s => TimeSpan.TryParse(s, CultureInfo.InvariantCulture, out var t) ? Set(() => tp.Time = t) : "not a time (hh:mm)");
+					return;
+				case ActivityIndicator ai: if (ai.IsRunning) Add(indent, "(busy)", null); return;
+				case ProgressBar pb: Add(indent, $"Progress {pb.Progress:P0}", null); return;
+				case ListView lv:
+					if (lv.Header is Element header) Walk(header, indent);
+					var cells = lv.TemplatedItems;
+					for (int i = 0; i < cells.Count; i++)
+					{
+						var cell = cells[i];
+						int row = i;
+						Add(indent, "Row " + CellText(cell), _ => lv.NotifyRowTapped(row, cell));
+						if (cell is ViewCell vc) Walk(vc.View, indent + "    ", true);
+					}
+					return;
+				case TableView tv:
+					foreach (var section in tv.Root)
+					{
+						if (!string.IsNullOrEmpty(section.Title)) Add(indent, section.Title, null);
+						foreach (var cell in section)
+							Add(indent, CellText(cell), cell is EntryCell ec ? s => { ec.Text = s; ec.SendCompleted(); } : _ => Tap(cell));
+					}
+					return;
+			}
+			if (tapped != null) Add(indent, "Tap area:", tapped);
+			foreach (var child in ((IElementController)e).LogicalChildren) Walk(child, tapped != null ? indent + "    " : indent, inRow);
+		}
+
+		static string CellText(Cell cell) => cell switch
+		{
+			SwitchCell s => $"{s.Text} [{(s.On ? "on" : "off")}]",
+			EntryCell en => $"{en.Label} \"{en.Placeholder}\": {en.Text}",
+			TextCell t => string.Join(" | ", new[] { t.Text, t.Detail }.Where(x => !string.IsNullOrEmpty(x))),
+			ViewCell v => string.Join(" | ", Texts(v.View)),
+			_ => cell.GetType().Name
+		};
+
+		static IEnumerable<string> Texts(Element e) =>
+			e is VisualElement v && !v.IsVisible ? Enumerable.Empty<string>()
+			: e is Label l ? new[] { l.FormattedText?.ToString() ?? l.Text }.Where(t => !string.IsNullOrEmpty(t))
+			: ((IElementController)e).LogicalChildren.SelectMany(Texts);
+
+		static void Tap(Cell cell)
+		{
+			if (cell is SwitchCell s) s.On = !s.On;
+			else typeof(Cell).GetMethod("OnTapped", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(cell, null);
+		}
+
+		static string Name(ImageSource source) => source switch
+		{
+			FileImageSource f => f.File,
+			UriImageSource u => u.Uri?.ToString(),
+			_ => source?.GetType().Name
+		};
+
+		/// <summary>Taps element N, or types/picks TEXT into it.</summary>
+		public string Act(int n, string text)
+		{
+			if (n < 1 || n > items.Count) return $"no element {n} (show lists them)";
+			return items[n - 1] == null ? $"{n} is not tappable" : items[n - 1](text);
+		}
+
+		/// <summary>The phone's back button, as the Android platform handles it.</summary>
+		public string Back()
+		{
+			if (dialogs.Count > 0)
+			{
+				dialogs[0].Cancel();
+				dialogs.RemoveAt(0);
+				return null;
+			}
+			var app = Application.Current;
+			var root = app?.MainPage?.Navigation.ModalStack.LastOrDefault() ?? app?.MainPage;
+			return root != null && root.SendBackButtonPressed() ? null : "back at the root page: the phone would close the app";
+		}
+	}
+}
