@@ -1,7 +1,6 @@
 // Stand-in for the company's servers: host set-up (loopback only) and route registration.
 using Microsoft.AspNetCore.Builder;
 using Microsoft.AspNetCore.Hosting;
-using Microsoft.AspNetCore.Http;
 using Microsoft.Extensions.Logging;
 using System;
 using System.IO;
@@ -46,10 +45,12 @@ namespace Zalvira.Server
                 if (m.Success) context.Request.Path = context.Request.Path.Value.Substring(m.Length);
                 return next(context);
             });
+            app.UseRouting();
 
+            app.Lifetime.ApplicationStarted.Register(() => store.Started(app.Urls.First().TrimEnd('/').Replace("://localhost", "://127.0.0.1")));
             WebApi.Map(app, store);
-            var auction = new SoapEndpoint(typeof(IAuctionContract), new AuctionService(store));
-            var directLink = new SoapEndpoint(typeof(IDirectLinkContract), new DirectLinkService(store));
+            var auction = new SoapEndpoint(typeof(IAuctionContract), new AuctionService(store), store.Sync);
+            var directLink = new SoapEndpoint(typeof(IDirectLinkContract), new DirectLinkService(store), store.Sync);
             app.MapPost("/auction", auction.HandleAsync);
             app.MapPost("/directlink", directLink.HandleAsync);
             SellHound.Map(app, store);

@@ -14,6 +14,12 @@ using System.Xml;
 
 namespace Zalvira.Server
 {
+    /// <summary>The object whose methods answer a contract's operations; BaseUrl is the address the call came to.</summary>
+    public abstract class SoapService
+    {
+        public string BaseUrl;
+    }
+
     /// <summary>
     /// One contract at one path. The operation is the body's first element (the OperationContract
     /// Name); each parameter is the child element named like the contract's parameter, read with
@@ -23,14 +29,16 @@ namespace Zalvira.Server
     public sealed class SoapEndpoint
     {
         private const string Env = "http://schemas.xmlsoap.org/soap/envelope/";
-        private readonly object service;
+        private readonly SoapService service;
+        private readonly object sync;
         private readonly string ns;
         private readonly Dictionary<string, MethodInfo> operations;
         private readonly Type[] knownTypes;
 
-        public SoapEndpoint(Type contract, object service)
+        public SoapEndpoint(Type contract, SoapService service, object sync)
         {
             this.service = service;
+            this.sync = sync;
             ns = contract.GetCustomAttribute<ServiceContractAttribute>()?.Namespace ?? "http://tempuri.org/";
             operations = contract.GetMethods()
                 .Select(m => (m, op: m.GetCustomAttribute<OperationContractAttribute>()))
@@ -71,16 +79,20 @@ namespace Zalvira.Server
                         args[i] = new DataContractSerializer(parameters[i].ParameterType, parameters[i].Name, ns, knownTypes).ReadObject(reader, false);
                     }
                 }
-                object result;
-                try { result = impl.Invoke(service, args); }
-                catch (TargetInvocationException e) { throw e.InnerException; }
-                reply = Envelope(w =>
+                lock (sync)
                 {
-                    w.WriteStartElement(name + "Response", ns);
-                    if (op.ReturnType != typeof(void))
-                        new DataContractSerializer(op.ReturnType, name + "Result", ns, knownTypes).WriteObject(w, result);
-                    w.WriteEndElement();
-                });
+                    service.BaseUrl = $"{context.Request.Scheme}://{context.Request.Host}";
+                    object result;
+                    try { result = impl.Invoke(service, args); }
+                    catch (TargetInvocationException e) { throw e.InnerException; }
+                    reply = Envelope(w =>
+                    {
+                        w.WriteStartElement(name + "Response", ns);
+                        if (op.ReturnType != typeof(void))
+                            new DataContractSerializer(op.ReturnType, name + "Result", ns, knownTypes).WriteObject(w, result);
+                        w.WriteEndElement();
+                    });
+                }
                 context.Response.StatusCode = 200;
             }
             catch (Exception e)

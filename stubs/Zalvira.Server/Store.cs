@@ -56,6 +56,7 @@ namespace Zalvira.Server
         public readonly List<(string OrderID, string Status)> GoodwillFindsUpdates = new List<(string, string)>();
         private int nextId = 900000;
         private int? directLinkProduct;
+        private int directLinkPhotos;
 
         public Store(Seed seed)
         {
@@ -85,7 +86,11 @@ namespace Zalvira.Server
                 foreach (var oi in o.Items) Link(o, oi);
                 orders[o.OrderID] = o;
             }
-            foreach (var image in seed.Images) images[ClientFile(image.Key)] = Convert.FromBase64String(image.Value);
+            foreach (var image in seed.Images)
+            {
+                images[ClientFile(image.Key)] = Convert.FromBase64String(image.Value);
+                images[ClientFile("thumb/" + image.Key)] = Thumbnail(images[ClientFile(image.Key)]);
+            }
             foreach (var m in seed.Motifs) images[MotifFile(m.AttributeID, m.Value)] = Convert.FromBase64String(m.Png);
         }
 
@@ -146,6 +151,17 @@ namespace Zalvira.Server
                 ? seed.Users.FirstOrDefault(u => string.Equals(u.UserName, user?.Trim(), StringComparison.OrdinalIgnoreCase)) : null;
 
         public string ClientUserName => seed.Client.ClientUserName;
+
+        /// <summary>Once the server listens: the seed's images get their URLs at the address it listens on.</summary>
+        public void Started(string baseUrl)
+        {
+            lock (gate)
+                foreach (var image in seed.Products.SelectMany(p => p.Images.Value).Where(i => i.ImageUrl == null))
+                {
+                    image.ImageUrl = $"{baseUrl}/images/{ClientFile(image.FileName)}";
+                    image.ThumbnailUrl = $"{baseUrl}/images/{ClientFile("thumb/" + image.FileName)}";
+                }
+        }
 
         // ---- warehouse locations
 
@@ -312,7 +328,7 @@ namespace Zalvira.Server
                 LogContainer(s, stored.ContainerID, UserActivityContainer.Actions.CreateContainer);
             }
             else if (incoming.Version != Guid.Empty && incoming.Version != stored.Version) throw new InvalidOperationException("Optimistic concurrency violation on auction_trackable.");
-            Assign(incoming, stored, nameof(Trackable.TrackableID), nameof(Container.ContainerID), nameof(Container.Items), nameof(Container.ChildContainers), nameof(Trackable.ParentContainer), nameof(Trackable.CurrentBuilding), nameof(Trackable.OriginBuilding));
+            Assign(incoming, stored, nameof(Trackable.TrackableID), nameof(Zalvira.WCF.Auction.Biz.Container.ContainerID), nameof(Zalvira.WCF.Auction.Biz.Container.Items), nameof(Zalvira.WCF.Auction.Biz.Container.ChildContainers), nameof(Trackable.ParentContainer), nameof(Trackable.CurrentBuilding), nameof(Trackable.OriginBuilding));
             stored.ParentContainer = incoming.ParentContainer == null ? null : Container(incoming.ParentContainer.ContainerID);
             stored.CurrentBuilding = Building(incoming.CurrentBuilding?.BuildingID) ?? stored.CurrentBuilding;
             stored.OriginBuilding = Building(incoming.OriginBuilding?.BuildingID) ?? stored.OriginBuilding;
@@ -622,17 +638,18 @@ namespace Zalvira.Server
 
         // ---- DirectLink: the desktop's product editor
 
-        /// <summary>Opens the editor on the scanned item's product unless one is open or the item is unknown.</summary>
+        /// <summary>
+        /// Opens the editor on the scanned item's product. Refused for an unknown item, and while the editor holds
+        /// another product that has not yet received a photo.
+        /// </summary>
         public bool OpenEditor(int itemId)
         {
-            if (directLinkProduct != null || Item(itemId) == null) return false;
-            directLinkProduct = Item(itemId).Product.ProductID.Value;
+            var product = Item(itemId)?.Product;
+            if (product == null || (directLinkProduct != null && directLinkProduct != product.ProductID.Value && directLinkPhotos == 0)) return false;
+            if (directLinkProduct != product.ProductID.Value) directLinkPhotos = 0;
+            directLinkProduct = product.ProductID.Value;
             return true;
         }
-
-        public int? EditorProduct => directLinkProduct;
-
-        public void CloseEditor() => directLinkProduct = null;
 
         public void AddEditorImage(byte[] bytes, string extension, string baseUrl)
         {
@@ -640,6 +657,7 @@ namespace Zalvira.Server
             var images = product.Images.HasValue && product.Images.Value != null ? product.Images.Value : new List<ProductImage>();
             images.Add(AddImage("directlink", new ProductImage(product.ProductID) { PhotoType = images.Count == 0 ? PhotoType.CoverImage : PhotoType.Default }, bytes, extension, baseUrl));
             product.Images = images;
+            directLinkPhotos++;
         }
 
         // ---- helpers

@@ -142,7 +142,7 @@ namespace Zalvira.Server
                 byte[] bytes;
                 lock (store.Sync) bytes = store.ImageFile((string)context.Request.RouteValues["path"]);
                 if (bytes == null) { context.Response.StatusCode = 404; return; }
-                context.Response.ContentType = Path.GetExtension(context.Request.Path.Value).ToLowerInvariant() == ".png" ? "image/png" : "image/jpeg";
+                context.Response.ContentType = bytes.Length > 1 && bytes[0] == 0x89 && bytes[1] == (byte)'P' ? "image/png" : "image/jpeg";
                 await context.Response.Body.WriteAsync(bytes);
             });
 

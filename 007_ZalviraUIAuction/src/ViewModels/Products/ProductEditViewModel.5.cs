@@ -132,7 +132,7 @@ namespace Zalvira.UI.Auction.ViewModels.Products
                 sellHoundPost.work_shop = "2";
                 // The SKU is the barcode of the first item. It is empty when Product.Items has no
                 // value.
-                sellHoundPost.sku = Product.Items.HasValue ? ((Barcode)Product.Items.Value.First().Barcode).Value : string.Empty;
+                sellHoundPost.sku = Product.Items.HasValue ? ((AuctionBarcode)Product.Items.Value.First().Barcode).Value : string.Empty;
 
                 // The post is dropped once it is sent, because it holds every image as Base64
                 // text.

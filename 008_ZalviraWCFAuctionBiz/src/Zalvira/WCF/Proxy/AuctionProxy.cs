@@ -49,7 +49,7 @@ namespace Zalvira.WCF.Proxy
         /// </summary>
         private AuctionProxy() { }
         
-        public AuctionProxy(Binding binding, EndpointAddress address) : base(binding, address)
+        public AuctionProxy(Binding binding, EndpointAddress remoteAddress) : base(binding, remoteAddress)
         { }
 
         public static AuctionProxy Create() { return new AuctionProxy(); }
