@@ -123,12 +123,13 @@ namespace Zalvira.App.Mobile.Host
 			foreach (var d in dialogs) Console.Out.WriteLine(d.Text);
 		}
 
-		void Add(string indent, string text, Action<string> act) => Add(indent, text, act == null ? null : s => { act(s); return null; });
+		void Add(string indent, string text, Action<string> act, Element e = null) => Add(indent, text, act == null ? null : s => { act(s); return null; }, e);
 
-		void Add(string indent, string text, Func<string, string> act)
+		void Add(string indent, string text, Func<string, string> act, Element e)
 		{
-			items.Add(act);
-			Console.Out.WriteLine($"{indent}{items.Count} {text}");
+			bool off = act != null && e is VisualElement { IsEnabled: false };
+			items.Add(off ? _ => "disabled" : act);
+			Console.Out.WriteLine($"{indent}{items.Count} {text}{(off ? " (disabled)" : "")}");
 		}
 
 		void Walk(Element e, string indent, bool inRow = false)
@@ -136,34 +137,36 @@ namespace Zalvira.App.Mobile.Host
 			if (e is VisualElement v && !v.IsVisible) return;
 			var tap = (e as View)?.GestureRecognizers.OfType<TapGestureRecognizer>().FirstOrDefault();
 			Action<string> tapped = tap == null ? null : _ => tap.SendTapped((View)e);
+			void Put(string text, Action<string> act) => Add(indent, text, act, e);
+			void Try(string text, Func<string, string> act) => Add(indent, text, act, e);
 			switch (e)
 			{
 				case Label l:
 					var text = l.FormattedText?.ToString() ?? l.Text;
-					if (!inRow && !string.IsNullOrEmpty(text) || tapped != null) Add(indent, (tapped != null ? "Tap " : "") + text, tapped);
+					if (!inRow && !string.IsNullOrEmpty(text) || tapped != null) Put((tapped != null ? "Tap " : "") + text, tapped);
 					return;
-				case Button b: Add(indent, $"Button [{b.Text}]", _ => b.SendClicked()); return;
-				case ImageButton ib: Add(indent, $"ImageButton [{Name(ib.Source)}]", _ => ib.SendClicked()); return;
-				case Image im when tapped != null: Add(indent, $"Tap image [{Name(im.Source)}]", tapped); return;
+				case Button b: Put($"Button [{b.Text}]", _ => b.SendClicked()); return;
+				case ImageButton ib: Put($"ImageButton [{Name(ib.Source)}]", _ => ib.SendClicked()); return;
+				case Image im when tapped != null: Put($"Tap image [{Name(im.Source)}]", tapped); return;
 				case SearchBar sb:
-					Add(indent, $"SearchBar \"{sb.Placeholder}\": {sb.Text}", s => { sb.Text = s; sb.OnSearchButtonPressed(); });
+					Put($"SearchBar \"{sb.Placeholder}\": {sb.Text}", s => { sb.Text = s; sb.OnSearchButtonPressed(); });
 					return;
 				case Entry en:
-					Add(indent, $"Entry \"{en.Placeholder}\": {(en.IsPassword ? new string('*', en.Text?.Length ?? 0) : en.Text)}", s => { en.Text = s; en.SendCompleted(); });
+					Put($"Entry \"{en.Placeholder}\": {(en.IsPassword ? new string('*', en.Text?.Length ?? 0) : en.Text)}", s => { en.Text = s; en.SendCompleted(); });
 					return;
-				case Editor ed: Add(indent, $"Editor \"{ed.Placeholder}\": {ed.Text}", s => { ed.Text = s; ed.SendCompleted(); }); return;
-				case Switch sw: Add(indent, $"Switch {(sw.IsToggled ? "on" : "off")}", _ => sw.IsToggled = !sw.IsToggled); return;
-				case CheckBox cb: Add(indent, $"CheckBox {(cb.IsChecked ? "checked" : "unchecked")}", _ => cb.IsChecked = !cb.IsChecked); return;
+				case Editor ed: Put($"Editor \"{ed.Placeholder}\": {ed.Text}", s => { ed.Text = s; ed.SendCompleted(); }); return;
+				case Switch sw: Put($"Switch {(sw.IsToggled ? "on" : "off")}", _ => sw.IsToggled = !sw.IsToggled); return;
+				case CheckBox cb: Put($"CheckBox {(cb.IsChecked ? "checked" : "unchecked")}", _ => cb.IsChecked = !cb.IsChecked); return;
 				case Picker pk:
 					var options = pk.Items.ToList();
-					Add(indent, $"Picker \"{pk.Title}\": {pk.SelectedItem ?? (pk.SelectedIndex >= 0 ? options[pk.SelectedIndex] : "")} (options: {string.Join(" | ", options)})",
+					Try($"Picker \"{pk.Title}\": {(pk.SelectedIndex >= 0 ? options[pk.SelectedIndex] : "")} (options: {string.Join(" | ", options)})",
 						s => (pk.SelectedIndex = options.FindIndex(o => Is(s, o))) < 0 ? "no such option" : null);
 					return;
 				case TimePicker tp:
-					Add(indent, $"TimePicker {tp.Time:hh\\:mm}", s => TimeSpan.TryParse(s, CultureInfo.InvariantCulture, out var t) ? Set(() => tp.Time = t) : "not a time (hh:mm)");
+					Try($"TimePicker {tp.Time:hh\\:mm}", s => TimeSpan.TryParse(s, CultureInfo.InvariantCulture, out var t) ? Set(() => tp.Time = t) : "not a time (hh:mm)");
 					return;
-				case ActivityIndicator ai: if (ai.IsRunning) Add(indent, "(busy)", null); return;
-				case ProgressBar pb: Add(indent, $"Progress {pb.Progress:P0}", null); return;
+				case ActivityIndicator ai: if (ai.IsRunning) Put("(busy)", null); return;
+				case ProgressBar pb: Put($"Progress {pb.Progress:P0}", null); return;
 				case ListView lv:
 					if (lv.Header is Element header) Walk(header, indent);
 					var cells = lv.TemplatedItems;
@@ -171,20 +174,20 @@ namespace Zalvira.App.Mobile.Host
 					{
 						var cell = cells[i];
 						int row = i;
-						Add(indent, "Row " + CellText(cell), _ => lv.NotifyRowTapped(row, cell));
+						Put("Row " + CellText(cell), _ => lv.NotifyRowTapped(row, cell));
 						if (cell is ViewCell vc) Walk(vc.View, indent + "    ", true);
 					}
 					return;
 				case TableView tv:
 					foreach (var section in tv.Root)
 					{
-						if (!string.IsNullOrEmpty(section.Title)) Add(indent, section.Title, null);
+						if (!string.IsNullOrEmpty(section.Title)) Put(section.Title, null);
 						foreach (var cell in section)
-							Add(indent, CellText(cell), cell is EntryCell ec ? s => { ec.Text = s; ec.SendCompleted(); } : _ => Tap(cell));
+							Put(CellText(cell), s => { if (cell is EntryCell ec) { ec.Text = s; ec.SendCompleted(); } else Tap(cell); });
 					}
 					return;
 			}
-			if (tapped != null) Add(indent, "Tap area:", tapped);
+			if (tapped != null) Put("Tap area:", tapped);
 			foreach (var child in ((IElementController)e).LogicalChildren) Walk(child, tapped != null ? indent + "    " : indent, inRow);
 		}
 

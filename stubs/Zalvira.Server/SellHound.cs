@@ -91,7 +91,7 @@ namespace Zalvira.Server
             store.Categories(CategoryType.Ebay).SelectMany(c => c.FlattenTree()).Where(c => c.Children.Count == 0);
 
         private static HashSet<string> Words(string text) =>
-            new HashSet<string>(Regex.Split(text?.ToLowerInvariant() ?? "", @"[^a-z0-9]+").Where(w => w.Length > 2));
+            new HashSet<string>(Regex.Split(text?.ToLowerInvariant() ?? "", @"[^a-z0-9]+").Where(w => w.Length > 2).Select(w => w.TrimEnd('s')));
 
         /// <summary>The three eBay leaf categories sharing most words with the post's product, colour and gender.</summary>
         private static List<Category> Suggestions(Store store, SellHoundPost post)

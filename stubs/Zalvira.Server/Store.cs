@@ -43,6 +43,7 @@ namespace Zalvira.Server
         private readonly Dictionary<int, Container> containers = new Dictionary<int, Container>();
         private readonly Dictionary<int, Order> orders = new Dictionary<int, Order>();
         private readonly Dictionary<string, string> locationPaths = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
+        private readonly HashSet<string> shelves = new HashSet<string>();
         private readonly Dictionary<int, string> pickingLocks = new Dictionary<int, string>();
         private readonly Dictionary<string, byte[]> images = new Dictionary<string, byte[]>(StringComparer.OrdinalIgnoreCase);
         private readonly Dictionary<int, string> imageNames = new Dictionary<int, string>();
@@ -70,6 +71,7 @@ namespace Zalvira.Server
                 p.Items = new List<Item>();
                 p.Images = p.Images.HasValue ? p.Images.Value : new List<ProductImage>();
                 foreach (var image in p.Images.Value) { image.ProductID = p.ProductID; imageNames[image.ProductImageID] = image.FileName; }
+                Complete(p);
                 products[p.ProductID.Value] = p;
             }
             foreach (var i in seed.Items)
@@ -169,6 +171,7 @@ namespace Zalvira.Server
         {
             node.Path = parentPath == null ? node.Name : parentPath + WarehouseNodeRow.delimiter + node.Name;
             locationPaths[node.Code] = node.Path;
+            if (node.Children.Count == 0) shelves.Add(node.Path);
             foreach (var child in node.Children) IndexLocations(child, node.Path);
         }
 
@@ -187,7 +190,7 @@ namespace Zalvira.Server
             return new WarehouseNodeRow { warehouseNodeID = "root", warehouseNode = seed.Client.ClientUserName, Children = seed.Warehouse.Select(n => Row(n, null)).ToList() };
         }
 
-        private bool IsShelf(string path) => string.IsNullOrEmpty(path) || locationPaths.ContainsValue(path);
+        private bool IsShelf(string path) => string.IsNullOrEmpty(path) || shelves.Contains(path);
 
         // ---- lists kept as the seed gives them
 
@@ -377,7 +380,8 @@ namespace Zalvira.Server
             var stored = Product(incoming.ProductID?.Value ?? 0);
             if (stored == null)
             {
-                stored = new Product { ProductID = ProductID.FromInt(++nextId), Items = new List<Item>(), Images = new List<ProductImage>(), CreatedBy = s.UserName };
+                stored = new Product { ProductID = ProductID.FromInt(++nextId), CreatedBy = s.UserName };
+                Complete(stored);
                 products[stored.ProductID.Value] = stored;
             }
             ApplyProduct(incoming, stored);
@@ -433,11 +437,11 @@ namespace Zalvira.Server
                     BuyItNowPrice = profile.DefaultBIN, StartPrice = profile.DefaultStartPrice, CurrentPrice = profile.DefaultStartPrice, StartTime = DateTime.Now,
                     ExternalListingID = queue ? null : (110000000000L + nextId).ToString()
                 };
+                product.Status = ProductStatus.Active;
                 var listings = product.Listings.HasValue && product.Listings.Value != null ? product.Listings.Value : new System.Collections.ObjectModel.ObservableCollection<Listing>();
                 listings.Add(listing);
                 product.Listings = listings;
                 listing.Product = product;
-                product.Status = ProductStatus.Active;
                 product.Lister = s.UserName;
                 product.FinalizedDate = DateTime.Now;
                 product.Version = Guid.NewGuid();
@@ -661,6 +665,20 @@ namespace Zalvira.Server
         }
 
         // ---- helpers
+
+        /// <summary>Sets every navigation a product leaves unset: empty collections, or no value.</summary>
+        private static void Complete(Product product)
+        {
+            int? profileId = product.ListingProfileID;
+            foreach (var p in typeof(Product).GetProperties().Where(p => p.CanWrite && p.PropertyType.IsGenericType && p.PropertyType.GetGenericTypeDefinition() == typeof(NavigationObject<>)))
+            {
+                dynamic nav = p.GetValue(product);
+                if (nav != null && nav.HasValue) continue;
+                var type = p.PropertyType.GetGenericArguments()[0];
+                p.SetValue(product, Activator.CreateInstance(p.PropertyType, typeof(System.Collections.IEnumerable).IsAssignableFrom(type) && type != typeof(string) ? Activator.CreateInstance(type) : null));
+            }
+            product.ListingProfileID = profileId;
+        }
 
         /// <summary>Copies the DataMember properties of one record onto another, except the named ones and navigations not sent.</summary>
         private static void Assign(object from, object to, params string[] except)

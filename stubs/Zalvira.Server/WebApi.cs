@@ -34,8 +34,8 @@ namespace Zalvira.Server
             app.MapPost("/connect/token", async context =>
             {
                 var form = await context.Request.ReadFormAsync();
-                var (token, expiresIn) = store.IssueAccessToken(form["client_id"], form["client_secret"], form["client"], form["username"], form["password"], out string error);
-                if (form["grant_type"] != "password") error = "unsupported_grant_type";
+                string error = "unsupported_grant_type";
+                var (token, expiresIn) = form["grant_type"] == "password" ? store.IssueAccessToken(form["client_id"], form["client_secret"], form["client"], form["username"], form["password"], out error) : (null, 0);
                 context.Response.StatusCode = error == null ? 200 : error == "invalid_client" ? 401 : 400;
                 await Write(context, error == null ? new { access_token = token, token_type = "Bearer", expires_in = expiresIn } : (object)new { error });
             });

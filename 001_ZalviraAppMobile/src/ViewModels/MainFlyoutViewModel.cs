@@ -121,7 +121,7 @@ namespace Zalvira.App.Mobile.ViewModels
                 new PhotographySelectionViewModel(presentationService, auctionServiceClient,
                     () => new PhotographyViewModel(auctionServiceClient, directLinkServiceClient, presentationService, settings, barcodeReader, getGalleryImages),
                     () => new SellHoundScanViewModel(auctionServiceClient, directLinkServiceClient, presentationService, barcodeReader, settings)));
-            ShelvingMenuItem = new LinkMenuItem(AppResources.Tracking_Header, "shelving.png", typeof(ShelvingSetupPage),
+            ShelvingMenuItem = new LinkMenuItem(AppResources.Tracking_Header, "shelving.png", typeof(Views.Tracking.ShelvingSetupPage),
                 new ShelvingSetupViewModel(presentationService,
                     () => new ShelvingViewModel(auctionServiceClient, presentationService, settings, soundPlayer, barcodeReader, scanLog, Appstate),
                     () => new TrackableDetailsViewModel(auctionServiceClient, presentationService, settings, soundPlayer, barcodeReader),
