@@ -1,4 +1,3 @@
-using Zalvira.App.Mobile.Services.Interfaces;
 using Plugin.SimpleAudioPlayer;
 using System;
 using System.IO;

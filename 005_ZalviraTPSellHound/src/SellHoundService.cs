@@ -25,6 +25,11 @@ namespace Zalvira.TP.SellHound
         /// </summary>
         private string AccessToken { get; set; }
 
+        /// <summary>
+        /// The aggregator's external API; the app sets it from its settings.
+        /// </summary>
+        public static string BaseAddress { get; set; } = "https://aggregator.sellhound.com/external";
+
         public SellHoundService(string accessToken)
         {
             this.AccessToken = accessToken;
@@ -44,7 +49,7 @@ namespace Zalvira.TP.SellHound
             //If we don't have a pageUrl, send a GET request to the entry point. 
             //Otherwise, send a GET request to the 'next' page url to get the next page of results.
             string url = string.IsNullOrEmpty(pageUrl)
-                ? "https://aggregator.sellhound.com/external/posts"
+                ? BaseAddress + "/posts"
                 : pageUrl;
 
             //default response type is application/json
@@ -82,14 +87,14 @@ namespace Zalvira.TP.SellHound
             if (!string.IsNullOrEmpty(postID))
             {
                 // The postID is appended unescaped; an ID with '&' or '#' would change the query.
-                url = "https://aggregator.sellhound.com/external/posts/guided?ids[0]=" + postID;
+                url = BaseAddress + "/posts/guided?ids[0]=" + postID;
             }
             else
             {
                 // With no postID, the same paging rule as ListPosts applies: null or empty starts
                 // at the first page.
                 url = string.IsNullOrEmpty(pageUrl)
-                ? "https://aggregator.sellhound.com/external/posts/guided"
+                ? BaseAddress + "/posts/guided"
                 : pageUrl;
             }
 
@@ -112,7 +117,7 @@ namespace Zalvira.TP.SellHound
         {
             // The id goes into the path unescaped, so an empty id requests the posts collection
             // URL itself.
-            string url = "https://aggregator.sellhound.com/external/posts/" + id;
+            string url = BaseAddress + "/posts/" + id;
 
             //default response type is application/json
             HttpClientHelper.httpClient.SetBearerToken(AccessToken);
@@ -167,7 +172,7 @@ namespace Zalvira.TP.SellHound
         {
             // The marketplace segment is fixed to ebay, and this URL is shared with CheckIfPosted,
             // which GETs it.
-            string url = "https://aggregator.sellhound.com/external/posts/" + id + "/posted/ebay";
+            string url = BaseAddress + "/posts/" + id + "/posted/ebay";
             HttpClientHelper.httpClient.SetBearerToken(AccessToken);
             // An empty string body is sent because PostAsync needs content; the endpoint takes its
             // meaning from the URL alone.
@@ -190,7 +195,7 @@ namespace Zalvira.TP.SellHound
         {
             // Same URL as MarkAsPosted, read with GET; any success status counts as posted and any
             // other status as not posted, whatever the body says.
-            string url = "https://aggregator.sellhound.com/external/posts/" + id + "/posted/ebay";
+            string url = BaseAddress + "/posts/" + id + "/posted/ebay";
             HttpClientHelper.httpClient.SetBearerToken(AccessToken);
             var response = await HttpClientHelper.httpClient.GetAsync(url);
 
@@ -213,7 +218,7 @@ namespace Zalvira.TP.SellHound
         public async Task<SuggestedEbayCategories> GetSuggestedCategories(string postID)
         {
             // Only guided posts have this endpoint, so the postID must be a guided post's ID.
-            string url = "https://aggregator.sellhound.com/external/posts/guided/" + postID + "/suggested_categories";
+            string url = BaseAddress + "/posts/guided/" + postID + "/suggested_categories";
             //default response type is application/json
             HttpClientHelper.httpClient.SetBearerToken(AccessToken);
             var response = await HttpClientHelper.httpClient.GetAsync(url);
@@ -262,7 +267,7 @@ namespace Zalvira.TP.SellHound
         public async Task<List<ItemSpecificField>> GetPostItemSpecifics(string postID)
         {
             // The response is a bare JSON array of fields, not wrapped in a data object.
-            string url = "https://aggregator.sellhound.com/external/posts/guided/" + postID + "/item_specifics/list";
+            string url = BaseAddress + "/posts/guided/" + postID + "/item_specifics/list";
             //default response type is application/json
             HttpClientHelper.httpClient.SetBearerToken(AccessToken);
             var response = await HttpClientHelper.httpClient.GetAsync(url);
@@ -345,7 +350,7 @@ namespace Zalvira.TP.SellHound
         public async Task<bool> SetPostItemSpecifics(string postID, Dictionary<string, string> itemSpecifics)
         {
             // The doc comment says PATCH, but this request is a POST.
-            string url = "https://aggregator.sellhound.com/external/posts/guided/" + postID + "/item_specifics";
+            string url = BaseAddress + "/posts/guided/" + postID + "/item_specifics";
             // The headers are set on the request itself, so this call does not touch the shared
             // client's bearer token.
             using (var request = new HttpRequestMessage(HttpMethod.Post, url))
@@ -393,7 +398,7 @@ namespace Zalvira.TP.SellHound
         public async Task<PricingKeywordsResponse> GetPricingKeywords(string postID)
         {
             // Same fetch, log and rethrow pattern as GetSuggestedCategories.
-            string url = "https://aggregator.sellhound.com/external/posts/guided/" + postID + "/pricing_keywords";
+            string url = BaseAddress + "/posts/guided/" + postID + "/pricing_keywords";
             //default response type is application/json
             HttpClientHelper.httpClient.SetBearerToken(AccessToken);
             var response = await HttpClientHelper.httpClient.GetAsync(url);
@@ -432,7 +437,7 @@ namespace Zalvira.TP.SellHound
         {
             // The doc comment repeats GetPricingKeywords; this endpoint returns the title and
             // description response.
-            string url = "https://aggregator.sellhound.com/external/posts/guided/" + postID + "/title_and_description";
+            string url = BaseAddress + "/posts/guided/" + postID + "/title_and_description";
             //default response type is application/json
             HttpClientHelper.httpClient.SetBearerToken(AccessToken);
             var response = await HttpClientHelper.httpClient.GetAsync(url);
@@ -474,7 +479,7 @@ namespace Zalvira.TP.SellHound
         public async Task<bool> SetPostCategory(string postID, string categoryID)
         {
             // The category_id is sent in a form body, not in the query string.
-            string url = "https://aggregator.sellhound.com/external/posts/guided/" + postID + "/category";
+            string url = BaseAddress + "/posts/guided/" + postID + "/category";
 
             var dict = new List<KeyValuePair<string, string>>();
             dict.Add(new KeyValuePair<string, string>("category_id", categoryID));
@@ -519,7 +524,7 @@ namespace Zalvira.TP.SellHound
                 //If we don't have a pageUrl, send a GET request to the entry point. 
                 //Otherwise, send a GET request to the 'next' page url to get the next page of results.
                 string url = string.IsNullOrEmpty(pageUrl)
-                ? "https://aggregator.sellhound.com/external/motifs"
+                ? BaseAddress + "/motifs"
                 : pageUrl;
 
                 //default response type is application/json
@@ -577,7 +582,7 @@ namespace Zalvira.TP.SellHound
             {
                 try
                 {
-                    string url = "https://aggregator.sellhound.com/external/posts/" + postID + "/messages";
+                    string url = BaseAddress + "/posts/" + postID + "/messages";
                     HttpClientHelper.httpClient.SetBearerToken(AccessToken);
                     var response = await HttpClientHelper.httpClient.GetAsync(url);
                     HttpClientHelper.httpClient.DefaultRequestHeaders.Clear();
@@ -625,7 +630,7 @@ namespace Zalvira.TP.SellHound
             {
                 try
                 {
-                    string url = "https://aggregator.sellhound.com/external/posts/" + postID + "/messages";
+                    string url = BaseAddress + "/posts/" + postID + "/messages";
                     // This default token is redundant, since the request below carries its own
                     // Authorization header, but it is still cleared afterwards.
                     HttpClientHelper.httpClient.SetBearerToken(AccessToken);

@@ -17,5 +17,7 @@ namespace Zalvira.WCF.Core
         bool CheckPermissions(UserPermission permission);
 
         bool IsMarketplaceInSandbox(MarketplaceTypes marketplaceType);
+
+        bool IsImpersonating();
     }
 }

@@ -155,6 +155,14 @@ namespace Zalvira.WCF.Core
         }
 
         /// <summary>
+        /// True when the session's token belongs to another user than the one who signed in.
+        /// </summary>
+        public bool IsImpersonating()
+        {
+            return Neatoken != null && !string.Equals(Neatoken.UserName, username, StringComparison.OrdinalIgnoreCase);
+        }
+
+        /// <summary>
         /// Runs a synchronous contract call on the thread pool once authenticated. Faults reach the caller; a
         /// contract left faulted is dropped so the next call builds a new one.
         /// </summary>

@@ -586,6 +586,22 @@ namespace MivoTec.Common
         [IsAuctionType(true)]
         GWF = 40, //Auctions
 
+        [EnumMember]
+        [Display(Name = "Peer2Peer")]
+        Peer2Peer = 41,
+
+        [EnumMember]
+        [Display(Name = "Thriftly")]
+        Thriftly = 42,
+
+        // Other names that callers give the eBay marketplaces.
+        eBayDotComLive = eBay,
+        eBayDotComLive_BinFixed = eBay,
+        eBayFixedPrice = eBay,
+        eBay_Fixed = eBay,
+        eBay_Store = eBay,
+        eBay_Classic = eBayAuction,
+
         /// <summary>
         /// Its numeric value matches the default that DisplayOrder() returns.
         /// </summary>

@@ -11,7 +11,6 @@ using Zalvira.Biz.Barcodes;
 using Zalvira.Biz.Common;
 using Zalvira.UI;
 using Zalvira.UI.Auction.ViewModels.Products;
-using Zalvira.UI.Auction.ViewModels.Tracking;
 using Zalvira.WCF.Auction;
 using Zalvira.WCF.Auction.Biz;
 using Zalvira.WCF.Auction.Biz.ListingProfiles;
@@ -33,17 +32,10 @@ using Zalvira.App.Mobile.Logging;
 using Zalvira.UI.Commands;
 using MivoTec.Common;
 using MivoTec.Common.Enumerators;
-using Zalvira.UI.Auction.ViewModels.Search;
-using Zalvira.App.Mobile.ViewModels.Auction.Search;
 using Zalvira.UI.Auction.Models;
-using Zalvira.App.Mobile.ViewModels.Shelving;
 using Zalvira.UI.Auction.ViewModels.Sorting;
 using System.Collections.ObjectModel;
-using Zalvira.WCF.Auction.Biz.Extensions;
-using Zalvira.UI.Auction.DirectLink;
-using Zalvira.UI.Auction.ViewModels.DirectLink;
 using Xamarin.Forms;
-using Zalvira.WCF.Core.Models;
 
 
 namespace Zalvira.App.Mobile.ViewModels
@@ -215,7 +207,7 @@ namespace Zalvira.App.Mobile.ViewModels
 
             return new ListingViewModel(auctionServiceClient, categoryTree, labelPrinter, Appstate, directLinkService, presentationService,
                 (product, isInReview, isReadOnly) => new ProductEditViewModel(product, auctionServiceClient, metadataServiceClient, categoryTree, Appstate, labelPrinter, presentationService, directLinkService,
-                    new CategoryAttributesViewModel(auctionServiceClient, metadataServiceClient, (IAttributeCache)categoryTree, presentationService),
+                    new CategoryAttributesViewModel(auctionServiceClient, metadataServiceClient, (CategoryTree)categoryTree, presentationService),
                     new CategorySelectionAbstractionViewModel(auctionServiceClient, categoryTree, product.Categories.Value),
                     new ImagesPickerViewModel(auctionServiceClient, presentationService,
                         () => new ImageEditViewModel(imageEditorFactory, Appstate, auctionServiceClient),

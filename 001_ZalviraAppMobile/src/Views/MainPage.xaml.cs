@@ -1,4 +1,3 @@
-using Zalvira.App.Mobile.iOS;
 using Zalvira.App.Mobile.ViewModels;
 using System;
 using Xamarin.Forms;

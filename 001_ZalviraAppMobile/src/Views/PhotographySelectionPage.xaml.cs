@@ -1,7 +1,6 @@
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
-using Zalvira.App.Mobile.ViewModel;
 
 namespace Zalvira.App.Mobile.Views
 {

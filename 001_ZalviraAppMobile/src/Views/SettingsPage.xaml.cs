@@ -1,7 +1,6 @@
 using System;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using Zalvira.App.Mobile.Services;
 
 namespace Zalvira.App.Mobile.Views
 {

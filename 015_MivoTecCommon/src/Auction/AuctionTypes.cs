@@ -78,6 +78,33 @@ namespace MivoTec.Common.Auction
         [DisplayOrder(10)]
         [EnumMember]
         SgwFixed,
+        [Display(Name = "None")]
+        [EnumMember]
+        NONE = -1,
+        [Display(Name = "eBay fixed price")]
+        [EnumMember]
+        BinFixed = 11,
+        [Display(Name = "eBay store")]
+        [EnumMember]
+        Store = 12,
+        [Display(Name = "Peer2Peer")]
+        [EnumMember]
+        Peer2Peer = 13,
+
+        // Other names that callers give the same marketplaces.
+        None = NONE,
+        eB = Ebay,
+        eBay = Ebay,
+        eBayAuction = Ebay,
+        Auction = Ebay,
+        FixedPrice = BinFixed,
+        eBayFixedPrice = BinFixed,
+        AH = Shopgoodwill,
         Sgw = Shopgoodwill,
+        SGW = Shopgoodwill,
+        EbayManaged = Shopgoodwill,
+        Belrifen_GoodwillWarehouse = Shopgoodwill,
+        SellHound = Shopgoodwill,
+        GoodwillFinds = GWF,
     }
 }

@@ -4,6 +4,7 @@ using Zalvira.UI;
 using Zalvira.UI.Auction.Models;
 using Zalvira.UI.Auction.ViewModels;
 using Zalvira.WCF.Auction.Biz;
+using Zalvira.WCF.Warehouse;
 
 namespace Zalvira.App.Mobile.Models.Auction
 {
@@ -24,6 +25,8 @@ namespace Zalvira.App.Mobile.Models.Auction
 		public Task PrintItemLabelAsync(Item item) => ShowLabelAsync("Item label", item.Barcode.Value);
 
 		public Task PrintItemLabelAsync(Item item, string xamlTemplate) => ShowLabelAsync("Item label", item.Barcode.Value);
+
+		public Task PrintWarehouseLocationLabelAsync(WarehouseNodeRow warehouseNode, string xamlTemplate) => ShowLabelAsync("Location label", warehouseNode.PathFriendly);
 
 		private static Task ShowLabelAsync(string label, string barcode)
 		{

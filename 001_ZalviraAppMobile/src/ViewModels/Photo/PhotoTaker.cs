@@ -28,7 +28,7 @@ namespace Zalvira.App.Mobile.ViewModels.Photo
 
         private readonly ConcurrentQueue<string> newImageFiles = new ConcurrentQueue<string>();
 
-        public PhotoTaker(IPresentationService presentationService, ISettings settings, Action<byte[], PhotoType> addImage, Func<Stream, PhotoType, Task> addImageAsync, Func<Task<List<Stream>>> getGalleryImageAsync)
+        public PhotoTaker(IPresentationService presentationService, ISettings settings, Action<byte[], PhotoType> addImage, Func<Stream, PhotoType, Task> addImageAsync, Func<Task<List<Stream>>> getGalleryImageAsync = null)
         {
             this.presentationService = presentationService ?? throw new ArgumentNullException(nameof(presentationService));
             this.settings = settings ?? throw new ArgumentNullException(nameof(settings));
@@ -85,14 +85,14 @@ namespace Zalvira.App.Mobile.ViewModels.Photo
         private async Task CheckForNewCameraImagesAsync()
         {
             // Polls for about 4 seconds, waiting at most 1000 ms per round and never past the
-            // deadline; with 4000 ms that is about four checks, each possibly waiting up to 8000
-            // ms inside the checker.
+            // deadline; with 4000 ms that is about four checks, each looking back 8000 ms for
+            // photos.
             int waitTime = 4000;
             var sw = Stopwatch.StartNew();
             while (sw.ElapsedMilliseconds < waitTime)
             {
                 await Task.Delay((int)Math.Min(1000, (waitTime - sw.ElapsedMilliseconds)));
-                await systemCameraChecker.CheckForNewCameraImages(addImageAsync, waitTime: 8000);
+                await systemCameraChecker.CheckForNewCameraImages(addImageAsync, 0, 8000);
             }
         }
 
@@ -108,7 +108,7 @@ namespace Zalvira.App.Mobile.ViewModels.Photo
             while (sw.ElapsedMilliseconds < waitTime)
             {
                 await Task.Delay((int)Math.Min(1000, (waitTime - sw.ElapsedMilliseconds)));
-                await systemCameraChecker.CheckForSellHoundCameraImages(addImageAsync, initialImageType, waitTime: 8000);
+                await systemCameraChecker.CheckForSellHoundCameraImages(addImageAsync, initialImageType, 0, 8000);
             }
         }
 

@@ -470,7 +470,7 @@ namespace Zalvira.App.Mobile.ViewModels.Photo
                 while (isDirectLinkSystemCameraRunning)
                 {
                     await Task.Delay(1000);
-                    await directLinkSystemCameraChecker.CheckForNewCameraImages(AddDirectLinkImage, waitTime: 8000);
+                    await directLinkSystemCameraChecker.CheckForNewCameraImages(AddDirectLinkImage, 0, 8000);
                 }
             }
             catch (Exception ex)

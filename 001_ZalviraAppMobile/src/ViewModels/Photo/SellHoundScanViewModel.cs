@@ -482,6 +482,7 @@ namespace Zalvira.App.Mobile.ViewModels.Photo
                 byte[] imageData = ImageUtility.ExportImage(
                         bitmap,
                         maxResolution: accountSettings.Images_UploadMaxResolution,
+                        format: SkiaSharp.SKEncodedImageFormat.Jpeg,
                         quality: accountSettings.Images_UploadJpegQuality
                 );
 

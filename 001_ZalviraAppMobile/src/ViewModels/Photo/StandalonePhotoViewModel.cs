@@ -3,7 +3,6 @@ using Zalvira.Biz.Barcodes;
 using Zalvira.UI;
 using Zalvira.UI.Auction;
 using Zalvira.UI.Auction.Models;
-using Zalvira.UI.Auction.Models.PhotoModels;
 using Zalvira.UI.Commands;
 using Zalvira.UI.ViewModels;
 using Zalvira.WCF.Auction;

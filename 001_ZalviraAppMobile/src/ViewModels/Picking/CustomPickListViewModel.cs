@@ -8,7 +8,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using Zalvira.WCF.Auction.Biz;
-using Zalvira.UI.Enumerators;
 using Zalvira.WCF.Auction;
 
 namespace Zalvira.App.Mobile.ViewModels.Picking

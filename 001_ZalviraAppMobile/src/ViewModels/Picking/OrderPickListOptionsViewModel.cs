@@ -1,10 +1,8 @@
-using Zalvira.App.Mobile.Extensions;
 using Zalvira.Biz.Barcodes;
 using Zalvira.Biz.Common;
 using Zalvira.UI;
 using Zalvira.UI.Auction.Models.LocalPersistence;
 using Zalvira.UI.Commands;
-using Zalvira.UI.PresentationServices;
 using Zalvira.UI.ViewModels;
 using Zalvira.WCF.Auction;
 using Zalvira.WCF.Auction.Biz;

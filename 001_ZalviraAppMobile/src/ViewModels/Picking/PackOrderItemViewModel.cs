@@ -1,14 +1,8 @@
-using Zalvira.App.Mobile.Commands;
 using Zalvira.App.Mobile.Logging;
-using Zalvira.App.Mobile.Services;
-using Zalvira.App.Mobile.Services.Interfaces;
 using Zalvira.App.Mobile.Views;
 using Zalvira.UI;
-using Zalvira.UI.Barcodes;
 using Zalvira.UI.Commands;
-using Zalvira.UI.Messages;
 using Zalvira.UI.ViewModels;
-using Zalvira.UI.Views;
 using Zalvira.WCF.Auction;
 using Zalvira.WCF.Auction.Biz;
 using MivoTec.Common;

@@ -13,6 +13,7 @@ using Zalvira.UI.Auction.ViewModels;
 using Zalvira.UI.Commands;
 using Zalvira.WCF.Auction;
 using Zalvira.WCF.Auction.Biz;
+using Zalvira.WCF.Core;
 
 namespace Zalvira.App.Mobile.ViewModels.Picking
 {
@@ -570,12 +571,12 @@ namespace Zalvira.App.Mobile.ViewModels.Picking
                 {
                     //Populate OrderItemView and CompleteButton
                     PackOrderItemViewModels = new ObservableCollection<PackOrderItemViewModel>(order.Items.Select(o => new PackOrderItemViewModel(
-                        OrderNavigation: o,
+                        oi: o,
                         presentationService: presentationService,
                         auctionServiceClient: auctionServiceClient,
                         soundPlayer: soundPlayer,
                         scanLog: scanLog,
-                        bulkItemPack: settings.AutoPackMultiItemOrders))
+                        autoPackMultiItems: settings.AutoPackMultiItemOrders))
                                 .ToList());
 
                     soundPlayer.PlaySound(Resources.Cash);

@@ -1,5 +1,4 @@
 using MoreLinq;
-using Zalvira.App.Mobile.ZalviraAuction;
 using Zalvira.App.Mobile.Properties;
 using Zalvira.Biz.Barcodes;
 using Zalvira.UI;
@@ -19,6 +18,8 @@ using Xamarin.Forms;
 
 namespace Zalvira.App.Mobile.ViewModels.Picking
 {
+    using Resources = Zalvira.App.Mobile.Properties.Resources;
+
     public class PickListEditViewModel : ViewModelBase_BarcodeReader
     {
         private readonly IPresentationService presentationService;
@@ -244,7 +245,7 @@ namespace Zalvira.App.Mobile.ViewModels.Picking
                 }
                 catch (Exception ex)
                 {
-                    this.Logger.LogException(ex);
+                    Logger.LogException(ex);
 
                     try
                     {
@@ -255,7 +256,7 @@ namespace Zalvira.App.Mobile.ViewModels.Picking
                     }
                     catch (Exception ex2)
                     {
-                        this.Logger.LogException(ex2);
+                        Logger.LogException(ex2);
                     }
 
                     await this.presentationService.ShowAlertAsync(ex.Message);
@@ -363,7 +364,7 @@ namespace Zalvira.App.Mobile.ViewModels.Picking
             }
             catch (Exception ex)
             {
-                this.Logger.LogException(ex);
+                Logger.LogException(ex);
                 await this.presentationService.ShowAlertAsync(ex);
             }
         }
@@ -378,7 +379,7 @@ namespace Zalvira.App.Mobile.ViewModels.Picking
                 // this handler. The exclusive region makes those nested calls do nothing, so only
                 // the item the user touched decides SelectedItem.
                 this.TryInvokeActionInExecutionRegionExclusively(
-                    regionCode: "ItemPropertyChanged_Expanded1",
+                    executionRegionIdentifier: "ItemPropertyChanged_Expanded1",
                     action: () =>
                     {
                         foreach (PickListItemViewModel i in this.Items.Where(i => i != senderAsItem))
@@ -433,7 +434,7 @@ namespace Zalvira.App.Mobile.ViewModels.Picking
             }
             catch (Exception ex)
             {
-                this.Logger.LogException(ex);
+                Logger.LogException(ex);
                 await this.presentationService.ShowAlertAsync(ex);
             }
         }

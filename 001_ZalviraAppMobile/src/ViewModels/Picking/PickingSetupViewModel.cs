@@ -58,7 +58,7 @@ namespace Zalvira.App.Mobile.ViewModels.Picking
             // A new view model is built on each tap, so no state carries over between visits.
             await this.presentationService.NavigateToAsync(new OrderPickListOptionsViewModel(
                 presentationService: this.presentationService,
-                appState: appstate,
+                appstate: appstate,
                 auctionServiceClient: this.auctionServiceClient,
                 soundPlayer: this.soundPlayer,
                 barcodeReader: this.barcodeReader,

@@ -19,6 +19,8 @@ using Zalvira.App.Mobile.Properties;
 
 namespace Zalvira.App.Mobile.ViewModels.Tracking
 {
+    using Resources = Zalvira.App.Mobile.Properties.Resources;
+
     /// <summary>
     /// Manifest screen: the user ticks the items and sub-containers of one container, then scans a
     /// warehouse location to move every ticked entry there.

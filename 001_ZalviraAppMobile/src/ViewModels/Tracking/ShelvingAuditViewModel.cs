@@ -18,6 +18,8 @@ using Zalvira.WCF.Core;
 
 namespace Zalvira.App.Mobile.ViewModels.Tracking
 {
+    using Resources = Zalvira.App.Mobile.Properties.Resources;
+
     /// <summary>
     /// This class provides a view model for the Shelving Audit view.
     /// </summary>

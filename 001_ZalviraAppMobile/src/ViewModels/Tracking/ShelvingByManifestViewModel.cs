@@ -17,6 +17,8 @@ using Zalvira.App.Mobile.Properties;
 
 namespace Zalvira.App.Mobile.ViewModels.Tracking
 {
+    using Resources = Zalvira.App.Mobile.Properties.Resources;
+
     /// <summary>
     /// Entry screen for shelving: takes a container barcode, loads the container and its contents,
     /// and opens the manifest screen for them. A scan is refused unless a workstation building is

@@ -1,7 +1,6 @@
 using System;
 using System.Threading.Tasks;
 using Zalvira.App.Mobile.Resources;
-using Zalvira.UI.CollectionOfficeService;
 using Zalvira.UI.Commands;
 using Zalvira.UI.ViewModels;
 

@@ -20,6 +20,8 @@ using Xamarin.Forms;
 
 namespace Zalvira.App.Mobile.ViewModels.Tracking
 {
+    using Resources = Zalvira.App.Mobile.Properties.Resources;
+
     public class ShelvingViewModel : ViewModelBase_BarcodeReader
     {
         /// <summary>

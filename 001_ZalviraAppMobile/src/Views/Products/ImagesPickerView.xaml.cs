@@ -1,7 +1,6 @@
 using Zalvira.UI.Controls;
 using Zalvira.UI.Converters;
 using Zalvira.UI.Layouts;
-using Xamarin.CommunityToolkit.UI.Views;
 using Xamarin.Essentials;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;

@@ -1,8 +1,4 @@
-using Zalvira.App.Mobile.Options;
-using Zalvira.App.Mobile.Services;
-using Zalvira.App.Mobile.ViewModels.Tracked;
 using Zalvira.App.Mobile.ViewModels.Tracking;
-using Zalvira.App.Mobile.Views.StockItems;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 

@@ -1,7 +1,6 @@
 using System.CodeDom.Compiler;
 using Zalvira.App.Mobile.ViewModels;
 using Xamarin.CommunityToolkit.Extensions;
-using Xamarin.CommunityToolkit.UI.Views;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 

@@ -4,12 +4,12 @@ using System.ComponentModel.DataAnnotations;
 using System.Linq;
 using System.Threading.Tasks;
 using MoreLinq;
-using Zalvira.UI.Auction.Models;
 using Zalvira.UI.Auction.ViewModels.Products.CategoryAttributes;
 using Zalvira.UI.ViewModels;
 using Zalvira.WCF.Auction;
 using Zalvira.WCF.Auction.Biz;
 using Zalvira.WCF.Metadata;
+using Zalvira.WCF.Metadata.Attributes;
 using Zalvira.WCF.Metadata.Biz;
 using Attribute = Zalvira.WCF.Metadata.Biz.Attribute;
 

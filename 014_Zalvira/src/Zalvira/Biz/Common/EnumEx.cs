@@ -40,7 +40,8 @@ namespace Zalvira.Biz.Common
 
         public static IEnumerable<T> GetValues<T>()
         {
-            return Enum.GetValues(typeof (T)).Cast<T>();
+            // Names that alias another member give its value once.
+            return Enum.GetValues(typeof (T)).Cast<T>().Distinct();
         }
     }
 }
