@@ -90,6 +90,15 @@ namespace MivoTec.Common.Auction
         [Display(Name = "Peer2Peer")]
         [EnumMember]
         Peer2Peer = 13,
+        [Display(Name = "Online auction")]
+        [EnumMember]
+        Online = 14,
+        [Display(Name = "Live event")]
+        [EnumMember]
+        LiveEvent = 15,
+        [Display(Name = "Warehouse sale")]
+        [EnumMember]
+        WarehouseSale = 16,
 
         // Other names that callers give the same marketplaces.
         None = NONE,
@@ -106,5 +115,6 @@ namespace MivoTec.Common.Auction
         Belrifen_GoodwillWarehouse = Shopgoodwill,
         SellHound = Shopgoodwill,
         GoodwillFinds = GWF,
+        Goodwill = GWF,
     }
 }
