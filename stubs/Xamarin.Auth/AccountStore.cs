@@ -25,7 +25,7 @@ namespace Xamarin.Auth
     public class AccountStore
     {
         static readonly string path = Environment.GetEnvironmentVariable("ZALVIRA_ACCOUNTS") is { Length: > 0 } p ? p
-            : Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "Zalvira", "accounts.json");
+            : Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData, Environment.SpecialFolderOption.Create), "Zalvira", "accounts.json");
         static readonly object gate = new object();
 
         public static AccountStore Create() => new AccountStore();

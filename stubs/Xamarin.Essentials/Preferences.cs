@@ -10,7 +10,7 @@ namespace Xamarin.Essentials
     public static class Preferences
     {
         static readonly string path = Environment.GetEnvironmentVariable("ZALVIRA_PREFERENCES") is { Length: > 0 } p ? p
-            : Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "Zalvira", "preferences.json");
+            : Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData, Environment.SpecialFolderOption.Create), "Zalvira", "preferences.json");
         static readonly object gate = new object();
         static JsonObject store;
 

@@ -53,7 +53,7 @@ namespace Zalvira.App.Mobile.Host
 				{
 					work();
 					AfterWork?.Invoke();
-					lastWork = Stopwatch.StartNew();
+					lastWork.Restart();
 					busy = true;
 				}
 				else if (busy)

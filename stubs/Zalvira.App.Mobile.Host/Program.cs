@@ -9,7 +9,8 @@ using Xamarin.Essentials;
 using Xamarin.Forms;
 using Xamarin.Forms.Internals;
 
-[assembly: AssemblyInformationalVersion("2.61.0")]
+// The installed app's version, as the Android manifest's versionName gives it (Essentials' VersionTracking reads it).
+[assembly: AssemblyInformationalVersion("1.0.0")]
 
 namespace Zalvira.App.Mobile.Host
 {
@@ -23,6 +24,9 @@ namespace Zalvira.App.Mobile.Host
 		public static int Run(string[] args, TextReader input, TextWriter output)
 		{
 			Console.SetOut(output);
+			// The phone always has the app's data folders (else .NET gives "" and files land in the working folder).
+			Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData, Environment.SpecialFolderOption.Create);
+			Environment.GetFolderPath(Environment.SpecialFolder.MyDocuments, Environment.SpecialFolderOption.Create);
 			for (int i = 0; i < args.Length; i++)
 			{
 				var pair = args[i] == "--set" && i + 1 < args.Length ? args[++i].Split('=', 2) : null;

@@ -64,39 +64,34 @@ namespace Zalvira.App.Mobile.Host
 		}
 
 		/// <summary>The pages on screen, outermost first: the top modal (else the main page) and the pages it shows.</summary>
-		public static List<Page> VisiblePages()
+		public static List<Page> VisiblePages() => Chain(Roots().LastOrDefault());
+
+		static IEnumerable<Page> Roots() => Application.Current?.MainPage is Page main ? Enumerable.Prepend(main.Navigation.ModalStack, main) : new Page[0];
+
+		static List<Page> Chain(Page page)
 		{
-			var app = Application.Current;
 			var chain = new List<Page>();
-			for (var page = app?.MainPage?.Navigation.ModalStack.LastOrDefault() ?? app?.MainPage; page != null;)
-			{
+			for (; page != null; page = (page as FlyoutPage)?.Detail ?? (page as IPageContainer<Page>)?.CurrentPage)
 				chain.Add(page);
-				page = page switch
-				{
-					FlyoutPage f => f.Detail,
-					NavigationPage n => n.CurrentPage,
-					MultiPage<Page> m => m.CurrentPage,
-					_ => null
-				};
-			}
 			return chain;
 		}
 
-		/// <summary>After each piece of main-thread work: pages that left the screen disappear, new ones appear enabled.</summary>
+		/// <summary>After each piece of main-thread work, as the platform's renderers do: each page shown by the
+		/// main page or a modal is enabled (also under a modal); the top ones appear, the ones left disappear.</summary>
 		public void Sync()
 		{
+			foreach (var page in Roots().SelectMany(Chain).Where(p => !p.IsPlatformEnabled).ToList())
+			{
+				page.IsPlatformEnabled = true;
+				if (page is FlyoutPage f) f.Flyout.IsPlatformEnabled = true;
+				PageShown?.Invoke(page);
+			}
 			var now = VisiblePages();
 			if (now.SequenceEqual(visible)) return;
 			foreach (var page in visible.Except(now).Reverse()) page.SendDisappearing();
 			var shownNow = now.Except(visible).ToList();
 			visible = now;
-			foreach (var page in shownNow)
-			{
-				page.IsPlatformEnabled = true;
-				if (page is FlyoutPage f) f.Flyout.IsPlatformEnabled = true;
-				PageShown?.Invoke(page);
-				page.SendAppearing();
-			}
+			foreach (var page in shownNow) page.SendAppearing();
 		}
 
 		/// <summary>Prints the page when another one is on screen.</summary>
@@ -111,7 +106,7 @@ namespace Zalvira.App.Mobile.Host
 			shown = visible.LastOrDefault();
 			items.Clear();
 			if (shown == null) { Console.Out.WriteLine("== (no page) =="); return; }
-			Console.Out.WriteLine($"== {shown.GetType().Name} \"{shown.Title}\" ==");
+			Console.Out.WriteLine($"== {shown.GetType().Name}{(string.IsNullOrEmpty(shown.Title) ? "" : $" \"{shown.Title}\"")} ==");
 			Walk(shown, "");
 			var toolbar = visible.SelectMany(p => p.ToolbarItems).ToList();
 			foreach (var t in toolbar) Add("", $"Toolbar [{t.Text}]", _ => ((IMenuItemController)t).Activate());

@@ -71,7 +71,7 @@ namespace Zalvira.App.Mobile.Views
 
             if(Zalvira.Biz.Barcodes.AuctionItemBarcode.TryParse(e.Barcode, out var barcode))
             {
-                viewModel.ItemBarcodeText = ((Zalvira.Biz.Barcodes.Barcode)barcode).Value;
+                viewModel.ItemBarcodeText = ((Zalvira.Biz.Barcodes.AuctionBarcode)barcode).Value;
 
                 await viewModel.ScanItemAsync(this, barcode);
             }
@@ -83,7 +83,7 @@ namespace Zalvira.App.Mobile.Views
                 {
                     // Shows the barcode stored on the looked-up item rather than the raw scanned
                     // text.
-                    viewModel.ItemBarcodeText = ((Zalvira.Biz.Barcodes.Barcode)item.Barcode).Value;
+                    viewModel.ItemBarcodeText = ((Zalvira.Biz.Barcodes.AuctionBarcode)item.Barcode).Value;
 
                     await viewModel.ScanItemAsync(this, item.Barcode);
                 }
@@ -94,9 +94,9 @@ namespace Zalvira.App.Mobile.Views
         {
             var viewModel = (ListingViewModel)this.BindingContext;
 
-            // In Scanning state, back returns the page to Idle instead of leaving it; returning
+            // In NewItem state, back returns the page to Default instead of leaving it; returning
             // true consumes the press.
-            if(viewModel.ListingViewModelState == ListingViewModelState.Scanning)
+            if(viewModel.ListingViewModelState == ListingViewModelState.NewItem)
             {
                 viewModel.BackCommand.Execute();
 

@@ -1,3 +1,4 @@
+using Zalvira.App.Mobile.ViewModels;
 using Zalvira.App.Mobile.ViewModels.Tracking;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
@@ -15,6 +16,25 @@ namespace Zalvira.App.Mobile.Views.Tracking
         {
             // Loads the compiled XAML.
             InitializeComponent();
+        }
+
+        /// <summary>
+        /// The view model receives hardware scans only while the page is shown.
+        /// </summary>
+        protected override void OnAppearing()
+        {
+            base.OnAppearing();
+
+            if (BindingContext is ViewModelBase_BarcodeReader viewModel)
+                viewModel.OnPageAppear();
+        }
+
+        protected override void OnDisappearing()
+        {
+            base.OnDisappearing();
+
+            if (BindingContext is ViewModelBase_BarcodeReader viewModel)
+                viewModel.OnPageDissapear();
         }
     }
 }

@@ -41,9 +41,7 @@ namespace Zalvira.App.Mobile.Host
 		public WedgeBarcodeReader Reader { get; } = new WedgeBarcodeReader();
 
 		/// <summary>What has the screen instead of the app (camera, gallery, store), or null.</summary>
-		public string Outside => outside;
-
-		string outside;
+		public string Outside { get; private set; }
 
 		public Application App { get; set; }
 
@@ -56,8 +54,8 @@ namespace Zalvira.App.Mobile.Host
 				case "scan":
 					if (Screen.VisiblePages().LastOrDefault() is ZXing.Net.Mobile.Forms.ZXingScannerPage scanner)
 						scanner.RaiseScanResult(new ZXing.Result(rest, null, null, ZXing.BarcodeFormat.CODE_128));
-					else if (outside != null)
-						return $"the {outside} is open, not the app";
+					else if (Outside != null)
+						return $"the {Outside} is open, not the app";
 					else
 					{
 						Reader.SendCharacters(rest);
@@ -75,20 +73,20 @@ namespace Zalvira.App.Mobile.Host
 			if (files.Length == 0) return "photo FILE";
 			var missing = files.FirstOrDefault(f => !File.Exists(f));
 			if (missing != null) return "no such file: " + missing;
-			if (outside == "gallery")
+			if (Outside == "gallery")
 			{
 				gallery.SetResult(files.Select(f => (Stream)new MemoryStream(File.ReadAllBytes(f))).ToList());
 				Return();
 			}
-			else if (outside == "camera")
+			else if (Outside == "camera")
 				foreach (var file in files)
 				{
 					lock (cameraRoll)
 						cameraRoll.Add(($"camera/{cameraRoll.Count + 1}", DateTime.UtcNow, File.ReadAllBytes(file)));
 					Console.Out.WriteLine($"[camera] took {file}");
 				}
-			else if (outside != null)
-				return $"the {outside} is open, not a camera";
+			else if (Outside != null)
+				return $"the {Outside} is open, not a camera";
 			else
 			{
 				lens = File.ReadAllBytes(files[0]);
@@ -100,15 +98,15 @@ namespace Zalvira.App.Mobile.Host
 		/// <summary>Another activity takes the screen: the app sleeps until back.</summary>
 		void Leave(string what, string hint)
 		{
-			outside = what;
+			Outside = what;
 			Console.Out.WriteLine($"[{what}] open: {hint}; back returns to the app");
 			App.SendSleep();
 		}
 
 		void Return()
 		{
-			Console.Out.WriteLine($"[{outside}] closed");
-			outside = null;
+			Console.Out.WriteLine($"[{Outside}] closed");
+			Outside = null;
 			gallery?.TrySetResult(new List<Stream>());  // picking nothing
 			gallery = null;
 			App.SendResume();
