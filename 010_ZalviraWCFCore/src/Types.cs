@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
+using System.Runtime.Serialization;
 
 namespace Zalvira.WCF.Core
 {
@@ -28,11 +29,13 @@ namespace Zalvira.WCF.Core
         }
 
         /// <summary>
-        /// Derived types of T in every assembly loaded into the current domain.
+        /// Derived types of T in every assembly loaded into the current domain that a data contract
+        /// serializer can build: marked [DataContract] or with a public parameterless constructor.
         /// </summary>
         public static IEnumerable<Type> GetDerivedTypes<T>()
         {
-            return AppDomain.CurrentDomain.GetAssemblies().Where(a => !a.IsDynamic).SelectMany(a => GetDerivedTypes<T>(a)).ToList();
+            return AppDomain.CurrentDomain.GetAssemblies().Where(a => !a.IsDynamic).SelectMany(a => GetDerivedTypes<T>(a))
+                .Where(t => t.IsDefined(typeof(DataContractAttribute), false) || t.GetConstructor(Type.EmptyTypes) != null).ToList();
         }
     }
 }
