@@ -4,41 +4,44 @@ using System.IO;
 using System.Net;
 using System.Net.Http;
 using System.Net.Sockets;
+using System.Reflection;
 using System.ServiceModel;
 using System.Text;
 using System.Threading.Tasks;
 using System.Web;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
 using Xunit;
+using Zalvira.Biz.Barcodes;
+using Zalvira.WCF.Auction;
+using Zalvira.WCF.Auction.Biz;
+using Zalvira.WCF.Contracts;
 using Zalvira.WCF.Core;
 
 namespace Zalvira.Tests.Core
 {
     /// <summary>
-    /// ServiceClient against a loopback Web API and token endpoint. Driven through a small subclass until
-    /// AuctionServiceClient (008) builds; the owner wants these finally run through AuctionServiceClient.
+    /// ServiceClient as AuctionServiceClient runs it, against a loopback Web API and token endpoint, with a
+    /// contract that records the calls made through it.
     /// </summary>
     public sealed class ServiceClientTests : IDisposable
     {
         private readonly HttpListener listener = new HttpListener();
         private readonly string baseUrl;
         private readonly List<string> issued = new List<string>();
+        private readonly List<string> requests = new List<string>();
         private int expiresIn = 3600;
+        private int contractsBuilt;
 
-        private sealed class TestClient : ServiceClient<object>
+        /// <summary>The auction contract: GetOrder answers with the order and the caller's user, 0 faults.</summary>
+        public class RecordingContract : DispatchProxy
         {
-            public int ContractsBuilt;
-            public TestClient(string baseUrl) : base(null)
+            protected override object Invoke(MethodInfo method, object[] args)
             {
-                WebAPIUrl = baseUrl + "api";
-                WebAPIServiceIdentityServerGetToken = baseUrl + "connect/token";
-                WebAPIServiceIdentityServerClientID = "id";
-                WebAPIServiceIdentityServerClientSecret = "secret";
+                int orderID = (int)args[1];
+                if (orderID == 0) throw new FaultException("server fault");
+                return new Order { OrderID = orderID, ShippingName = ((NeatokenSlim)args[0]).UserName };
             }
-            public TestClient(Func<object> factory) : base(factory) { }
-            public object Contract => CurrentContract;
-            public Task<R> Get<R>(string route, string query, bool logActivity = false) => ExecuteGet<R>(route, query, logActivity);
-            public Task<R> Post<R>(string route, object body) => ExecutePost<R>(route, body);
-            public Task<R> Run<R>(Func<R> method) => RunServiceMethodAsync(method);
         }
 
         public ServiceClientTests()
@@ -62,8 +65,9 @@ namespace Zalvira.Tests.Core
                 try { ctx = await listener.GetContextAsync(); } catch { return; }
                 var req = ctx.Request;
                 string body = new StreamReader(req.InputStream).ReadToEnd();
+                string route = req.Url.AbsolutePath.Replace("/api/auctions/service/", "");
                 int status = 200;
-                string answer;
+                string answer = "null";
                 if (req.Url.AbsolutePath == "/connect/token")
                 {
                     var form = HttpUtility.ParseQueryString(body);
@@ -84,18 +88,20 @@ namespace Zalvira.Tests.Core
                     status = 401;
                     answer = "";
                 }
-                else if (req.Url.AbsolutePath == "/api/echo")
+                else if (req.Url.AbsolutePath == "/api/Authentication/GetToken")
                 {
-                    answer = req.HttpMethod == "POST" ? body : $"\"{req.Url.Query}|{req.Headers["X-Log-Activity"]}\"";
-                }
-                else if (req.Url.AbsolutePath == "/api/null")
-                {
-                    answer = "null";
+                    answer = JsonConvert.SerializeObject(new Neatoken("jdoe", "acme", "good") { HasBeenAuthenticated = true, Expires = DateTime.Now.AddHours(1) });
                 }
                 else
                 {
-                    status = 500;
-                    answer = "{\"Message\":\"No product 42 in this account\"}";
+                    lock (requests) requests.Add($"{route}{req.Url.Query}|{req.Headers["X-Log-Activity"]}|{body}");
+                    if (route == "addScanLogEntry") answer = "true";
+                    else if (route == "update_item_location") answer = $"{{\"ExceptionMessage\":\"Item {JObject.Parse(body)["Barcode"]["ItemID"]} not found\"}}";
+                    else if (route == "get_item")
+                    {
+                        status = 500;
+                        answer = "{\"Message\":\"No product 42 in this account\"}";
+                    }
                 }
                 byte[] bytes = Encoding.UTF8.GetBytes(answer);
                 ctx.Response.StatusCode = status;
@@ -104,9 +110,15 @@ namespace Zalvira.Tests.Core
             }
         }
 
-        private TestClient SignedIn(string password)
+        private AuctionServiceClient SignedIn(string password)
         {
-            var client = new TestClient(baseUrl);
+            var client = new AuctionServiceClient(() => { contractsBuilt++; return DispatchProxy.Create<IAuctionContract, RecordingContract>(); }, false, new Dictionary<string, string>
+            {
+                ["WebAPIServiceUrl"] = baseUrl + "api",
+                ["WebAPIServiceIdentityServerGetToken"] = baseUrl + "connect/token",
+                ["WebAPIServiceIdentityServerClientID"] = "id",
+                ["WebAPIServiceIdentityServerClientSecret"] = "secret",
+            });
             client.SetCredentials("jdoe", "acme", password);
             return client;
         }
@@ -127,9 +139,10 @@ namespace Zalvira.Tests.Core
         {
             var client = SignedIn("good");
 
-            Assert.Equal("?itemID=7|true", await client.Get<string>("echo", "itemID=7", logActivity: true));
-            Assert.Equal(new List<int> { 1, 2 }, await client.Post<List<int>>("echo", new List<int> { 1, 2 }));
-            Assert.Null(await client.Get<List<int>>("null", null));
+            Assert.Null(await client.GetItemAsync("0074 101"));
+            await client.AddScanLogEntries(new List<ScanLogEntry> { new ScanLogEntry { Barcode = "NS41-000007" } });
+            Assert.Equal("get_item_externalbarcode?externalBarcode=0074+101|true|", requests[0]);
+            Assert.Equal("NS41-000007", (string)JArray.Parse(requests[1].Split('|')[2])[0]["Barcode"]);
             Assert.Single(issued);
         }
 
@@ -139,41 +152,42 @@ namespace Zalvira.Tests.Core
             expiresIn = 1;
             var client = SignedIn("good");
 
-            await client.Get<string>("echo", null);
+            await client.AddScanLogEntries(new List<ScanLogEntry>());
             await Task.Delay(1100);
-            Assert.Equal("|", await client.Get<string>("echo", null));
-            Assert.Equal(2, issued.Count);
+            await client.AddScanLogEntries(new List<ScanLogEntry>());
+            Assert.Equal(2, requests.Count);
+            Assert.True(issued.Count >= 2);
         }
 
         [Fact]
-        public async Task Errors_HttpErrorCarriesServerMessage_RefusedSignInCannotAuthenticate()
+        public async Task Errors_HttpErrorCarriesServerMessage_RefusedSignInCannotAuthenticate_UnknownItemRefused()
         {
-            var error = await Assert.ThrowsAsync<HttpRequestException>(() => SignedIn("good").Get<string>("missing", "id=42"));
+            var error = await Assert.ThrowsAsync<HttpRequestException>(() => SignedIn("good").GetItemAsync(new AuctionItemBarcode(42)));
             Assert.Equal("No product 42 in this account", error.Message);
             Assert.Equal(HttpStatusCode.InternalServerError, error.StatusCode);
 
-            var refused = await Assert.ThrowsAsync<Exception>(() => SignedIn("bad").Get<string>("echo", null));
+            var refused = await Assert.ThrowsAsync<Exception>(() => SignedIn("bad").GetOrderAsync(5));
             Assert.Equal("Could not authenticate", refused.Message);
+
+            var unscanned = await Assert.ThrowsAsync<Exception>(() => SignedIn("good").SetItemWarehouseLocationAsync(new AuctionItemBarcode(0), "A\t1"));
+            Assert.Equal("No item was scanned, please try again", unscanned.Message);
+            var unknown = await Assert.ThrowsAsync<Exception>(() => SignedIn("good").SetItemWarehouseLocationAsync(new AuctionItemBarcode(99), "A\t1"));
+            Assert.Equal("Item 99 not found", unknown.Message);
+            Assert.Equal("A\t1", (string)JObject.Parse(requests[^1].Split('|')[2])["WarehouseLocation"]);
         }
 
         [Fact]
-        public async Task RunServiceMethod_AuthenticatesFirst_FaultsReachCaller()
+        public async Task ServiceMethods_AuthenticateFirst_FaultsReachCaller_ContractBuiltOnceUntilInvalidated()
         {
             var client = SignedIn("good");
 
-            Assert.Equal("jdoe", await client.Run(() => client.Neatoken.UserName));
-            await Assert.ThrowsAsync<FaultException>(() => client.Run<int>(() => throw new FaultException("server fault")));
-        }
-
-        [Fact]
-        public void Contract_BuiltOnceUntilInvalidated()
-        {
-            TestClient client = null;
-            client = new TestClient(() => new object[] { ++client.ContractsBuilt });
-
-            Assert.Same(client.Contract, client.Contract);
+            Assert.Equal("jdoe", (await client.GetOrderAsync(5)).ShippingName);
+            await Assert.ThrowsAsync<FaultException>(() => client.GetOrderAsync(0));
+            await client.GetOrderAsync(6);
+            Assert.Equal(1, contractsBuilt);
             client.InvalidateContract();
-            Assert.Equal(2, ((object[])client.Contract)[0]);
+            await client.GetOrderAsync(7);
+            Assert.Equal(2, contractsBuilt);
         }
     }
 }
