@@ -24,6 +24,7 @@ namespace Zalvira.App.Mobile
 		string AmazonS3Prefix { get; set; }
 		string WebAPIServiceUrl { get; }
 		string WebAPIServiceIdentityServerGetToken { get; }
+		string SellHoundBaseAddress { get; }
 		string WebAPIServiceIdentityServerClientID { get; }
 		string WebAPIServiceIdentityServerClientSecret { get; }
 		string CurrentCultureCI { get; set; }

@@ -20,8 +20,9 @@ namespace Zalvira.App.Mobile
             {
                 var url = $"http://{customAddress}/auction";
                 // The custom host is addressed with SOAP 1.1 and UTF-8 text encoding, where the
-                // default binding keeps the encoder's own settings.
-                var customBinding = new CustomBinding(new TextMessageEncodingBindingElement(MessageVersion.Soap11, System.Text.Encoding.UTF8), new HttpTransportBindingElement());
+                // default binding keeps the encoder's own settings. Replies such as a pick list's
+                // order items outgrow the transport's 65,536-byte default, so the limit is raised.
+                var customBinding = new CustomBinding(new TextMessageEncodingBindingElement(MessageVersion.Soap11, System.Text.Encoding.UTF8), new HttpTransportBindingElement { MaxReceivedMessageSize = int.MaxValue, MaxBufferSize = int.MaxValue });
                 var customEndpointAddress = new EndpointAddress(url);
                 return new AuctionProxy(binding: customBinding, remoteAddress: customEndpointAddress);
             }

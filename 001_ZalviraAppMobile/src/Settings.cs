@@ -220,11 +220,12 @@ namespace Zalvira.App.Mobile
 			set => amazonS3Prefix = value;
 		}
         /// <summary>
-        /// The Web API and token addresses are read from Preferences like the other settings,
+        /// The Web API, token and SellHound addresses are read from Preferences like the other settings,
         /// falling back to the production addresses; this class does not write them.
         /// </summary>
         public string WebAPIServiceUrl => Preferences.Get(nameof(WebAPIServiceUrl), "https://webapi.example/2.61.0.5");
         public string WebAPIServiceIdentityServerGetToken => Preferences.Get(nameof(WebAPIServiceIdentityServerGetToken), "https://auth.example/connect/token");
+        public string SellHoundBaseAddress => Preferences.Get(nameof(SellHoundBaseAddress), "https://aggregator.sellhound.com/external");
         public string WebAPIServiceIdentityServerClientID => "YOUR_CLIENT_ID";
         public string WebAPIServiceIdentityServerClientSecret => "YOUR_CLIENT_SECRET";
 

@@ -58,8 +58,7 @@ namespace Zalvira.WCF.Auction.Biz
         Ready = 16,
         [DisplayOrder(18), EnumMember, Display(Name = "Sold")]
         Sold = 17,
-        [DisplayOrder(19), EnumMember, Display(Name = "Waiting")]
-        Waiting = 18,
+        Waiting = Created,
         [DisplayOrder(20), EnumMember, Display(Name = "Active")]
         active = 19,
         created = Created

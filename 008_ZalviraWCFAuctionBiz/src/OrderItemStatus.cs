@@ -22,6 +22,10 @@ namespace Zalvira.WCF.Auction.Biz
         /// </summary>
         [DisplayOrder(5), EnumMember, Display(Name = "Packed")]
         Packed = 11,
+        // The packing screens' names for the picked and packed states.
+        BeingShipped = BeingPicked,
+        PendingShipment = BeingPicked,
+        ShippingLabelCreated = Packed,
         [DisplayOrder(6), EnumMember, Display(Name = "Waiting To Be Shipped")]
         WaitingToBeShipped = 4,
         [DisplayOrder(7), EnumMember, Display(Name = "Shipped")]
@@ -48,8 +52,6 @@ namespace Zalvira.WCF.Auction.Biz
         GWF_Paid = 13,
         [DisplayOrder(15), EnumMember, Display(Name = "Awaiting Payment")]
         AwaitingPayment = 14,
-        [DisplayOrder(16), EnumMember, Display(Name = "Being Shipped")]
-        BeingShipped = 15,
         Cancelled = Canceled,
         [DisplayOrder(17), EnumMember, Display(Name = "Completed")]
         Completed = 16,
@@ -67,16 +69,12 @@ namespace Zalvira.WCF.Auction.Biz
         Pending = 22,
         [DisplayOrder(24), EnumMember, Display(Name = "Pending Payment")]
         PendingPayment = 23,
-        [DisplayOrder(25), EnumMember, Display(Name = "Pending Shipment")]
-        PendingShipment = 24,
         [DisplayOrder(26), EnumMember, Display(Name = "Picked")]
         Picked = 25,
         [DisplayOrder(27), EnumMember, Display(Name = "Processing")]
         Processing = 26,
         [DisplayOrder(28), EnumMember, Display(Name = "Processing Error")]
         ProcessingError = 27,
-        [DisplayOrder(29), EnumMember, Display(Name = "Shipping Label Created")]
-        ShippingLabelCreated = 28,
         [DisplayOrder(30), EnumMember, Display(Name = "Void")]
         Void = 29
     }

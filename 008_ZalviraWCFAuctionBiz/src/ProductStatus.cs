@@ -222,8 +222,7 @@ namespace Zalvira.WCF.Auction.Biz
         added = 77,
         [EnumMember, DisplayOrder(78), Display(Name = "Deactive")]
         deactive = 78,
-        [EnumMember, DisplayOrder(79), Display(Name = "Listed")]
-        listed = 79,
+        listed = ListingInProcess,
         [EnumMember, DisplayOrder(80), Display(Name = "Queued")]
         queued = 80
     }

@@ -237,13 +237,13 @@ namespace Zalvira.WCF.Core
         private static async Task<R> ReadAsync<R>(HttpResponseMessage response)
         {
             string body = await response.Content.ReadAsStringAsync().ConfigureAwait(false);
-            return string.IsNullOrWhiteSpace(body) ? default : JsonConvert.DeserializeObject<R>(body);
+            return string.IsNullOrWhiteSpace(body) ? default : JsonConvert.DeserializeObject<R>(body, new JsonSerializerSettings { ObjectCreationHandling = ObjectCreationHandling.Replace });
         }
 
         /// <summary>
         /// Sends with the bearer token; a 401 renews the token once. Any other error status throws.
         /// </summary>
-        private async Task<HttpResponseMessage> SendAsync(HttpMethod method, string route, string query, string json, bool logActivity, int timeoutSeconds)
+        private async Task<HttpResponseMessage> SendAsync(HttpMethod method, string route, string query, string json, bool logActivity, int waitSeconds)
         {
             string uri = $"{WebAPIUrl?.TrimEnd('/')}/{route}" + (string.IsNullOrEmpty(query) ? "" : "?" + query);
             string rejected = null;
@@ -261,7 +261,7 @@ namespace Zalvira.WCF.Core
                     request.Content = new StringContent(json, Encoding.UTF8, "application/json");
                 }
 
-                var response = await SendAsync(request, timeoutSeconds).ConfigureAwait(false);
+                var response = await SendAsync(request, waitSeconds).ConfigureAwait(false);
                 if (response.StatusCode == HttpStatusCode.Unauthorized && rejected == null)
                 {
                     response.Dispose();
@@ -327,10 +327,10 @@ namespace Zalvira.WCF.Core
             }
         }
 
-        private static async Task<HttpResponseMessage> SendAsync(HttpRequestMessage request, int timeoutSeconds)
+        private static async Task<HttpResponseMessage> SendAsync(HttpRequestMessage request, int waitSeconds)
         {
             using (request)
-            using (var cts = new CancellationTokenSource(TimeSpan.FromSeconds(timeoutSeconds)))
+            using (var cts = new CancellationTokenSource(TimeSpan.FromSeconds(waitSeconds)))
             {
                 try
                 {
@@ -338,7 +338,7 @@ namespace Zalvira.WCF.Core
                 }
                 catch (OperationCanceledException) when (cts.IsCancellationRequested)
                 {
-                    throw new TimeoutException($"{request.Method} {request.RequestUri} got no answer within {timeoutSeconds} s.");
+                    throw new TimeoutException($"{request.Method} {request.RequestUri} got no answer within {waitSeconds} s.");
                 }
             }
         }

@@ -22,6 +22,8 @@ namespace Zalvira.App.Mobile.Host
 		public int ThreadId { get; } = Environment.CurrentManagedThreadId;
 		/// <summary>Runs after each work item (the platform's look at the screen).</summary>
 		public Action AfterWork;
+		/// <summary>Set when the app closes itself (Application.Quit): the session ends.</summary>
+		public bool Quit;
 
 		public override void Post(SendOrPostCallback d, object state) => queue.Add(() => d(state));
 
@@ -98,11 +100,24 @@ namespace Zalvira.App.Mobile.Host
 		public Color GetNamedColor(string name) => Color.Default;
 		public Task<Stream> GetStreamAsync(Uri uri, CancellationToken cancellationToken) => uri.IsLoopback ? http.GetStreamAsync(uri, cancellationToken)
 			: Task.FromException<Stream>(new HttpRequestException($"{uri.Host}: only 127.0.0.1 is reachable here"));
-		public IIsolatedStorageFile GetUserStoreForApplication() => throw new NotSupportedException("Isolated storage is not used by the app.");
+		public IIsolatedStorageFile GetUserStoreForApplication() => new AppStorage();
 		public void OpenUriAction(Uri uri) => Console.Out.WriteLine($"[browser] {uri}");
 		public void StartTimer(TimeSpan interval, Func<bool> callback) => main.StartTimer(interval, callback);
-		public void QuitApplication() => Console.Out.WriteLine("[app] quit");
+		public void QuitApplication() { Console.Out.WriteLine("[app] quit"); main.Quit = true; }
 		public SizeRequest GetNativeSize(VisualElement view, double widthConstraint, double heightConstraint) => new SizeRequest(new Size(100, 40));
+	}
+
+	/// <summary>The app's own file store (Forms keeps its image cache there): a folder under LocalApplicationData/Zalvira.</summary>
+	sealed class AppStorage : IIsolatedStorageFile
+	{
+		readonly string root = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData, Environment.SpecialFolderOption.Create), "Zalvira", "storage");
+		string Full(string path) => Path.Combine(root, path);
+		public Task CreateDirectoryAsync(string path) => Task.FromResult(Directory.CreateDirectory(Full(path)));
+		public Task<bool> GetDirectoryExistsAsync(string path) => Task.FromResult(Directory.Exists(Full(path)));
+		public Task<bool> GetFileExistsAsync(string path) => Task.FromResult(File.Exists(Full(path)));
+		public Task<DateTimeOffset> GetLastWriteTimeAsync(string path) => Task.FromResult(new DateTimeOffset(File.GetLastWriteTimeUtc(Full(path))));
+		public Task<Stream> OpenFileAsync(string path, FileMode mode, FileAccess access) => OpenFileAsync(path, mode, access, FileShare.Read);
+		public Task<Stream> OpenFileAsync(string path, FileMode mode, FileAccess access, FileShare share) => Task.FromResult<Stream>(new FileStream(Full(path), mode, access, share));
 	}
 
 	/// <summary>Drives animations from the main thread, a frame each 16 ms.</summary>

@@ -54,6 +54,7 @@ namespace Zalvira.App.Mobile.Host
 			{
 				var app = new App(phone.Reader, phone.PickImagesAsync);
 				phone.App = app;
+				app.ModalPopping += (sender, e) => screen.ModalPopping(e.Modal);
 				app.SendStart();
 				Session.Run(main, screen, phone, input);
 				return 0;

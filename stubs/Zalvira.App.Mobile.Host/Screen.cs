@@ -17,6 +17,7 @@ namespace Zalvira.App.Mobile.Host
 
 		readonly List<Dialog> dialogs = new List<Dialog>();
 		readonly List<Func<string, string>> items = new List<Func<string, string>>();
+		readonly Dictionary<int, Action> holds = new Dictionary<int, Action>();
 		List<Page> visible = new List<Page>();
 		Page shown;
 
@@ -94,6 +95,14 @@ namespace Zalvira.App.Mobile.Host
 			foreach (var page in shownNow) page.SendAppearing();
 		}
 
+		/// <summary>As the platform does while a modal pops: its pages disappear before the pop completes.</summary>
+		public void ModalPopping(Page modal)
+		{
+			var leaving = visible.Intersect(Chain(modal)).ToList();
+			visible = visible.Except(leaving).ToList();
+			foreach (var page in Enumerable.Reverse(leaving)) page.SendDisappearing();
+		}
+
 		/// <summary>Prints the page when another one is on screen.</summary>
 		public void ShowIfChanged()
 		{
@@ -105,6 +114,7 @@ namespace Zalvira.App.Mobile.Host
 		{
 			shown = visible.LastOrDefault();
 			items.Clear();
+			holds.Clear();
 			if (shown == null) { Console.Out.WriteLine("== (no page) =="); return; }
 			Console.Out.WriteLine($"== {shown.GetType().Name}{(string.IsNullOrEmpty(shown.Title) ? "" : $" \"{shown.Title}\"")} ==");
 			Walk(shown, "");
@@ -142,19 +152,24 @@ namespace Zalvira.App.Mobile.Host
 					return;
 				case Button b: Put($"Button [{b.Text}]", _ => b.SendClicked()); return;
 				case ImageButton ib: Put($"ImageButton [{Name(ib.Source)}]", _ => ib.SendClicked()); return;
+				case UI.Controls.ImageWithLongPressGesture lp:
+					Put($"Image [{Name(lp.Source)}] (hold: long press)", _ => lp.HandleTap(lp, EventArgs.Empty));
+					holds[items.Count] = () => lp.HandleLongTap(lp, EventArgs.Empty);
+					return;
 				case Image im when tapped != null: Put($"Tap image [{Name(im.Source)}]", tapped); return;
+				case Image im when !inRow && im.Source is UriImageSource: Put($"Image [{Name(im.Source)}]", null); return;
 				case SearchBar sb:
 					Put($"SearchBar \"{sb.Placeholder}\": {sb.Text}", s => { sb.Text = s; sb.OnSearchButtonPressed(); });
 					return;
 				case Entry en:
-					Put($"Entry \"{en.Placeholder}\": {(en.IsPassword ? new string('*', en.Text?.Length ?? 0) : en.Text)}", s => { en.Text = s; en.SendCompleted(); });
+					Put($"Entry \"{en.Placeholder}\": {(en.IsPassword ? new string('*', en.Text?.Length ?? 0) : en.Text)}{Error(en)}", s => { en.Text = s; en.SendCompleted(); });
 					return;
-				case Editor ed: Put($"Editor \"{ed.Placeholder}\": {ed.Text}", s => { ed.Text = s; ed.SendCompleted(); }); return;
+				case Editor ed: Put($"Editor \"{ed.Placeholder}\": {ed.Text}{Error(ed)}", s => { ed.Text = s; ed.SendCompleted(); }); return;
 				case Switch sw: Put($"Switch {(sw.IsToggled ? "on" : "off")}", _ => sw.IsToggled = !sw.IsToggled); return;
 				case CheckBox cb: Put($"CheckBox {(cb.IsChecked ? "checked" : "unchecked")}", _ => cb.IsChecked = !cb.IsChecked); return;
 				case Picker pk:
-					var options = pk.Items.ToList();
-					Try($"Picker \"{pk.Title}\": {(pk.SelectedIndex >= 0 ? options[pk.SelectedIndex] : "")} (options: {string.Join(" | ", options)})",
+					var options = Options(pk);
+					Try($"Picker \"{pk.Title}\": {(pk.SelectedIndex >= 0 ? options[pk.SelectedIndex] : "")} (options: {string.Join(" | ", options)}){Error(pk)}",
 						s => (pk.SelectedIndex = options.FindIndex(o => Is(s, o))) < 0 ? "no such option" : null);
 					return;
 				case TimePicker tp:
@@ -185,6 +200,16 @@ namespace Zalvira.App.Mobile.Host
 			if (tapped != null) Put("Tap area:", tapped);
 			foreach (var child in ((IElementController)e).LogicalChildren) Walk(child, tapped != null ? indent + "    " : indent, inRow);
 		}
+
+		/// <summary>The PickerEx renderer's part: an item shows as its ItemDisplayMember property.</summary>
+		static List<string> Options(Picker pk) => pk is UI.Controls.PickerEx { ItemDisplayMember: { Length: > 0 } member } && pk.ItemsSource != null
+			? pk.ItemsSource.Cast<object>().Select(x => x as string ?? x?.GetType().GetProperty(member)?.GetValue(x) as string)
+				.Select(t => string.IsNullOrEmpty(t) ? "(Select an option)" : t).ToList()
+			: pk.Items.ToList();
+
+		/// <summary>The Android ValidationEffect's part: an edit field shows its view model's first error for the effect's property.</summary>
+		static string Error(Element e) => e.Effects.OfType<UI.Effects.ValidationEffect>().FirstOrDefault() is { } effect && e.BindingContext is UI.ViewModels.ViewModel vm
+			&& vm.GetErrors(effect.PropertyName)?.Cast<UI.ViewModels.ValidationError>().FirstOrDefault()?.Message is string message ? $" (error: {message})" : "";
 
 		static string CellText(Cell cell) => cell switch
 		{
@@ -219,6 +244,9 @@ namespace Zalvira.App.Mobile.Host
 			if (n < 1 || n > items.Count) return $"no element {n} (show lists them)";
 			return items[n - 1] == null ? $"{n} is not tappable" : items[n - 1](text);
 		}
+
+		/// <summary>Long-presses element N (an image with a long-press gesture).</summary>
+		public string Hold(int n) => holds.TryGetValue(n, out var hold) ? Set(hold) : $"{n} has no long press";
 
 		/// <summary>The phone's back button, as the Android platform handles it.</summary>
 		public string Back()

@@ -19,7 +19,8 @@ namespace Zalvira.App.Mobile.Host
 				main.Settle(TimeSpan.FromSeconds(5), screen.ShowIfChanged);
 				screen.ShowIfChanged();
 				var read = Task.Run(input.ReadLine);
-				main.RunUntil(() => read.IsCompleted, screen.ShowIfChanged);
+				main.RunUntil(() => read.IsCompleted || main.Quit, screen.ShowIfChanged);
+				if (main.Quit) return;
 				var line = read.Result?.Trim();
 				if (line == null || line == "quit") return;
 				if (line.Length == 0 || line.StartsWith("#")) continue;
@@ -28,13 +29,14 @@ namespace Zalvira.App.Mobile.Host
 				var numbered = rest.Split(' ', 2);
 				int n = int.TryParse(numbered[0], out var i) ? i : 0;
 				string error = null;
-				if (phone.Outside != null && verb is "show" or "tap" or "type" or "pick" or "answer")
+				if (phone.Outside != null && verb is "show" or "tap" or "hold" or "type" or "pick" or "answer")
 					error = $"the {phone.Outside} has the screen (photo FILE, back)";
 				else
 					switch (verb)
 					{
 						case "show": screen.Show(); break;
 						case "tap": error = screen.Act(n, null); break;
+						case "hold": error = screen.Hold(n); break;
 						case "type":
 						case "pick": error = screen.Act(n, numbered.Length > 1 ? numbered[1] : ""); break;
 						case "answer": error = screen.Answer(rest); break;

@@ -1,6 +1,7 @@
 // Stand-in for the company's servers: host set-up (loopback only) and route registration.
 using Microsoft.AspNetCore.Builder;
 using Microsoft.AspNetCore.Hosting;
+using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Extensions.Logging;
 using System;
 using System.IO;
@@ -35,8 +36,9 @@ namespace Zalvira.Server
             }
             builder.WebHost.UseUrls(urls);
 
-            var app = builder.Build();
             var store = Store.Load(builder.Configuration["seed"] ?? Path.Combine(AppContext.BaseDirectory, "seed.json"));
+            builder.Services.AddSingleton(store);
+            var app = builder.Build();
 
             // The app's Web API address carries a version segment (".../2.61.0.5/route"); routes are served with or without it.
             app.Use((context, next) =>

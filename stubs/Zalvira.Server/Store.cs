@@ -94,6 +94,8 @@ namespace Zalvira.Server
                 images[ClientFile("thumb/" + image.Key)] = Thumbnail(images[ClientFile(image.Key)]);
             }
             foreach (var m in seed.Motifs) images[MotifFile(m.AttributeID, m.Value)] = Convert.FromBase64String(m.Png);
+            itemActivity.AddRange(seed.ItemActivity);
+            containerActivity.AddRange(seed.ContainerActivity);
         }
 
         public static Store Load(string path) => new Store(JsonConvert.DeserializeObject<Seed>(File.ReadAllText(path), new NavigationObjectConverter()));
@@ -154,6 +156,9 @@ namespace Zalvira.Server
 
         public string ClientUserName => seed.Client.ClientUserName;
 
+        /// <summary>The oldest app version the client account accepts (the token's MinimumRequiredVersionAndroid).</summary>
+        public string MinimumAndroidVersion { get { lock (gate) return seed.Client.MinimumAndroidVersion; } set { lock (gate) seed.Client.MinimumAndroidVersion = value; } }
+
         /// <summary>Once the server listens: the seed's images get their URLs at the address it listens on.</summary>
         public void Started(string baseUrl)
         {
@@ -206,6 +211,7 @@ namespace Zalvira.Server
         public SnippetFolder Snippets() => seed.Snippets;
         public List<HtmlTemplate> HtmlTemplates() => seed.HtmlTemplates;
         public List<ShippingBox> ShippingBoxes() => seed.ShippingBoxes;
+        public List<SchedulingProfile> SchedulingProfiles() => seed.SchedulingProfiles;
         public DateTime CategoriesUpdated => seed.CategoriesUpdated;
         public List<Category> Categories(CategoryType type) => seed.Categories.Where(c => c.CategoryType == type).ToList();
         public List<MetaAttribute> Attributes(CategoryType type, int categoryId) =>
@@ -290,7 +296,6 @@ namespace Zalvira.Server
             if (item == null) return new ItemsResponsePayload { ExceptionMessage = $"Item {new Zalvira.Biz.Barcodes.AuctionItemBarcode(itemId).Value} was not found." };
             if (!IsShelf(location)) return new ItemsResponsePayload { ExceptionMessage = $"\"{location}\" is not a warehouse location." };
             item.WarehouseLocation = string.IsNullOrEmpty(location) ? null : location;
-            item.ParentContainer = null;
             item.Version = Guid.NewGuid();
             LogItem(s, item.ItemID, item.WarehouseLocation == null ? UserActivityItem.Actions.UnshelvedDuringAudit : UserActivityItem.Actions.Shelved);
             return Payload(item);
@@ -385,6 +390,12 @@ namespace Zalvira.Server
                 products[stored.ProductID.Value] = stored;
             }
             ApplyProduct(incoming, stored);
+            if (incoming.Listings.HasValue && incoming.Listings.Value != null)
+            {
+                foreach (var l in incoming.Listings.Value.Where(l => l.ListingID == 0)) l.ListingID = ++nextId;
+                stored.Listings = incoming.Listings.Value;
+            }
+            stored.ListingProfile = ListingProfile(stored.ListingProfileID);
             foreach (var sent in incoming.Items.HasValue ? incoming.Items.Value : new List<Item>())
             {
                 var item = Item(sent.ItemID);
@@ -428,20 +439,21 @@ namespace Zalvira.Server
             if (!product.Images.HasValue || product.Images.Value.Count == 0) errors.Add(new ListingErrorMessage(Severity.Error) { ShortMessage = "The product has no images." });
             var profile = ListingProfile(product.ListingProfileID);
             if (profile == null) errors.Add(new ListingErrorMessage(Severity.Error) { ShortMessage = "The product has no listing profile." });
+            // The listings the editor saved (one per marketplace of the profile) are the ones sent.
+            var pending = product.ActiveListings?.Where(l => !l.IsLive).ToList() ?? new List<Listing>();
+            if (pending.Count == 0) errors.Add(new ListingErrorMessage(Severity.Error) { ShortMessage = "The product has no listing to submit." });
             foreach (var e in errors) { e.ErrorDate = DateTime.Now; e.LongMessage = e.ShortMessage; }
             if (errors.Count == 0)
             {
-                var listing = new Listing
+                foreach (var listing in pending)
                 {
-                    ListingID = ++nextId, AddTime = DateTime.Now, AuctionType = AuctionTypes.Ebay, ListingStatus = queue ? ListingStatus.WaitingToBeListed : ListingStatus.Listed,
-                    BuyItNowPrice = profile.DefaultBIN, StartPrice = profile.DefaultStartPrice, CurrentPrice = profile.DefaultStartPrice, StartTime = DateTime.Now,
-                    ExternalListingID = queue ? null : (110000000000L + nextId).ToString()
-                };
-                product.Status = ProductStatus.Active;
-                var listings = product.Listings.HasValue && product.Listings.Value != null ? product.Listings.Value : new System.Collections.ObjectModel.ObservableCollection<Listing>();
-                listings.Add(listing);
-                product.Listings = listings;
-                listing.Product = product;
+                    listing.ListingStatus = queue ? ListingStatus.WaitingToBeListed : ListingStatus.Listed;
+                    listing.AddTime = DateTime.Now;
+                    listing.StartTime = listing.AddTime;
+                    listing.CurrentPrice = listing.BuyItNowPrice > 0 ? listing.BuyItNowPrice : listing.StartPrice;
+                    listing.ExternalListingID = queue ? null : (110000000000L + ++nextId).ToString();
+                }
+                product.Status = ProductStatus.Listed;
                 product.Lister = s.UserName;
                 product.FinalizedDate = DateTime.Now;
                 product.Version = Guid.NewGuid();
@@ -532,7 +544,7 @@ namespace Zalvira.Server
         {
             var shippedStates = new[] { OrderItemStatus.Shipped, OrderItemStatus.Canceled, OrderItemStatus.Refunded };
             return orders.Values.OrderByDescending(o => o.OrderID).FirstOrDefault(o => o.Items.Any(oi => oi.ItemID == itemId && (!returnUnshipped || !shippedStates.Contains(oi.Status))))
-                ?? throw new FaultException($"No order was found for item {new Zalvira.Biz.Barcodes.AuctionItemBarcode(itemId).Value}.");
+                ?? throw new FaultException($"The service could not find the order for item {new Zalvira.Biz.Barcodes.AuctionItemBarcode(itemId).Value}.");
         }
 
         /// <summary>UpdateOrder: the order's fields and each known order item's fields; packing is logged per item.</summary>
@@ -673,7 +685,8 @@ namespace Zalvira.Server
             foreach (var p in typeof(Product).GetProperties().Where(p => p.CanWrite && p.PropertyType.IsGenericType && p.PropertyType.GetGenericTypeDefinition() == typeof(NavigationObject<>)))
             {
                 dynamic nav = p.GetValue(product);
-                if (nav != null && nav.HasValue) continue;
+                // The box goes by ShippingBoxID: a loaded empty box read after it would clear the id.
+                if (nav != null && nav.HasValue || p.Name == nameof(Zalvira.WCF.Auction.Biz.Product.ShippingBox)) continue;
                 var type = p.PropertyType.GetGenericArguments()[0];
                 p.SetValue(product, Activator.CreateInstance(p.PropertyType, typeof(System.Collections.IEnumerable).IsAssignableFrom(type) && type != typeof(string) ? Activator.CreateInstance(type) : null));
             }
@@ -721,9 +734,12 @@ namespace Zalvira.Server
         public List<Product> Products;
         public List<SeedItem> Items;
         public List<Order> Orders;
+        public List<UserActivityItem> ItemActivity = new List<UserActivityItem>();
+        public List<UserActivityContainer> ContainerActivity = new List<UserActivityContainer>();
         public AuctionAccountSettings AccountSettings;
         public List<ShippingBox> ShippingBoxes;
         public List<ListingProfile> ListingProfiles;
+        public List<SchedulingProfile> SchedulingProfiles = new List<SchedulingProfile>();
         public List<ListingBusinessPolicy> BusinessPolicies;
         public List<CategorySetting> CategorySettings;
         public List<Blacklist> Blacklists;

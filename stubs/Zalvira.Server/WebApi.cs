@@ -68,7 +68,11 @@ namespace Zalvira.Server
             Get(S + "get_product_image_data", c => store.ImageById(c.Int("productImageID")));
 
             // Containers
-            Post(S + "get_container", c => store.Container(c.Read<AuctionContainerBarcode>()?.ContainerID ?? 0));
+            Post(S + "get_container", c =>
+            {
+                var b = c.Read<AuctionContainerBarcode>();
+                return store.Container(b?.ContainerID ?? 0) ?? throw new InvalidOperationException($"No container found with barcode {b?.Value}");
+            });
             Post(S + "get_container_contents", c => store.ContainerContents(c.Read<AuctionContainerBarcode>().ContainerID));
             Post(S + "update_container", c => store.UpdateContainer(c.Session, c.Read<Container>()));
             Post(S + "update_container_location", c =>
@@ -84,6 +88,7 @@ namespace Zalvira.Server
             Get(S + "get_users", c => store.Users(c.Bool("activeOnly")));
             Get(S + "getAccountSettings", c => store.AccountSettings());
             Get(S + "get_listing_profiles", c => store.ListingProfiles());
+            Get(S + "getSchedulingProfiles", c => store.SchedulingProfiles());
             Get(S + "getBusinessPolicies", c => store.BusinessPolicies());
             Get(S + "get_category_settings", c => store.CategorySettings());
             Get(S + "getBlacklists", c => store.Blacklists());

@@ -330,7 +330,7 @@ namespace Zalvira.App.Mobile.Resources {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to Skip Orders in Building..
+        ///   Looks up a localized string similar to Search orders.
         /// </summary>
         internal static string CustomPickList_Label1 {
             get {
@@ -339,7 +339,7 @@ namespace Zalvira.App.Mobile.Resources {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to If you have no buildings setup, leave it blank..
+        ///   Looks up a localized string similar to No orders found..
         /// </summary>
         internal static string CustomPickList_Label2 {
             get {
@@ -348,7 +348,7 @@ namespace Zalvira.App.Mobile.Resources {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to Skip Orders in Warehouse Location..
+        ///   Looks up a localized string similar to Order.
         /// </summary>
         internal static string CustomPickList_Label3 {
             get {
@@ -357,7 +357,7 @@ namespace Zalvira.App.Mobile.Resources {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to Skip Orders in Delayed Days..
+        ///   Looks up a localized string similar to Buyer.
         /// </summary>
         internal static string CustomPickList_Label4 {
             get {
@@ -366,7 +366,7 @@ namespace Zalvira.App.Mobile.Resources {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to Constraints on Orders in Pick List.
+        ///   Looks up a localized string similar to Paid On.
         /// </summary>
         internal static string CustomPickList_Label5 {
             get {
@@ -721,7 +721,7 @@ namespace Zalvira.App.Mobile.Resources {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to Total orders Processed.
+        ///   Looks up a localized string similar to Packed.
         /// </summary>
         internal static string PackOrdersPage_Label2 {
             get {
@@ -730,7 +730,7 @@ namespace Zalvira.App.Mobile.Resources {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to Regular orders Processed.
+        ///   Looks up a localized string similar to Pack.
         /// </summary>
         internal static string PackOrdersPage_Label3 {
             get {

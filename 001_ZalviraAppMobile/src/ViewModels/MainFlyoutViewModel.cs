@@ -368,7 +368,7 @@ namespace Zalvira.App.Mobile.ViewModels
                 case nameof(IsRefreshing):
                     // Shows refreshing while either monitor is still refreshing.
                     IsRefreshing = auctionServiceConnectionMonitor.IsRefreshing || directLinkProxyConnectionMonitor.IsRefreshing;
-                    break;
+                    return;
 
                 case nameof(ConnectionMonitor.IsConnected):
                     if (!auctionServiceConnectionMonitor.IsConnected)
@@ -391,10 +391,14 @@ namespace Zalvira.App.Mobile.ViewModels
                         }
                     }
                     break;
+
+                default:
+                    // Other notices (HasChanges) say nothing about the connections.
+                    return;
             }
 
-            // Reached after the IsRefreshing case, and when the auction service is connected and
-            // the direct link is connected or disabled. The early returns above skip it.
+            // Reached when the auction service is connected and the direct link is connected or
+            // disabled. The early returns above skip it.
             ConnectionStatus = AppResources.ConnectionStatus_4;
         }
 
@@ -428,8 +432,8 @@ namespace Zalvira.App.Mobile.ViewModels
                                 if (categoryTree.Status == CategoryTreeStatus.New && settings.EnableListingPage)
                                 {
                                     await categoryTree.LoadAsync(waitForCategoryAttributes: false, 
-                                                                enableShopifyOptions: userToken.IsAuctionShopifyEnabled, 
-                                                                enableGoodwillFindsOptions: userToken.IsAuctionGoodwillFindsEnabled);
+                                                                enableShopifyOptions: auctionServiceClient.Neatoken.IsAuctionShopifyEnabled, 
+                                                                enableGoodwillFindsOptions: auctionServiceClient.Neatoken.IsAuctionGoodwillFindsEnabled);
                                 }
 
 

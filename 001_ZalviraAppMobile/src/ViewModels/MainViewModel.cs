@@ -54,6 +54,8 @@ namespace Zalvira.App.Mobile.ViewModels
 				{ "WebAPIServiceIdentityServerClientSecret", settings.WebAPIServiceIdentityServerClientSecret }
 			};
 
+			Zalvira.TP.SellHound.SellHoundService.BaseAddress = settings.SellHoundBaseAddress;
+
 			// The contract is built through a factory method, so after InvalidateContract the
 			// client can build a new proxy from the current settings.
 			this.auctionServiceClient = new AuctionServiceClient(CreateAuctionContract, useTokenPermissions: true, additionalHeaders);

@@ -34,6 +34,8 @@ namespace Zalvira.App.Mobile.ViewModels
 			this.authentication = authentication ?? throw new ArgumentNullException(nameof(authentication));
 			this.presentationService = presentationService ?? throw new ArgumentNullException(nameof(presentationService));
 			this.auctionServiceClient = auctionServiceClient ?? throw new ArgumentNullException(nameof(auctionServiceClient));
+			// A setting that another one turns off (Bluetooth and manual entry) shows its new value.
+			this.settings.PropertyChanged += (sender, e) => NotifyPropertyChanged(e.PropertyName);
 
 			this.EditWorkstationBuildingCommand = new AsyncCommand(EditWorkstationBuildingCommandExecuteAsync);
 			this.ClearLockedItemsCommand = new AsyncCommand(ClearLockedItemsCommandExecuteAsync);

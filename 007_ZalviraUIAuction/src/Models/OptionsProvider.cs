@@ -35,6 +35,9 @@ namespace Zalvira.UI.Auction.Models
                         switch (a)
                         {
                             case CategoryType.None:
+                            // The account's own trees are not marketplaces: the Neatoscan category follows the eBay one.
+                            case CategoryType.Neatoscan:
+                            case CategoryType.NeatoscanCache:
                                 return false;
                             case CategoryType.Ebay:
                                 return accountSettings.Category_EnableEbayStore;

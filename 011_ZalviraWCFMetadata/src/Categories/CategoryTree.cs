@@ -35,7 +35,7 @@ namespace Zalvira.WCF.Metadata.Categories
         public Task LoadTask => loadTcs.Task;
 
         /// <summary>
-        /// The Shopify and GoodwillFinds trees are loaded only when enabled. A failure leaves the
+        /// The Shopify and GoodwillFinds trees are loaded only when enabled; every other type has a tree. A failure leaves the
         /// status New (LoadTask keeps waiting), so a later call tries again.
         /// </summary>
         public async Task LoadAsync(bool waitForCategoryAttributes, bool enableShopifyOptions, bool enableGoodwillFindsOptions)
@@ -49,6 +49,9 @@ namespace Zalvira.WCF.Metadata.Categories
                     .Where(t => enableGoodwillFindsOptions || t != CategoryType.GoWholesaleFirst)
                     .ToList();
                 var data = await LoadDataAsync(types);
+                // A type the server has no categories for still gets its (empty) tree.
+                foreach (var type in types.Where(t => !data.RootCategories.ContainsKey(t)))
+                    data.RootCategories[type] = new Category { CategoryType = type, Children = new List<Category>() };
                 foreach (var root in data.RootCategories.Values)
                     root.RebuildParentRelationships();
 

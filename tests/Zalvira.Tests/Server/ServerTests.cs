@@ -87,7 +87,7 @@ namespace Zalvira.Tests.Server
         public async Task Shelving_StoresTheItemsLocation_AndReadsItBack()
         {
             var client = server.Client();
-            string path = await client.GetWarehousePathAsync("B01-02");
+            string path = await client.GetWarehousePathAsync("W-B01-02");
 
             var shelved = await client.SetItemWarehouseLocationAsync(new AuctionItemBarcode(1002), path);
             var read = await client.GetItemAsync(new AuctionItemBarcode(1002));

@@ -71,8 +71,9 @@ namespace Zalvira.App.Mobile.ViewModels.Photo
                 var images = await presentationService.TakePhotosWithCustomCameraAsync(title);
                 foreach (var image in images)
                 {
-                    // Custom camera images arrive as bytes and use the synchronous callback.
-                    addImage(image, PhotoType.Thumbnail);
+                    // Custom camera images arrive as bytes and use the synchronous callback; the
+                    // type is the caller's to choose.
+                    addImage(image, PhotoType.Unknown);
                 }
             }
         }

@@ -225,6 +225,8 @@ namespace Zalvira.App.Mobile.ViewModels.Photo
 			PropertyBinding.SetHandler(this, nameof(UnitHeight), RefreshShippingBoxOptions);
 			PropertyBinding.SetHandler(this, nameof(UnitLength), RefreshShippingBoxOptions);
 			PropertyBinding.SetHandler(this, nameof(PackagePadding), RefreshShippingBoxOptions);
+			foreach (var name in new[] { nameof(IsBusy), nameof(CoverAlertVisible), nameof(BackAlertVisible), nameof(TagAlertVisible) })
+				PropertyBinding.SetHandler(this, name, SubmitCommand.RaiseCanExecuteChange);
 			StandaloneModelIsEnabled = true;
 		}
 
@@ -321,8 +323,8 @@ namespace Zalvira.App.Mobile.ViewModels.Photo
 					// always stores cover photos first.
 					if (CoverImages.Count == 0 || BackImages.Count == 0 || TagImages.Count == 0)
 					{
-						await photoTaker.LaunchCamera($"{Product.Title} - Cover Photo");
 						PhotoTypeToStore = PhotoType.CoverPhoto;
+						await photoTaker.LaunchCamera($"{Product.Title} - Cover Photo");
 					}
 
 					// The alerts are set after the camera call returns, from whatever photos exist

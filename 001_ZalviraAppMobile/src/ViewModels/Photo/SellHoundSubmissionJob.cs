@@ -319,14 +319,19 @@ namespace Zalvira.App.Mobile.ViewModels.Photo
                 // while the upload runs.
                 sellHoundPost = null;
 
-                // Runs whether or not the submission succeeded.
+                // Runs whether or not the submission succeeded. The job adds every kept photo back,
+                // so replaced or deleted ones leave the product.
+                Product.Images.Value.Clear();
                 var photosUploadJob = PhotosUploadJob.StartNew(auctionServiceClient, Barcode, Product, photoUploadJobs);
 
                 HandlePhotosUploadJob(photosUploadJob);
 
-                CleanUp();
+                // A failed submission keeps the photos, so a retry can send them again.
+                if (StatusText == StatusText_Done)
+                    CleanUp();
 
                 Progress = 1m;
+                tcs.TrySetResult(null);
             }
             catch (Exception ex)
             {

@@ -76,7 +76,7 @@ namespace Zalvira.App.Mobile.ViewModels.Picking
             }
         }
         public bool UseOriginBuilding { get { return this._UseOriginBuilding; } set { this.SetProperty(ref this._UseOriginBuilding, value, nameof(UseOriginBuilding)); } }
-        public bool IncludeActionRequiredSubStatus { get { return this._IncludeActionRequiredSubStatus; } set { this.SetProperty(ref this._IncludeActionRequiredSubStatus, value, nameof(IncludeActionRequiredSubStatus)); } }
+        public bool IncludeActionRequiredSubStatus { get { return this._IncludeActionRequiredSubStatus; } set { if (this.SetProperty(ref this._IncludeActionRequiredSubStatus, value, nameof(IncludeActionRequiredSubStatus))) this.cachedItems = null; } }
         public IEnumerable<KeyValueOption<Building>> CurrentBuildingOptions { get { return _CurrentBuildingOptions; } private set { SetProperty(ref _CurrentBuildingOptions, value, nameof(CurrentBuildingOptions)); } }
         public KeyValueOption<Building> SelectedBuildingOption { get { return _SelectedCurrentBuildingOption; } set { SetProperty(ref _SelectedCurrentBuildingOption, value, nameof(SelectedBuildingOption)); } }
 
@@ -89,9 +89,8 @@ namespace Zalvira.App.Mobile.ViewModels.Picking
             {
                 if (!this.UseOriginBuilding)
                 {
-                    // The location list is loaded once and reused until a pick list is created;
-                    // later changes to IncludeActionRequiredSubStatus do not reload it while the
-                    // cache exists.
+                    // The location list is loaded once and reused until a pick list is created
+                    // or IncludeActionRequiredSubStatus changes.
                     if (this.cachedItems == null)
                     {
                         // Without the flag, only items whose active unsold sub-status is Clear are

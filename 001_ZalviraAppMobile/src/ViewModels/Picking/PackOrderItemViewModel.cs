@@ -34,6 +34,7 @@ namespace Zalvira.App.Mobile.ViewModels.Picking
             this.scanLog = scanLog ?? throw new ArgumentNullException(nameof(scanLog));
 
             this.PackItemCommand = new AsyncCommand(() => this.PackOrderItemCommandExecute(auctionServiceClient), () => !this.PackingItem);
+            this.ToggleSelectionCommand = new AsyncCommand(this.ToggleSelectionCommandExecuteAsync);
             // The per-item pack button is hidden when multi-item orders are packed automatically,
             // and only offered while the item is still pending shipment.
             this.PackOrderItemVisible = !autoPackMultiItems && oi.Status == Zalvira.WCF.Auction.Biz.OrderItemStatus.PendingShipment;

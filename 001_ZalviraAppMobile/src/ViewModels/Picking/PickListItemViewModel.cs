@@ -402,7 +402,7 @@ namespace Zalvira.App.Mobile.ViewModels.Picking
                             // persisted.
                             --Item.Product.Quantity;
 
-                            if (Item.Product.Status != ProductStatus.UnSold)
+                            if (Item.Product.Status != ProductStatus.Active)
                             {
                                 soundPlayer.PlaySound(Properties.Resources.InvalidBarcode);
                                 await ShowScanBlockingMessageAsync(

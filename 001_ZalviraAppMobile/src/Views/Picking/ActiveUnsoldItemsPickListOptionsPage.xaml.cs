@@ -29,5 +29,17 @@ namespace Zalvira.App.Mobile.Views.Picking
                 await viewModel.OnAppearingAsync();
             }
         }
+
+        /// <summary>
+        /// The Action Required choice changes which items are offered, so it reloads them.
+        /// </summary>
+        private async void IncludeActionRequiredSubStatus_Toggled(object sender, ToggledEventArgs e)
+        {
+            if (BindingContext is ActiveUnsoldItemsPickListOptionsViewModel viewModel && !viewModel.IsBusy)
+            {
+                viewModel.IncludeActionRequiredSubStatus = e.Value;
+                await viewModel.OnAppearingAsync();
+            }
+        }
     }
 }

@@ -392,7 +392,7 @@ namespace Zalvira.UI.Auction.ViewModels.Products
                             Quantity = numberOfItemsPerProduct,
                             Items = Enumerable.Range(0, numberOfItemsPerProduct).Select(x => new Item(SelectedOriginOption)).ToList(),
                             Listings = new ObservableCollection<Listing>(),
-                            SchedulingProfile = null,
+                            SchedulingProfile = (SchedulingProfile)null,
                         };
 
                         // The saved product returned by the service replaces the local one,

@@ -1,0 +1,86 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using System.Threading.Tasks;
+using MivoTec.Common.Auction;
+using Xunit;
+using Zalvira.App.Mobile;
+using Zalvira.App.Mobile.ViewModels.Picking;
+using Zalvira.Biz.Barcodes;
+using Zalvira.Tests.Server;
+using Zalvira.UI;
+using Zalvira.UI.Auction.Models.LocalPersistence;
+using Zalvira.WCF.Auction.Biz;
+
+namespace Zalvira.Tests.Jobs
+{
+	/// <summary>J11: build an order pick list.</summary>
+	public sealed class OrderPickListTests : IClassFixture<ServerFixture>
+	{
+		private readonly ServerFixture server;
+		public OrderPickListTests(ServerFixture server) => this.server = server;
+
+		[Fact]
+		public async Task CreatePickList_OpensTheMatchingPaidOrderItems_LockedForPicking()
+		{
+			using var phone = new PhoneSession(server);
+			var page = phone.SignIn();
+			phone.Send($"tap {PhoneSession.Number(page, "Button [Picking]")}");
+			page = phone.Until(@"^\d+ Button \[Create Pick List\]");
+			phone.Send($"tap {PhoneSession.Number(page, "Button [Create Pick List]")}");
+			phone.Until("^== OrderPickListOptionsPage");
+			page = phone.ShowWhen(p => p.Any(l => l.EndsWith("Button [Create Pick List]")));
+			phone.Send($"pick {PhoneSession.Number(page, "Picker \"Item Grouping\"")} All");
+			phone.Send($"tap {PhoneSession.Number(page, "Button [Create Pick List]")}");
+
+			phone.Until("^== PickListEditPage");
+			page = phone.ShowWhen(p => p.Any(l => l.Contains("| NS41-")));
+			Assert.Equal(new[] { "Levi's 501 Men's Jeans Blue 32x30 | A01 - 01", "Nike Air Max 90 Men's Running Shoes White Size 10 | A01 - 02",
+				"The North Face Women's Fleece Jacket Black M | B01 - 01" }, page.Where(l => l.Contains(" Row ")).Select(l => string.Join(" | ", l.Split(" | ").Take(2)).Split(" Row ")[1]));
+			Assert.Equal(0, phone.Quit());
+			var client = server.Client();
+			foreach (var id in new[] { 1001, 1002, 1007 })
+				Assert.True((await client.GetItemAsync(new AuctionItemBarcode(id))).IsLockedForPicking);
+		}
+	}
+
+	/// <summary>J11: the rules and messages of the options, on a server of their own (the test above locks items).</summary>
+	public sealed class OrderPickListRules : IClassFixture<ServerFixture>
+	{
+		private readonly ServerFixture server;
+		public OrderPickListRules(ServerFixture server) => this.server = server;
+
+		[Theory]
+		[InlineData("Single Item Orders Only", "Outbound Shipping", "All", "", null, null, "1001")]
+		[InlineData("Multi Item Orders Only", "Outbound Shipping", "All", "", null, null, "1002 1007")]
+		[InlineData("All", "Pickup", "All", "", null, null, "1009")]
+		[InlineData("All", "Outbound Shipping", "All", "GoodwillFinds", null, null, "1010")]
+		[InlineData("All", "Outbound Shipping", "All", "", "2025-06-01", null, "1002 1007")]
+		[InlineData("All", "Outbound Shipping", "All", "", null, "B01", "1007")]
+		[InlineData("All", "Pickup", "FedEx", "", null, null, "No Order Items to Pick")]
+		[InlineData("All", "Outbound Shipping", "All", "GoodwillFinds Online", null, null, "You must only select GoodwillFinds to generate a pick list with GoodwillFinds orders!")]
+		[InlineData("All", "Outbound Shipping", "All", "GoodwillFinds", "2025-06-01", null, "Payment dates cannot be used to filter a GoodwillFinds pick list!")]
+		public async Task Options_SelectTheOrderItems_OrGiveTheCodesMessage(string grouping, string shipping, string carrier, string marketplaces, string paymentDay, string location, string expected)
+		{
+			var screen = DispatchProxy.Create<IPresentationService, PresentationRecorder>();
+			var vm = new OrderPickListOptionsViewModel(screen, DispatchProxy.Create<IAppstate, PresentationRecorder>(), server.Client(),
+				DispatchProxy.Create<ISoundPlayer, PresentationRecorder>(), DispatchProxy.Create<IBarcodeReader, PresentationRecorder>(), DispatchProxy.Create<ISettings, PresentationRecorder>());
+			await vm.LoadAsync();
+			(vm.SelectedItemGroupingOption, vm.SelectedShippingMethodOption, vm.SelectedRequestedCarrierOption) = (grouping, shipping, carrier);
+			await vm.EditMarketplacesCommandExecuteAsync();
+			var wanted = marketplaces.Split(' ', StringSplitOptions.RemoveEmptyEntries).Select(Enum.Parse<AuctionTypes>).ToList();
+			foreach (var node in vm.OrderMarketplacesSelectionViewModel.Nodes) node.IsSelected = wanted.Contains(node.Marketplace);
+			await vm.EditPaymentDatesCommandExecuteAsync();
+			foreach (var node in vm.OrderPaymentDateSelectionViewModel.Nodes) node.IsSelected = node.Date == (paymentDay == null ? (DateTime?)null : DateTime.Parse(paymentDay));
+			await vm.EditWarehouseLocationsCommandExecuteAsync();
+			foreach (var node in vm.LocationSelectionViewModel.Nodes) node.IsSelected = node.Location == location;
+
+			await vm.CreatePickListCommandExecuteAsync();
+
+			var recorder = (PresentationRecorder)(object)screen;
+			var list = recorder.Calls.Where(c => c.Name == nameof(IPresentationService.NavigateToPickListEditViewModelAsync)).Select(c => (IEnumerable<OrderItem>)c.Args[0]).SingleOrDefault();
+			Assert.Equal(expected, list == null ? recorder.Calls.Single(c => c.Name == nameof(IPresentationService.ShowAlertAsync)).Args[0] : string.Join(" ", list.Select(oi => oi.ItemID)));
+		}
+	}
+}
