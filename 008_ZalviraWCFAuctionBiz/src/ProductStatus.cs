@@ -208,8 +208,6 @@ namespace Zalvira.WCF.Auction.Biz
         Sold = 70,
         [EnumMember, DisplayOrder(71), Display(Name = "Suspended")]
         Suspended = 71,
-        [EnumMember, DisplayOrder(72), Display(Name = "Un Sold")]
-        UnSold = 72,
         [EnumMember, DisplayOrder(73), Display(Name = "Unsold")]
         Unsold = 73,
         [EnumMember, DisplayOrder(74), Display(Name = "Verified")]

@@ -445,6 +445,8 @@ namespace Zalvira.Server
             foreach (var e in errors) { e.ErrorDate = DateTime.Now; e.LongMessage = e.ShortMessage; }
             if (errors.Count == 0)
             {
+                // Before the external ids: Product.Status refuses Listed once an active listing has one.
+                product.Status = ProductStatus.Listed;
                 foreach (var listing in pending)
                 {
                     listing.ListingStatus = queue ? ListingStatus.WaitingToBeListed : ListingStatus.Listed;
@@ -453,7 +455,6 @@ namespace Zalvira.Server
                     listing.CurrentPrice = listing.BuyItNowPrice > 0 ? listing.BuyItNowPrice : listing.StartPrice;
                     listing.ExternalListingID = queue ? null : (110000000000L + ++nextId).ToString();
                 }
-                product.Status = ProductStatus.Listed;
                 product.Lister = s.UserName;
                 product.FinalizedDate = DateTime.Now;
                 product.Version = Guid.NewGuid();

@@ -12,7 +12,7 @@ using Zalvira.WCF.Metadata.Biz;
 
 namespace Zalvira.Tests.Jobs
 {
-	/// <summary>J16: a new item, its product edited in the product editor and saved (listing it: see followups).</summary>
+	/// <summary>J16: a new item, its product edited in the product editor and listed.</summary>
 	public sealed class ListingTests : IClassFixture<ServerFixture>
 	{
 		private readonly ServerFixture server;
@@ -72,14 +72,14 @@ namespace Zalvira.Tests.Jobs
 			var gwf = page.Single(l => l.Contains("Picker \"GWF Condition\""));
 			Assert.EndsWith("(error: GWF Condition is required)", gwf);
 			phone.Send($"pick {N(page, "Picker \"GWF Condition\"")} {Regex.Match(gwf, @"options: ([^|)]+)").Groups[1].Value.Trim()}");
-			phone.Send($"tap {N(page, "Button [Save & Close]")}");
-			Show("ListingPage", @"Button \[New Item\]");
+			phone.Send($"tap {N(page, "Button [Submit]")}");
+			Show("ListingPage", "Success! Your listing is live!");
 
 			var product = (await server.Client().GetItemAsync(AuctionItemBarcode.TryParse(barcode, out var b) ? b : null)).Product;
-			Assert.Equal(("Copper Saute Pan", ProductStatus.Created), (product.Title, product.Status));
+			Assert.Equal(("Copper Saute Pan", ProductStatus.Listed), (product.Title, product.Status));
 			Assert.Contains(product.Categories.Value, c => c.CategoryType == CategoryType.Ebay && c.ZalviraCategoryID == 20635);
 			Assert.Contains(product.Attributes.Value, a => a.Value == "0012345678905");
-			Assert.Equal(19.50m, product.Listings.Value.Single().BuyItNowPrice);
+			Assert.Equal((19.50m, ListingStatus.Listed), (product.Listings.Value.Single().BuyItNowPrice, product.Listings.Value.Single().ListingStatus));
 			Assert.Equal(0, phone.Quit());
 		}
 
