@@ -22,17 +22,6 @@ namespace Zalvira.Tests.Jobs
 		private readonly ServerFixture server;
 		public ItemPhotographyTests(ServerFixture server) => this.server = server;
 
-		/// <summary>A picture file for the phone's camera or gallery, made here.</summary>
-		private static string Picture(SKColor color, int width, int height)
-		{
-			string path = Path.Combine(Path.GetTempPath(), $"j4-{Guid.NewGuid():N}.png");
-			using var bitmap = new SKBitmap(width, height);
-			bitmap.Erase(color);
-			using var data = bitmap.Encode(SKEncodedImageFormat.Png, 100);
-			File.WriteAllBytes(path, data.ToArray());
-			return path;
-		}
-
 		[Fact]
 		public async Task ReplacesAPhotoFromTheGallery_AndTheProductHoldsTheUploadedImage()
 		{
@@ -57,7 +46,7 @@ namespace Zalvira.Tests.Jobs
 			phone.Send("answer Delete");
 			phone.Send($"tap {PhoneSession.Number(page, "Button [Gallery]")}");
 			phone.Until(@"^\[gallery\] open");
-			phone.Send($"photo {Picture(SKColors.Red, 64, 48)}");
+			phone.Send($"photo {TestPhone.Picture(SKColors.Red, 64, 48)}");
 			phone.Send("wait 5");  // back from the gallery, the page looks for system camera photos for 4 s
 			phone.Send("show");
 			phone.Until("^== StandalonePhotoPage");

@@ -1,7 +1,10 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Reflection;
 using System.Threading.Tasks;
+using SkiaSharp;
+using Zalvira.App.Mobile.Host;
 
 namespace Zalvira.Tests.Jobs
 {
@@ -26,6 +29,37 @@ namespace Zalvira.Tests.Jobs
 			var result = type.GetGenericArguments()[0];
 			var value = Answer(method.Name) ?? (result.IsValueType ? Activator.CreateInstance(result) : null);
 			return typeof(Task).GetMethod(nameof(Task.FromResult)).MakeGenericMethod(result).Invoke(null, new[] { value });
+		}
+	}
+
+	/// <summary>Small things the job tests share.</summary>
+	public static class TestPhone
+	{
+		/// <summary>A fake of T that records its calls and answers them with answer.</summary>
+		public static T Fake<T>(out PresentationRecorder recorder, Func<string, object> answer = null)
+		{
+			var fake = DispatchProxy.Create<T, PresentationRecorder>();
+			recorder = (PresentationRecorder)(object)fake;
+			if (answer != null) recorder.Answer = answer;
+			return fake;
+		}
+
+		/// <summary>The keyboard-wedge scanner reads code, as the host's `scan` does.</summary>
+		public static void Scan(this WedgeBarcodeReader scanner, string code)
+		{
+			scanner.SendCharacters(code);
+			scanner.SendEnter();
+		}
+
+		/// <summary>A picture file for the phone's camera or gallery, made here.</summary>
+		public static string Picture(SKColor color, int width, int height)
+		{
+			string path = Path.Combine(Path.GetTempPath(), $"zalvira-{Guid.NewGuid():N}.png");
+			using var bitmap = new SKBitmap(width, height);
+			bitmap.Erase(color);
+			using var data = bitmap.Encode(SKEncodedImageFormat.Png, 100);
+			File.WriteAllBytes(path, data.ToArray());
+			return path;
 		}
 	}
 }

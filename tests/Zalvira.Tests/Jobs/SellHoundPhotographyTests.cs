@@ -21,16 +21,6 @@ namespace Zalvira.Tests.Jobs
 		private readonly ServerFixture server;
 		public SellHoundPhotographyTests(ServerFixture server) => this.server = server;
 
-		private static string Picture(SKColor color)
-		{
-			string path = Path.Combine(Path.GetTempPath(), $"j6-{Guid.NewGuid():N}.png");
-			using var bitmap = new SKBitmap(32, 24);
-			bitmap.Erase(color);
-			using var data = bitmap.Encode(SKEncodedImageFormat.Png, 100);
-			File.WriteAllBytes(path, data.ToArray());
-			return path;
-		}
-
 		[Fact]
 		public async Task PhotographsAnItemAndSubmitsItThroughTheRelay()
 		{
@@ -50,11 +40,11 @@ namespace Zalvira.Tests.Jobs
 				phone.Until("^== SellHoundStandalonePhotoPage");
 				return phone.Until(@"^\d+ Button \[Submit\]");
 			}
-			page = Photo(Picture(SKColors.Red));
+			page = Photo(TestPhone.Picture(SKColors.Red, 32, 24));
 			Assert.Contains(page, l => l.Contains("A tag photo is required."));
 			phone.Send($"tap {PhoneSession.Number(page, "Button [Add Tag]")}");
 			phone.Until(@"^\[camera\] open");
-			page = Photo(Picture(SKColors.Blue));
+			page = Photo(TestPhone.Picture(SKColors.Blue, 32, 24));
 
 			phone.Send($"tap {PhoneSession.Number(page, "Button [Submit]")}");
 			phone.Until(@"^\[alert\] : Please ensure all required fields for SellHound submission have been provided!");
@@ -76,7 +66,7 @@ namespace Zalvira.Tests.Jobs
 			Assert.Equal(new[] { PhotoType.SH_Cover, PhotoType.SH_Back, PhotoType.SH_Tag }, product.Images.Value.Select(p => p.PhotoType));
 			Assert.Equal(0, phone.Quit());
 		}
-		private static byte[] Png => File.ReadAllBytes(Picture(SKColors.Green));
+		private static byte[] Png => File.ReadAllBytes(TestPhone.Picture(SKColors.Green, 32, 24));
 
 		/// <summary>A photo screen for item NS41-001003 (no photos yet) on a recording screen.</summary>
 		private async Task<(SellHoundStandalonePhotoViewModel, PresentationRecorder)> Screen(Func<string, object> answer, Func<string, object> settings)

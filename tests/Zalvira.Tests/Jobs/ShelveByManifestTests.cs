@@ -3,6 +3,8 @@ using System.Linq;
 using System.Reflection;
 using System.Threading.Tasks;
 using Xunit;
+using Zalvira.App.Mobile.Host;
+using static Zalvira.Tests.Jobs.TestPhone;
 using Zalvira.App.Mobile;
 using Zalvira.App.Mobile.Logging;
 using Zalvira.App.Mobile.ViewModels.Tracking;
@@ -19,19 +21,6 @@ namespace Zalvira.Tests.Jobs
 	{
 		private readonly ServerFixture server;
 		public ShelveByManifestTests(ServerFixture server) => this.server = server;
-
-		private sealed class Scanner : BarcodeReader
-		{
-			public void Scan(string code) { AppendToBuffer(code); EndBarcode(); }
-		}
-
-		private static T Fake<T>(out PresentationRecorder recorder, System.Func<string, object> answer = null)
-		{
-			var fake = DispatchProxy.Create<T, PresentationRecorder>();
-			recorder = (PresentationRecorder)(object)fake;
-			if (answer != null) recorder.Answer = answer;
-			return fake;
-		}
 
 		private static IAppstate Appstate(bool hasBuilding) =>
 			Fake<IAppstate>(out _, n => n == "get_WorkstationBuilding" && hasBuilding ? new Building { BuildingID = 1 } : null);
@@ -86,7 +75,7 @@ namespace Zalvira.Tests.Jobs
 		[InlineData("NS40-002002", true, null, 2)]
 		public async Task ScanningAContainer_OpensItsManifest_OrGetsTheCodesMessage(string barcode, bool hasBuilding, string message, int listed)
 		{
-			var scanner = new Scanner();
+			var scanner = new WedgeBarcodeReader();
 			var vm = new ShelvingByManifestViewModel(server.Client(), Fake<IPresentationService>(out var screen), Fake<ISettings>(out _), Fake<ISoundPlayer>(out _),
 				Fake<IScanLog>(out _), Appstate(hasBuilding), scanner);
 			vm.OnPageAppear();
@@ -103,7 +92,7 @@ namespace Zalvira.Tests.Jobs
 		{
 			var client = server.Client();
 			var barcode = new AuctionContainerBarcode(2002);
-			var scanner = new Scanner();
+			var scanner = new WedgeBarcodeReader();
 			var vm = new ManifestViewModel(await client.GetContainerContentsAsync(barcode), barcode, client, Fake<ISettings>(out _), Fake<ISoundPlayer>(out _), scanner,
 				Fake<IPresentationService>(out var screen), Fake<IScanLog>(out _), Appstate(true));
 			vm.OnPageAppear();

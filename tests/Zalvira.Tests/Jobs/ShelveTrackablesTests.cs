@@ -3,6 +3,8 @@ using System.Linq;
 using System.Reflection;
 using System.Threading.Tasks;
 using Xunit;
+using Zalvira.App.Mobile.Host;
+using static Zalvira.Tests.Jobs.TestPhone;
 using Zalvira.App.Mobile;
 using Zalvira.App.Mobile.Logging;
 using Zalvira.App.Mobile.ViewModels.Tracking;
@@ -21,23 +23,10 @@ namespace Zalvira.Tests.Jobs
 		private readonly ServerFixture server;
 		public ShelveTrackablesTests(ServerFixture server) => this.server = server;
 
-		private sealed class Scanner : BarcodeReader
-		{
-			public void Scan(string code) { AppendToBuffer(code); EndBarcode(); }
-		}
-
-		private static T Fake<T>(out PresentationRecorder recorder, System.Func<string, object> answer = null)
-		{
-			var fake = DispatchProxy.Create<T, PresentationRecorder>();
-			recorder = (PresentationRecorder)(object)fake;
-			if (answer != null) recorder.Answer = answer;
-			return fake;
-		}
-
 		/// <summary>A shelving screen on the server stand-in; settings answer from the given getters.</summary>
-		private (ShelvingViewModel, Scanner, PresentationRecorder screen, PresentationRecorder appstate) Screen(AuctionServiceClient client, bool removeFromManifest = false)
+		private (ShelvingViewModel, WedgeBarcodeReader, PresentationRecorder screen, PresentationRecorder appstate) Screen(AuctionServiceClient client, bool removeFromManifest = false)
 		{
-			var scanner = new Scanner();
+			var scanner = new WedgeBarcodeReader();
 			var vm = new ShelvingViewModel(client, Fake<IPresentationService>(out var screen, n => n.StartsWith("ShowAlertYesNo") ? true : null),
 				Fake<ISettings>(out _, n => n == "get_RemoveTrackablesFromManifestWhenShelving" ? removeFromManifest : null), Fake<ISoundPlayer>(out _), scanner,
 				Fake<IScanLog>(out _), Fake<IAppstate>(out var appstate, n => n == "get_CachedShelvingActions" ? new Queue<CachedShelvingPayload>() : null));
@@ -45,7 +34,7 @@ namespace Zalvira.Tests.Jobs
 			return (vm, scanner, screen, appstate);
 		}
 
-		private static async Task Scan(ShelvingViewModel vm, Scanner scanner, string code)
+		private static async Task Scan(ShelvingViewModel vm, WedgeBarcodeReader scanner, string code)
 		{
 			scanner.Scan(code);
 			await vm.CurrentScanTask;

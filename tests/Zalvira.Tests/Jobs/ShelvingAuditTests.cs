@@ -3,6 +3,7 @@ using System.Linq;
 using System.Reflection;
 using System.Threading.Tasks;
 using Xunit;
+using Zalvira.App.Mobile.Host;
 using Zalvira.App.Mobile;
 using Zalvira.App.Mobile.Logging;
 using Zalvira.App.Mobile.ViewModels.Tracking;
@@ -19,11 +20,6 @@ namespace Zalvira.Tests.Jobs
 	{
 		private readonly ServerFixture server;
 		public ShelvingAuditTests(ServerFixture server) => this.server = server;
-
-		private sealed class Scanner : BarcodeReader
-		{
-			public void Scan(string code) { AppendToBuffer(code); EndBarcode(); }
-		}
 
 		[Fact]
 		public async Task Audit_MovesAFoundItemHere_MarksTheRestMissing_AndCompletes()
@@ -69,7 +65,7 @@ namespace Zalvira.Tests.Jobs
 		{
 			var screen = DispatchProxy.Create<IPresentationService, PresentationRecorder>();
 			((PresentationRecorder)(object)screen).Answer = name => name == nameof(IPresentationService.ShowAlertYesNoAsync) ? true : null;
-			var scanner = new Scanner();
+			var scanner = new WedgeBarcodeReader();
 			var client = server.Client();
 			await client.TryAuthenticateAsync();
 			var vm = new ShelvingAuditViewModel(client, screen, DispatchProxy.Create<ISettings, PresentationRecorder>(), DispatchProxy.Create<ISoundPlayer, PresentationRecorder>(),
@@ -92,7 +88,7 @@ namespace Zalvira.Tests.Jobs
 		public async Task ScanningAnItem_BeforeALocation_AsksForTheLocationFirst()
 		{
 			var screen = DispatchProxy.Create<IPresentationService, PresentationRecorder>();
-			var scanner = new Scanner();
+			var scanner = new WedgeBarcodeReader();
 			var client = server.Client();
 			await client.TryAuthenticateAsync();
 			var vm = new ShelvingAuditViewModel(client, screen, DispatchProxy.Create<ISettings, PresentationRecorder>(), DispatchProxy.Create<ISoundPlayer, PresentationRecorder>(),
