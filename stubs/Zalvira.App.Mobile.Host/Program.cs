@@ -2,6 +2,7 @@
 // device services, then new App(reader, gallery) with start, sleep and resume - and hands the screen
 // to the command loop.
 using System;
+using System.Globalization;
 using System.IO;
 using System.Reflection;
 using System.Threading;
@@ -38,6 +39,10 @@ namespace Zalvira.App.Mobile.Host
 				if (bool.TryParse(pair[1], out var flag)) Preferences.Set(pair[0], flag);
 				else Preferences.Set(pair[0], pair[1]);
 			}
+
+			// A phone always has a region format; a machine with none runs under the invariant culture.
+			if (CultureInfo.CurrentCulture.Equals(CultureInfo.InvariantCulture))
+				CultureInfo.DefaultThreadCurrentCulture = CultureInfo.CurrentCulture = new CultureInfo("en-US");
 
 			var main = new MainThread();
 			SynchronizationContext.SetSynchronizationContext(main);

@@ -170,7 +170,7 @@ namespace Zalvira.App.Mobile.Host
 				case Picker pk:
 					var options = Options(pk);
 					Try($"Picker \"{pk.Title}\": {(pk.SelectedIndex >= 0 ? options[pk.SelectedIndex] : "")} (options: {string.Join(" | ", options)}){Error(pk)}",
-						s => (pk.SelectedIndex = options.FindIndex(o => Is(s, o))) < 0 ? "no such option" : null);
+						s => s == null ? "use pick N OPTION" : Options(pk).FindIndex(o => Is(s, o)) is int i and >= 0 ? Set(() => pk.SelectedIndex = i) : "no such option");
 					return;
 				case TimePicker tp:
 					Try($"TimePicker {tp.Time:hh\\:mm}", s => TimeSpan.TryParse(s, CultureInfo.InvariantCulture, out var t) ? Set(() => tp.Time = t) : "not a time (hh:mm)");
@@ -193,7 +193,7 @@ namespace Zalvira.App.Mobile.Host
 					{
 						if (!string.IsNullOrEmpty(section.Title)) Put(section.Title, null);
 						foreach (var cell in section)
-							Put(CellText(cell), s => { if (cell is EntryCell ec) { ec.Text = s; ec.SendCompleted(); } else Tap(cell); });
+							Try(CellText(cell), s => cell is not EntryCell ec ? Set(() => Tap(cell)) : s == null ? "use type N TEXT" : Set(() => { ec.Text = s; ec.SendCompleted(); }));
 					}
 					return;
 			}

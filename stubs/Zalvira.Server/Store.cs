@@ -64,7 +64,7 @@ namespace Zalvira.Server
             this.seed = seed;
             foreach (var node in seed.Warehouse) IndexLocations(node, null);
             foreach (var c in seed.Containers)
-                containers[c.ContainerID] = new Container { ContainerID = c.ContainerID, TrackableID = c.ContainerID, IsOpen = c.IsOpen, Category = c.Category, WarehouseLocation = Path(c.Location), CurrentBuilding = Building(c.Building), OriginBuilding = Building(c.Building), Version = Guid.NewGuid(), CreatedDate = DateTime.Today };
+                containers[c.ContainerID] = new Container { ContainerID = c.ContainerID, TrackableID = c.ContainerID, IsOpen = c.IsOpen, Category = c.Category, ContainerType = new ContainerType(c.Category, null), WarehouseLocation = Path(c.Location), CurrentBuilding = Building(c.Building), OriginBuilding = Building(c.Building), Version = Guid.NewGuid(), CreatedDate = DateTime.Today };
             foreach (var c in seed.Containers.Where(c => c.Parent != null)) containers[c.ContainerID].ParentContainer = containers[c.Parent.Value];
             foreach (var p in seed.Products)
             {
@@ -359,14 +359,17 @@ namespace Zalvira.Server
             return Payload(stored);
         }
 
+        /// <summary>An item's own fields; an update that only sets or clears the picking lock keeps its Version.</summary>
         private void ApplyItem(Item incoming, Item stored, Session s)
         {
-            Assign(incoming, stored, nameof(Trackable.TrackableID), nameof(Zalvira.WCF.Auction.Biz.Item.ItemID), nameof(Zalvira.WCF.Auction.Biz.Item.Product), nameof(Trackable.ParentContainer), nameof(Trackable.CurrentBuilding), nameof(Trackable.OriginBuilding), nameof(Trackable.Version));
+            var before = (stored.ParentContainer?.ContainerID, stored.CurrentBuilding?.BuildingID, stored.OriginBuilding?.BuildingID);
+            stored.IsLockedForPicking = incoming.IsLockedForPicking;
+            bool changed = Assign(incoming, stored, nameof(Trackable.TrackableID), nameof(Zalvira.WCF.Auction.Biz.Item.ItemID), nameof(Zalvira.WCF.Auction.Biz.Item.Product), nameof(Trackable.ParentContainer), nameof(Trackable.CurrentBuilding), nameof(Trackable.OriginBuilding), nameof(Trackable.Version));
             stored.ParentContainer = incoming.ParentContainer == null ? null : Container(incoming.ParentContainer.ContainerID);
             stored.CurrentBuilding = Building(incoming.CurrentBuilding?.BuildingID) ?? stored.CurrentBuilding;
             stored.OriginBuilding = Building(incoming.OriginBuilding?.BuildingID) ?? stored.OriginBuilding;
             if (stored.IsLockedForPicking) pickingLocks[stored.ItemID] = s.UserName; else pickingLocks.Remove(stored.ItemID);
-            stored.Version = Guid.NewGuid();
+            if (changed || before != (stored.ParentContainer?.ContainerID, stored.CurrentBuilding?.BuildingID, stored.OriginBuilding?.BuildingID)) stored.Version = Guid.NewGuid();
         }
 
         private static void ApplyProduct(Product incoming, Product stored)
@@ -470,7 +473,7 @@ namespace Zalvira.Server
             foreach (var id in itemIds ?? Enumerable.Empty<int>())
             {
                 pickingLocks.Remove(id);
-                if (Item(id) is Item item && item.IsLockedForPicking) { item.IsLockedForPicking = false; item.Version = Guid.NewGuid(); }
+                if (Item(id) is Item item) item.IsLockedForPicking = false;
             }
             return true;
         }
@@ -485,7 +488,12 @@ namespace Zalvira.Server
             oi.Order = order;
             var item = oi.ItemID == null ? null : Item(oi.ItemID.Value);
             oi.Item = item;
-            if (item != null) oi.Listing = new Listing { ListingID = oi.ListingID, AuctionType = order.AuctionType, ListingStatus = ListingStatus.Ended, CurrentPrice = oi.SalePrice, Product = item.Product };
+            if (item == null) return;
+            // The product holds the listings that its orders refer to (the seed may give one already).
+            var listings = item.Product.Listings.Value;
+            oi.Listing = listings.FirstOrDefault(l => l.ListingID == oi.ListingID) ?? new Listing { ListingID = oi.ListingID, AuctionType = order.AuctionType, ListingStatus = ListingStatus.Ended, CurrentPrice = oi.SalePrice };
+            oi.Listing.Value.Product = item.Product;
+            if (!listings.Contains(oi.Listing.Value)) listings.Add(oi.Listing.Value);
         }
 
         public Order Order(int id) => orders.TryGetValue(id, out var o) ? o : null;
@@ -694,17 +702,21 @@ namespace Zalvira.Server
             product.ListingProfileID = profileId;
         }
 
-        /// <summary>Copies the DataMember properties of one record onto another, except the named ones and navigations not sent.</summary>
-        private static void Assign(object from, object to, params string[] except)
+        /// <summary>Copies the DataMember properties of one record onto another, except the named ones and navigations not sent;
+        /// true when a value changed.</summary>
+        private static bool Assign(object from, object to, params string[] except)
         {
+            bool changed = false;
             foreach (var p in to.GetType().GetProperties(BindingFlags.Public | BindingFlags.Instance))
             {
                 if (!p.CanRead || !p.CanWrite || except.Contains(p.Name) || p.GetCustomAttribute<DataMemberAttribute>() == null || p.GetIndexParameters().Length > 0) continue;
                 object value = p.GetValue(from);
                 var hasValue = value?.GetType().GetProperty("HasValue");
                 if (hasValue != null && value.GetType().IsGenericType && value.GetType().GetGenericTypeDefinition() == typeof(NavigationObject<>) && !(bool)hasValue.GetValue(value)) continue;
+                changed |= !Equals(p.GetValue(to), value);
                 p.SetValue(to, value);
             }
+            return changed;
         }
     }
 

@@ -58,7 +58,7 @@ namespace Zalvira.Server
             });
             Post(S + "get_product", c => store.Product(c.Read<ProductID>()?.Value ?? 0));
             Get(S + "get_listing_profile", c => int.TryParse(c.Q("listingProfileID"), out int id) ? store.ListingProfile(id) : null);
-            Get(S + "get_productID_by_item_barcode", c => store.Item(c.Int("itemID"))?.Product.ProductID);
+            Get(S + "get_productID_by_item_barcode", c => (store.Item(c.Int("itemID")) ?? throw new InvalidOperationException($"Item {new AuctionItemBarcode(c.Int("itemID")).Value} was not found.")).Product.ProductID);
             Post(S + "update_item", c => store.UpdateItem(c.Session, c.Read<ItemsResponsePayload>()));
             Post(S + "update_item_location", c =>
             {

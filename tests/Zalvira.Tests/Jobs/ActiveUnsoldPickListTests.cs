@@ -53,7 +53,7 @@ namespace Zalvira.Tests.Jobs
 
 		[Theory]
 		[InlineData(false, false, null, null, "1003 1013")]
-		[InlineData(false, true, "A01", null, "1001 1002 1014")]
+		[InlineData(false, true, "A01", null, "1014")]
 		[InlineData(true, false, null, 2, "1013 purging")]
 		[InlineData(true, false, null, null, "Origin Building Not Set")]
 		public async Task Options_SelectTheActiveUnsoldItems_OrGiveTheCodesMessage(bool byOrigin, bool actionRequired, string location, int? building, string expected)

@@ -22,7 +22,7 @@ namespace Zalvira.Tests.Jobs
 		public OrderPickListTests(ServerFixture server) => this.server = server;
 
 		[Fact]
-		public async Task CreatePickList_OpensTheMatchingPaidOrderItems_LockedForPicking()
+		public async Task CreatePickList_OpensTheMatchingPaidOrderItems_LockedForPicking_UntilTheNextStart()
 		{
 			using var phone = new PhoneSession(server);
 			var page = phone.SignIn();
@@ -38,10 +38,16 @@ namespace Zalvira.Tests.Jobs
 			page = phone.ShowWhen(p => p.Any(l => l.Contains("| NS41-")));
 			Assert.Equal(new[] { "Levi's 501 Men's Jeans Blue 32x30 | A01 - 01", "Nike Air Max 90 Men's Running Shoes White Size 10 | A01 - 02",
 				"The North Face Women's Fleece Jacket Black M | B01 - 01" }, page.Where(l => l.Contains(" Row ")).Select(l => string.Join(" | ", l.Split(" | ").Take(2)).Split(" Row ")[1]));
-			Assert.Equal(0, phone.Quit());
 			var client = server.Client();
 			foreach (var id in new[] { 1001, 1002, 1007 })
 				Assert.True((await client.GetItemAsync(new AuctionItemBarcode(id))).IsLockedForPicking);
+
+			// Closed with the list open: the next start releases what its lock file names, still at the locked version.
+			phone.Restart();
+			for (int i = 0; i < 30 && (await client.GetItemAsync(new AuctionItemBarcode(1007))).IsLockedForPicking; i++) await Task.Delay(1000);
+			foreach (var id in new[] { 1001, 1002, 1007 })
+				Assert.False((await client.GetItemAsync(new AuctionItemBarcode(id))).IsLockedForPicking);
+			Assert.Equal(0, phone.Quit());
 		}
 	}
 

@@ -37,7 +37,7 @@ namespace Zalvira.Tests.Jobs
 				phone.Until(@"^\[sound\] Cash");
 				phone.Send("show");
 				page = phone.Until(@"^\d+ Button \[Pack Item\]");
-				Assert.Contains(page, l => l.Contains("Row NS41-001011"));
+				Assert.Contains(page, l => l.Contains("Row NS41-001011 | $89.00"));
 				phone.Send($"tap {PhoneSession.Number(page, "Button [Pack Item]")}");
 				phone.Until(@"^\[alert\] : All order items for order 5005 are now marked as packed!");
 				phone.Send("answer OK");

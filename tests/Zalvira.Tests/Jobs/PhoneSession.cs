@@ -33,6 +33,8 @@ namespace Zalvira.Tests.Jobs
 			}
 			start.Environment["HOME"] = home;
 			start.Environment["XDG_DATA_HOME"] = Path.Combine(home, "data");
+			// A machine with no region format, as this one is: the phone gives the app its own.
+			start.Environment["LC_ALL"] = "C";
 			// The phone's own files, not those the in-process tests point these at.
 			start.Environment.Remove("ZALVIRA_PREFERENCES");
 			start.Environment.Remove("ZALVIRA_ACCOUNTS");

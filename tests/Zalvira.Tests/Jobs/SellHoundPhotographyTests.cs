@@ -51,6 +51,8 @@ namespace Zalvira.Tests.Jobs
 			phone.Send("answer OK");
 			foreach (var (field, value) in new[] { ("Weight", "2.5"), ("Length", "12"), ("Width", "8"), ("Height", "4") })
 				phone.Send($"type {PhoneSession.Number(page, $"Entry \"{field}\"")} {value}");
+			// The dimensions left the box list 840 | 2016 since the page was printed.
+			phone.Send($"pick {PhoneSession.Number(page, "cubic inches)")} 840 cubic inches");
 			phone.Send($"pick {PhoneSession.Number(page, "Picker \"\":  (options: male")} female");
 			phone.Send($"type {PhoneSession.Number(page, "Editor")} Faded knees");
 			phone.Send($"tap {PhoneSession.Number(page, "Button [Submit]")}");

@@ -34,6 +34,8 @@ namespace Zalvira.Tests.Jobs
 			phone.Send($"tap {PhoneSession.Number(page, "Workstation Building")}");
 			Assert.DoesNotContain("Old Depot", phone.Until(@"^\[action sheet\] Workstation Building: \[Main Warehouse\] \[North Store\]").Last());
 			phone.Send("answer North Store");
+			phone.Send($"tap {PhoneSession.Number(page, "Service Address")}");
+			phone.Until(@"^\? use type N TEXT");
 			phone.Send($"type {PhoneSession.Number(page, "Service Address")} 127.0.0.1:9");
 			phone.Send("wait 4");
 			phone.Send("show");

@@ -44,7 +44,7 @@ namespace Zalvira.Tests.Jobs
 				phone.Send("answer OK");
 				phone.Send("scan NS40-002001");
 				phone.Until("^== ManifestContentPage");
-				phone.Until(@"^\d+ Row NS41-001004 \| Vintage Polaroid OneStep Instant Camera");
+				Assert.Contains(phone.Until(@"^\d+ Row NS41-001004 \| Vintage Polaroid OneStep Instant Camera"), l => l.EndsWith(" Row NS40-002002 | Bin"));
 				phone.Send("scan NS40-002002");
 				phone.Send("scan NS41-001004");
 				phone.Send("scan W-B01-02");

@@ -40,6 +40,11 @@ namespace Zalvira.Tests.Jobs
 		{
 			using var phone = new PhoneSession(server);
 			var page = phone.Until(@"^\d+ Button \[Change Language\]");
+			phone.Send($"tap {PhoneSession.Number(page, "Picker")}");
+			phone.Until(@"^\? use pick N OPTION");
+			phone.Send($"pick {PhoneSession.Number(page, "Picker")} French");
+			phone.Until(@"^\? no such option");
+			phone.Send($"tap {PhoneSession.Number(page, "Button [Change Language]")}");  // English is still chosen
 			phone.Send($"pick {PhoneSession.Number(page, "Picker")} Spanish");
 			phone.Send($"tap {PhoneSession.Number(page, "Button [Change Language]")}");
 			phone.Send("show");

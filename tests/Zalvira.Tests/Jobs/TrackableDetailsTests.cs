@@ -35,8 +35,9 @@ namespace Zalvira.Tests.Jobs
 			phone.Until("^== TrackableDetailsPage");
 			phone.Until("^-- menu --");
 
-			Assert.Contains("|Levi's 501 Men's Jeans Blue 32x30|Image [" + server.Url + "/images/acme/p1-cover.png]|Product Status|Active|Order Status|Paid|Location|A01 - 01|Origin|Main Warehouse"
+			Assert.Contains("|Levi's 501 Men's Jeans Blue 32x30|Image [" + server.Url + "/images/acme/p1-cover.png]|Product Status|Sold|Order Status|Paid|Location|A01 - 01|Origin|Main Warehouse"
 				+ "|Listed By|Shelved By|msmith|Photographed By|jdoe|Unit Weight|1.0|", Scan(phone, "NS41-001001"));
+			Assert.Contains("|Product Status|Sold|Order Status|Paid|Location|A01 - 02|", Scan(phone, "NS41-001002"));
 			Assert.Contains("|Container Details|Status|Created|Category|Tote|Location|A02 - 01|Origin|Main Warehouse|Shelved By|msmith|", Scan(phone, "NS40-002001"));
 			Assert.Contains("|Vintage Polaroid OneStep Instant Camera|Product Status|Incomplete|Location|A02 - 01|", Scan(phone, "0074101000123"));
 
