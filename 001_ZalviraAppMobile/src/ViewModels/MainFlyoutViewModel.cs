@@ -431,9 +431,11 @@ namespace Zalvira.App.Mobile.ViewModels
                                 // later passes skip this step.
                                 if (categoryTree.Status == CategoryTreeStatus.New && settings.EnableListingPage)
                                 {
+                                    // A stored login may have no token yet (refused sign-in): the tree
+                                    // then loads without the Shopify and GoodwillFinds options.
                                     await categoryTree.LoadAsync(waitForCategoryAttributes: false, 
-                                                                enableShopifyOptions: auctionServiceClient.Neatoken.IsAuctionShopifyEnabled, 
-                                                                enableGoodwillFindsOptions: auctionServiceClient.Neatoken.IsAuctionGoodwillFindsEnabled);
+                                                                enableShopifyOptions: auctionServiceClient.Neatoken?.IsAuctionShopifyEnabled == true, 
+                                                                enableGoodwillFindsOptions: auctionServiceClient.Neatoken?.IsAuctionGoodwillFindsEnabled == true);
                                 }
 
 

@@ -92,21 +92,25 @@ namespace Zalvira.Tests.Jobs
 		}
 
 		[Fact]
-		public async Task AnUploadThatKeepsFailing_IsMarkedFailed_AndATapRetriesIt()
+		public async Task AnUploadThatKeepsFailing_IsMarkedFailed_AndATapRetriesIt_WithEachPhotoOnce()
 		{
 			var client = server.Client(password: "wrong");
-			var product = (await server.Client().GetItemAsync(new AuctionItemBarcode(1011))).Product;
+			var product = (await server.Client().GetItemAsync(new AuctionItemBarcode(1007))).Product;
 			using var bitmap = new SKBitmap(8, 8);
-			var photo = new PhotosUploadJobPhoto(true, bitmap.Encode(SKEncodedImageFormat.Jpeg, 80).ToArray(), new ProductImage());
+			// The item's photo kept as it is, then a new one, as the photo page hands them over (its list cleared).
+			var photos = new[] { new PhotosUploadJobPhoto(false, null, product.Images.Value.Single()),
+				new PhotosUploadJobPhoto(true, bitmap.Encode(SKEncodedImageFormat.Jpeg, 80).ToArray(), new ProductImage()) };
+			product.Images.Value.Clear();
 
-			var job = PhotosUploadJob.StartNew(client, new AuctionItemBarcode(1011), product, new[] { photo });
+			var job = PhotosUploadJob.StartNew(client, new AuctionItemBarcode(1007), product, photos);
 			await Assert.ThrowsAnyAsync<Exception>(() => job.Task);
 			Assert.Equal(PhotosUploadJob.StatusText_Failed, job.StatusText);
 
 			client.SetCredentials("jdoe", "acme", "Passw0rd!");
 			await job.RetryManuallyAsync();
 			Assert.Equal(PhotosUploadJob.StatusText_Done, job.StatusText);
-			Assert.Single((await server.Client().GetItemAsync(new AuctionItemBarcode(1011))).Product.Images.Value);
+			var images = (await server.Client().GetItemAsync(new AuctionItemBarcode(1007))).Product.Images.Value;
+			Assert.Equal(("p6-cover.png", 2), (images[0].FileName, images.Count));
 		}
 	}
 }

@@ -28,6 +28,7 @@ namespace Zalvira.Tests.Jobs
 				return Answer(method.Name) ?? (type.IsValueType && type != typeof(void) ? Activator.CreateInstance(type) : null);
 			var result = type.GetGenericArguments()[0];
 			var value = Answer(method.Name) ?? (result.IsValueType ? Activator.CreateInstance(result) : null);
+			if (value is Task) return value;  // an answer still to come
 			return typeof(Task).GetMethod(nameof(Task.FromResult)).MakeGenericMethod(result).Invoke(null, new[] { value });
 		}
 	}

@@ -7,8 +7,14 @@ using System.Threading.Tasks;
 using Xunit;
 using Zalvira.Biz.Barcodes;
 using Zalvira.Tests.Server;
+using Zalvira.UI.Auction.ViewModels.Products;
+using Zalvira.UI.ViewModels;
+using Zalvira.WCF.Auction;
 using Zalvira.WCF.Auction.Biz;
+using Zalvira.WCF.Metadata;
+using Zalvira.WCF.Metadata.Attributes;
 using Zalvira.WCF.Metadata.Biz;
+using Attribute = Zalvira.WCF.Metadata.Biz.Attribute;
 
 namespace Zalvira.Tests.Jobs
 {
@@ -36,6 +42,9 @@ namespace Zalvira.Tests.Jobs
 			page = phone.SignIn();
 			phone.Send($"tap {N(page, "Row Listing")}");
 			page = Show("ListingPage", @"Button \[New Item\]");
+			phone.Send("scan NS41-999999");
+			phone.Until(@"^\[alert\] Error: An error occurred: Item NS41-999999 was not found\.");
+			phone.Send("answer OK");
 			phone.Send($"tap {N(page, "Button [New Item]")}");
 			page = Show("ListingPage", @"Button \[Create Item\]");
 			phone.Send($"type {N(page, "Entry")} Replica Saute Pan");
@@ -82,6 +91,30 @@ namespace Zalvira.Tests.Jobs
 			Assert.Equal((19.50m, ListingStatus.Listed), (product.Listings.Value.Single().BuyItNowPrice, product.Listings.Value.Single().ListingStatus));
 			Assert.Equal(0, phone.Quit());
 		}
+
+		/// <summary>The editor reloads a category's attributes while an older load is still running (category, then
+		/// listing profile): the older one drops its list, the newest one's fields stand, each once.</summary>
+		[Fact]
+		public Task OverlappingAttributeLoads_EndWithTheNewestFields_EachOnce() => Task.Run(async () =>
+		{
+			// Run off the test's context, so each answer given below resumes the load that waits for it there and then.
+			var olderSettings = new TaskCompletionSource<List<CategorySetting>>();
+			var newerAttributes = new TaskCompletionSource<IReadOnlyList<Attribute>>();
+			var settings = new Queue<Task<List<CategorySetting>>>(new[] { olderSettings.Task, Task.FromResult(new List<CategorySetting>()) });
+			var attributes = new Queue<Task<IReadOnlyList<Attribute>>>(new[] { Task.FromResult<IReadOnlyList<Attribute>>(new Attribute[0]), newerAttributes.Task });
+			var auction = TestPhone.Fake<IAuctionServiceClient>(out _, n => n == "GetAccountSettingsAsync" ? new AuctionAccountSettings() : n == "GetCategorySettingsAsync" ? settings.Dequeue() : null);
+			var vm = new CategoryAttributesViewModel(auction, TestPhone.Fake<IMetadataServiceClient>(out _, _ => attributes.Dequeue()),
+				TestPhone.Fake<IAttributeCache>(out _), TestPhone.Fake<IPresentation>(out _));
+			var category = new Category { CategoryID = 20635, CategoryType = CategoryType.Ebay };
+
+			var older = vm.LoadAttributesForCategoryAsync(category);  // waits for its category settings
+			var newer = vm.LoadAttributesForCategoryAsync(category);  // waits for its attributes
+			olderSettings.SetResult(new List<CategorySetting>());
+			newerAttributes.SetResult(new Attribute[0]);
+
+			await Task.WhenAll(older, newer, vm.LoadTask);
+			Assert.Equal(new[] { "UPC", "EAN", "ISBN" }, vm.AttributeViewModels.Select(a => a.Name));
+		});
 
 		/// <summary>Category selection lists each marketplace once (aliases are one type), never the account's own trees.</summary>
 		[Theory]

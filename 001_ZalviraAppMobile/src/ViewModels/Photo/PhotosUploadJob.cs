@@ -86,8 +86,13 @@ namespace Zalvira.App.Mobile.ViewModels.Photo
 				var i = 0;
 				Progress = decimal.Zero;
 
+				// The reloaded product's images are dropped as the caller cleared them before the
+				// first try: the loop below adds every photo of the job again.
 				if (refreshProduct)
+				{
 					product = await auctionServiceClient.GetProductAsync(product.ProductID);
+					product.Images.Value.Clear();
+				}
 
 				foreach (var image in photos)
 				{

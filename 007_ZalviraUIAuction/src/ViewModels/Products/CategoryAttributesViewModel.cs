@@ -191,7 +191,9 @@ namespace Zalvira.UI.Auction.ViewModels.Products
                     // selections to the rebuilt list.
                     IReadOnlyList<AttributeViewModel> oldAttributeViewModels = AttributeViewModels;
 
-                    attributes = null;
+                    // Built in a local (hiding the field) and handed to the field only by the newest
+                    // call, so an overlapping call neither clears nor adds to this call's list.
+                    List<Attribute> attributes = null;
                     if ((await auctionServiceClient.GetAccountSettingsAsync()).Category_EnableAttributeCache)
                     {
                         attributes = await Task.Run(() => attributeCache.GetAttributesForCategory(category).DistinctBy(a => a.Name).ToList());
@@ -263,6 +265,7 @@ namespace Zalvira.UI.Auction.ViewModels.Products
                         {
                             // The setter deregisters the old children, so the new ones are
                             // registered here only after the swap.
+                            this.attributes = attributes;
                             AttributeViewModels = avms;
                             foreach (AttributeViewModel avm in AttributeViewModels)
                             {
