@@ -362,14 +362,15 @@ namespace Zalvira.Server
         /// <summary>An item's own fields; an update that only sets or clears the picking lock keeps its Version.</summary>
         private void ApplyItem(Item incoming, Item stored, Session s)
         {
-            var before = (stored.ParentContainer?.ContainerID, stored.CurrentBuilding?.BuildingID, stored.OriginBuilding?.BuildingID);
-            stored.IsLockedForPicking = incoming.IsLockedForPicking;
-            bool changed = Assign(incoming, stored, nameof(Trackable.TrackableID), nameof(Zalvira.WCF.Auction.Biz.Item.ItemID), nameof(Zalvira.WCF.Auction.Biz.Item.Product), nameof(Trackable.ParentContainer), nameof(Trackable.CurrentBuilding), nameof(Trackable.OriginBuilding), nameof(Trackable.Version));
+            static (int?, int?, int?) Links(Item i) => (i.ParentContainer?.ContainerID, i.CurrentBuilding?.BuildingID, i.OriginBuilding?.BuildingID);
+            var before = Links(stored);
+            bool changed = Assign(incoming, stored, nameof(Trackable.TrackableID), nameof(Zalvira.WCF.Auction.Biz.Item.ItemID), nameof(Zalvira.WCF.Auction.Biz.Item.Product), nameof(Trackable.ParentContainer), nameof(Trackable.CurrentBuilding), nameof(Trackable.OriginBuilding), nameof(Trackable.IsLockedForPicking), nameof(Trackable.Version));
             stored.ParentContainer = incoming.ParentContainer == null ? null : Container(incoming.ParentContainer.ContainerID);
             stored.CurrentBuilding = Building(incoming.CurrentBuilding?.BuildingID) ?? stored.CurrentBuilding;
             stored.OriginBuilding = Building(incoming.OriginBuilding?.BuildingID) ?? stored.OriginBuilding;
+            stored.IsLockedForPicking = incoming.IsLockedForPicking;
             if (stored.IsLockedForPicking) pickingLocks[stored.ItemID] = s.UserName; else pickingLocks.Remove(stored.ItemID);
-            if (changed || before != (stored.ParentContainer?.ContainerID, stored.CurrentBuilding?.BuildingID, stored.OriginBuilding?.BuildingID)) stored.Version = Guid.NewGuid();
+            if (changed || before != Links(stored)) stored.Version = Guid.NewGuid();
         }
 
         private static void ApplyProduct(Product incoming, Product stored)
@@ -491,9 +492,10 @@ namespace Zalvira.Server
             if (item == null) return;
             // The product holds the listings that its orders refer to (the seed may give one already).
             var listings = item.Product.Listings.Value;
-            oi.Listing = listings.FirstOrDefault(l => l.ListingID == oi.ListingID) ?? new Listing { ListingID = oi.ListingID, AuctionType = order.AuctionType, ListingStatus = ListingStatus.Ended, CurrentPrice = oi.SalePrice };
-            oi.Listing.Value.Product = item.Product;
-            if (!listings.Contains(oi.Listing.Value)) listings.Add(oi.Listing.Value);
+            var listing = listings.FirstOrDefault(l => l.ListingID == oi.ListingID);
+            if (listing == null) listings.Add(listing = new Listing { ListingID = oi.ListingID, AuctionType = order.AuctionType, ListingStatus = ListingStatus.Ended, CurrentPrice = oi.SalePrice });
+            listing.Product = item.Product;
+            oi.Listing = listing;
         }
 
         public Order Order(int id) => orders.TryGetValue(id, out var o) ? o : null;
