@@ -382,10 +382,13 @@ namespace Zalvira.Server
 
         /// <summary>
         /// UpdateProduct: a new product (ProductID 0) gets an id, new items (ItemID 0) get ids, known items take the
-        /// fields sent. Items locked for picking by someone else refuse the save.
+        /// fields sent. Items locked for picking by someone else refuse the save before anything changes.
         /// </summary>
         public Product UpdateProduct(Session s, Product incoming)
         {
+            var sentItems = incoming.Items.HasValue ? incoming.Items.Value : new List<Item>();
+            if (sentItems.Any(i => pickingLocks.TryGetValue(i.ItemID, out var owner) && owner != s.UserName))
+                throw new FaultException("Product cannot have items currently locked for picking.");
             var stored = Product(incoming.ProductID?.Value ?? 0);
             if (stored == null)
             {
@@ -400,7 +403,7 @@ namespace Zalvira.Server
                 stored.Listings = incoming.Listings.Value;
             }
             stored.ListingProfile = ListingProfile(stored.ListingProfileID);
-            foreach (var sent in incoming.Items.HasValue ? incoming.Items.Value : new List<Item>())
+            foreach (var sent in sentItems)
             {
                 var item = Item(sent.ItemID);
                 if (item == null)
@@ -409,8 +412,6 @@ namespace Zalvira.Server
                     items[item.ItemID] = item;
                     LogItem(s, item.ItemID, UserActivityItem.Actions.CreateItem);
                 }
-                else if (pickingLocks.TryGetValue(item.ItemID, out var owner) && owner != s.UserName)
-                    throw new FaultException("Product cannot have items currently locked for picking.");
                 ApplyItem(sent, item, s);
                 if (item.Product != stored)
                 {

@@ -60,10 +60,10 @@ namespace Zalvira.Tests.Jobs
 			phone.Until(@"^\[action sheet\] Ebay");
 			phone.Send("answer Home & Garden >");
 			phone.Send("answer Cookware");
-			page = Show("ProductEditPage", @"Button \[Submit\]");
+			page = Show("ProductEditPage", "UPC");
 			phone.Send($"type {N(page, "UPC") + 1} 0012345678905");
 			phone.Send($"pick {N(page, "Picker \"Listing Profile\"")} eBay Fixed Price");
-			page = Show("ProductEditPage", @"Button \[Submit\]");
+			page = Show("ProductEditPage", "Buy Now Price");
 			phone.Send($"type {N(page, "Buy Now Price") + 1} 19.50");
 			phone.Send($"tap {N(page, "Button [Submit]")}");
 			phone.Until("^\\[alert\\] Blacklist Violation: The title contains the text \"replica\"");

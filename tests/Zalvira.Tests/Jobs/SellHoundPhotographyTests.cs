@@ -130,11 +130,16 @@ namespace Zalvira.Tests.Jobs
 				photo.LoadFromNewData(SKBitmap.Decode(Png));
 				return new List<ProductImageViewModel> { photo };
 			}
+			async Task<List<int>> StoredImages() => (await client.GetItemAsync(barcode)).Product.Images.Value.Select(i => i.ProductImageID).ToList();
+			var images = await StoredImages();
 			int cleaned = 0;
+			PhotosUploadJob upload = null;
 			var job = SellHoundSubmissionJob.StartNew(client, (await client.GetItemAsync(barcode)).Product, barcode, 1, 9, 5, 3, 0, null,
-				Photo(), Photo(), Photo(), null, null, "New", "girls", null, _ => { }, () => cleaned++);
+				Photo(), Photo(), Photo(), null, null, "New", "girls", null, p => upload = p, () => cleaned++);
 			await job.Task.WaitAsync(TimeSpan.FromSeconds(30));
 			Assert.Equal((SellHoundSubmissionJob.StatusText_Failed, 0), (job.StatusText, cleaned));
+			await Assert.ThrowsAnyAsync<Exception>(() => upload.Task.WaitAsync(TimeSpan.FromSeconds(60)));
+			Assert.Equal(images, await StoredImages());
 
 			locked.IsLockedForPicking = false;
 			await picker.UpdateItemAsync(locked);
