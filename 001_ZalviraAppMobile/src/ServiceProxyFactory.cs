@@ -26,7 +26,7 @@ namespace Zalvira.App.Mobile
                 var customEndpointAddress = new EndpointAddress(url);
                 return new AuctionProxy(binding: customBinding, remoteAddress: customEndpointAddress);
             }
-            var defaultBinding = new CustomBinding(new TextMessageEncodingBindingElement(), new HttpTransportBindingElement());
+            var defaultBinding = new CustomBinding(new TextMessageEncodingBindingElement(), new HttpsTransportBindingElement());
             var defaultEndpointAddress = new EndpointAddress(defaultAuctionProxyAddress);
             return new AuctionProxy(binding: defaultBinding, remoteAddress: defaultEndpointAddress);
         }
