@@ -167,6 +167,7 @@ namespace Zalvira.App.Mobile.ViewModels.Photo
 
         async Task StartAsync()
         {
+            bool listingCreated = false;
             try
             {
                 Progress = 0m;
@@ -275,14 +276,15 @@ namespace Zalvira.App.Mobile.ViewModels.Photo
                 try
                 {
                     bool persist = true;
-                    // An empty result sets the failed status and the call is repeated at once. The
-                    // loop ends only on a non-empty ID or an exception.
+                    // An empty result sets the failed status and ends the loop, as does a non-empty
+                    // ID or an exception.
                     while (persist)
                     {
                         var createListingResult = await auctionServiceClient.CreateListingUsingSellHound(sellHoundPost);
                         if (!string.IsNullOrEmpty(createListingResult))
                         {
                             persist = false;
+                            listingCreated = true;
 
                             Product.SellHoundID = createListingResult;
                             Product.SellHoundStatus = SellHoundStatus.InReview;
@@ -306,6 +308,7 @@ namespace Zalvira.App.Mobile.ViewModels.Photo
                         }
                         else
                         {
+                            persist = false;
                             StatusText = StatusText_Failed;
                         }
                     }
@@ -335,11 +338,12 @@ namespace Zalvira.App.Mobile.ViewModels.Photo
             }
             catch (Exception ex)
             {
-                // Reached by failures before submission: settings, export, download, or starting
-                // the upload. Each retry restarts the whole job, including re-reading settings and
-                // re-exporting images.
+                // Reached by failures outside the submission call: settings, export, download, or
+                // starting and handing on the upload. Each retry restarts the whole job, including
+                // re-reading settings and re-exporting images; no automatic retry follows once the
+                // listing was created, so it is not submitted twice.
                 Progress = 0m;
-                if (timesRetried < 2)
+                if (timesRetried < 2 && !listingCreated)
                 {
                     for (int i = 0; i < 5; i++)
                     {
@@ -351,7 +355,8 @@ namespace Zalvira.App.Mobile.ViewModels.Photo
                     await StartAsync();
                     return;
                 }
-                // After two automatic retries the error is logged and Task faults.
+                // After two automatic retries, or at once when the listing was already created, the
+                // error is logged and Task faults.
                 Logger.LogException(ex, null);
                 StatusText = StatusText_Failed;
                 tcs.TrySetException(ex);
@@ -359,7 +364,8 @@ namespace Zalvira.App.Mobile.ViewModels.Photo
         }
 
         /// <summary>
-        /// Faults only after the automatic retries are used up.
+        /// Faults once the automatic retries are used up, or at once when a step after the
+        /// listing's creation fails.
         /// </summary>
         public Task Task
         {
