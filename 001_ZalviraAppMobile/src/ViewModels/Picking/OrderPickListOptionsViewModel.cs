@@ -208,7 +208,7 @@ namespace Zalvira.App.Mobile.ViewModels.Picking
             get => _SelectedRequestedCarrierOption;
             set
             {
-                if (SetProperty(ref _SelectedRequestedCarrierOption, value)) cachedOrderItems = null;
+                if (SetProperty(ref _SelectedRequestedCarrierOption, value)) { cachedOrderItems = null; ItemGroupingModifiedByUser = true; }
             }
         }
 
@@ -229,7 +229,7 @@ namespace Zalvira.App.Mobile.ViewModels.Picking
             get => _SelectedCurrentBuildingOption;
             set
             {
-                if (SetProperty(ref _SelectedCurrentBuildingOption, value)) cachedOrderItems = null;
+                if (SetProperty(ref _SelectedCurrentBuildingOption, value)) { cachedOrderItems = null; ItemGroupingModifiedByUser = true; }
             }
         }
 
@@ -246,7 +246,7 @@ namespace Zalvira.App.Mobile.ViewModels.Picking
             get => _SelectedShippingMethodOption;
             set
             {
-                if (SetProperty(ref _SelectedShippingMethodOption, value)) cachedOrderItems = null;
+                if (SetProperty(ref _SelectedShippingMethodOption, value)) { cachedOrderItems = null; ItemGroupingModifiedByUser = true; }
             }
         }
 
@@ -330,9 +330,10 @@ namespace Zalvira.App.Mobile.ViewModels.Picking
                         if (auctionServiceClient.Neatoken == null)
                             await auctionServiceClient.TryAuthenticateAsync();
 
-                        // Assumes Neatoken is non-null after the authentication attempt. This sets
-                        // whether GoodwillFinds is offered throughout this view model.
-                        gwfEnabled = auctionServiceClient.Neatoken.IsAuctionGoodwillFindsEnabled;
+                        // If Neatoken is still null after the authentication attempt, GoodwillFinds
+                        // is treated as disabled. This sets whether GoodwillFinds is offered
+                        // throughout this view model.
+                        gwfEnabled = auctionServiceClient.Neatoken?.IsAuctionGoodwillFindsEnabled ?? false;
 
                         // Fetch the available buildings.
                         List<Building> buildings = await auctionServiceClient.GetBuildingsAsync(useCache: true, enabledOnly: true);
@@ -360,9 +361,10 @@ namespace Zalvira.App.Mobile.ViewModels.Picking
 
                     await GetPickListOptionsAsync();
 
-                    // The constructor's default grouping selection sets this flag. Clearing it
-                    // here, after the options have been fetched for the current grouping, stops
-                    // the payment date dialog from fetching them again for no reason.
+                    // The constructor's default selections and the first load's building selection
+                    // set this flag. Clearing it here, after the options have been fetched for the
+                    // current filters, stops the payment date and location dialogs from fetching
+                    // them again for no reason.
                     ItemGroupingModifiedByUser = false;
 
                 }
@@ -429,8 +431,8 @@ namespace Zalvira.App.Mobile.ViewModels.Picking
                 using (new BusyHold(this))
                 {
                     // Payment dates depend on the item grouping through the min/max item count
-                    // filters. They are fetched again only when the grouping has changed since the
-                    // last options load.
+                    // filters and on the other filters. They are fetched again only when one of
+                    // these has changed since the last options load.
                     if (ItemGroupingModifiedByUser)
                     {
                         await GetPickListOptionsAsync();
@@ -458,6 +460,12 @@ namespace Zalvira.App.Mobile.ViewModels.Picking
             {
                 using (new BusyHold(this))
                 {
+                    if (ItemGroupingModifiedByUser)
+                    {
+                        await GetPickListOptionsAsync();
+                        ItemGroupingModifiedByUser = false;
+                    }
+
                     LocationSelectionViewModel.RefreshItems(warehouseLocations);
 
                     await presentationService.NavigateToAsync(LocationSelectionViewModel);
@@ -606,9 +614,9 @@ namespace Zalvira.App.Mobile.ViewModels.Picking
             filteredQuery.IncludeOrderItemOrderProperty = true;
             filteredQuery.IsOrderFulfillmentLevelPickup = SelectedShippingMethodOption == ShippingMethod_Pickup;
             filteredQuery.OrderShippingServiceSelected = (SelectedRequestedCarrierOption) == ItemGroupingOption_All ? null : SelectedRequestedCarrierOption;
-            // Choosing "All Buildings" sends null, which means no building restriction. Any other
-            // choice sends just that building's ID.
-            filteredQuery.CurrentBuildingIDs = SelectedCurrentBuildingOption?.Value?.DisplayName != CurrentBuilding_All ? new List<int>() { SelectedCurrentBuildingOption.Value.BuildingID } : null;
+            // Choosing "All Buildings", or no building at all, sends null, which means no building
+            // restriction. Any other choice sends just that building's ID.
+            filteredQuery.CurrentBuildingIDs = SelectedCurrentBuildingOption?.Value != null && SelectedCurrentBuildingOption.Value.DisplayName != CurrentBuilding_All ? new List<int>() { SelectedCurrentBuildingOption.Value.BuildingID } : null;
 
             // Perform the query.
             if (SelectedItemGroupingOption == ItemGroupingOption_MultiItemOrdersOnly)
@@ -654,7 +662,7 @@ namespace Zalvira.App.Mobile.ViewModels.Picking
             
             filteredQuery.IsOrderFulfillmentLevelPickup = SelectedShippingMethodOption == ShippingMethod_Pickup;
             filteredQuery.OrderShippingServiceSelected = SelectedRequestedCarrierOption == ItemGroupingOption_All ? null : SelectedRequestedCarrierOption;
-            filteredQuery.CurrentBuildingIDs = SelectedCurrentBuildingOption?.Value?.DisplayName != CurrentBuilding_All ? new List<int>() { SelectedCurrentBuildingOption.Value.BuildingID } : null;
+            filteredQuery.CurrentBuildingIDs = SelectedCurrentBuildingOption?.Value != null && SelectedCurrentBuildingOption.Value.DisplayName != CurrentBuilding_All ? new List<int>() { SelectedCurrentBuildingOption.Value.BuildingID } : null;
 
             // Fetches from index 0 with int.MaxValue as the count, so every payment date is
             // returned, not a single page.
