@@ -511,6 +511,8 @@ namespace Zalvira.App.Mobile.ViewModels.Picking
                     // Handle packing status
                     if (item.Status == OrderItemStatus.Packed && settings.AutoPackMultiItemOrders)
                     {
+                        ReadyToPack = false;
+                        PackOrderVisible = false;
                         soundPlayer.PlaySound(Resources.Error);
                         await presentationService.ShowAlertAsync("All items for this order are packed!");
 
@@ -525,7 +527,8 @@ namespace Zalvira.App.Mobile.ViewModels.Picking
                     }
                 }
 
-                // Goodwill orders skip the status check and are always ready to pack.
+                // Goodwill orders skip the status check; the partner checks below can still turn
+                // packing off.
                 ReadyToPack = bulkItemCheck || isGoodwillFindsOrderItem;
                 PackOrderVisible = ReadyToPack && settings.AutoPackMultiItemOrders;
 
@@ -547,6 +550,8 @@ namespace Zalvira.App.Mobile.ViewModels.Picking
                             if (!await auctionServiceClient.UpdateGoodwillFindsFO(FulfillmentOrderStatus.GFAPacked, order.ExternalOrderID))
                             {
                                 await presentationService.ShowAlertAsync("Unable to notify GoodwillFinds packing has begun for this Order. If this error persists, please contact Belrifen support!");
+                                ReadyToPack = false;
+                                PackOrderVisible = false;
 
                                 return;
                             }
@@ -560,6 +565,8 @@ namespace Zalvira.App.Mobile.ViewModels.Picking
                             if (order.Items.Any(oi => oi.Status != OrderItemStatus.Paid))
                             {
                                 await presentationService.ShowAlertAsync("All GoodwillFinds order items should be in paid status prior to the start of Packing. If you believe you are seeing this message in error, please notify Belrifen support!");
+                                ReadyToPack = false;
+                                PackOrderVisible = false;
 
                                 return;
                             }
