@@ -72,8 +72,8 @@ namespace Zalvira.App.Mobile.ViewModels.Picking
         {
             this.originalOrderItems = orderItems ?? throw new ArgumentNullException(nameof(orderItems));
             // This is a deferred projection, so every later enumeration of originalItems (Count,
-            // FirstOrDefault, LockItems, the lock loop, the unlock in the catch) runs the Select
-            // again over orderItems.
+            // FirstOrDefault, LockItems, the unlock list, the lock loop, the skip lookup) runs the
+            // Select again over orderItems.
             this.originalItems = orderItems.Select(oi => oi.Item.Value);
         }
 
@@ -136,6 +136,7 @@ namespace Zalvira.App.Mobile.ViewModels.Picking
 
             using (new BusyHold(this))
             {
+                List<int> itemIDsToUnlock = new List<int>();
                 try
                 {
                     #region Authenticate
@@ -165,6 +166,7 @@ namespace Zalvira.App.Mobile.ViewModels.Picking
                     // it by this same guid.
                     this.lockFileGuid = Guid.NewGuid();
                     PickingLockFile.LockItems(this.originalItems, this.lockFileGuid);
+                    itemIDsToUnlock = this.originalItems.Select(i => i.ItemID).ToList();
 
                     this.StatusText = "Locking items";
                     List<Item> freshItems = new List<Item>();
@@ -191,6 +193,7 @@ namespace Zalvira.App.Mobile.ViewModels.Picking
                             // aborts the whole load.
                             if (ex.ToString().Contains("Optimistic concurrency violation on auction_trackable."))
                             {
+                                itemIDsToUnlock.Remove(this.originalItems.ElementAt(tasks.IndexOf(task)).ItemID);
                                 continue;   // item is already locked for picking. Skip it
                             }
                             else
@@ -249,10 +252,10 @@ namespace Zalvira.App.Mobile.ViewModels.Picking
 
                     try
                     {
-                        // Unlocks every item in the original list, not only those in freshItems,
-                        // because the failure may have happened partway through locking.
-                        List<int> itemIDs = this.originalItems.Select(i => i.ItemID).ToList();
-                        await this.auctionServiceClient.UnlockItemsForPickingByIDAsync(itemIDs);
+                        // Unlocks every item this load set out to lock, except those skipped as
+                        // locked by another user, because the failure may have happened partway
+                        // through locking.
+                        await this.auctionServiceClient.UnlockItemsForPickingByIDAsync(itemIDsToUnlock);
                     }
                     catch (Exception ex2)
                     {
