@@ -107,8 +107,8 @@ namespace Zalvira.App.Mobile.ViewModels.Picking
                     return;
                 }
 
-                // The missing navigation property is reported but not handled. The Images.Value
-                // read below still runs whatever happens here.
+                // The missing navigation property is reported and the load stops there, leaving
+                // the image blank.
                 if (Item.Product.Images.HasValue is not true)
                 {
                     Exception exception = new("Images navigation property was not set for pick list item.");
@@ -118,6 +118,7 @@ namespace Zalvira.App.Mobile.ViewModels.Picking
                         { "ItemID", Item.ItemID.ToString() },
                         { "OrderItemID", OrderItem?.OrderItemID.ToString() },
                     });
+                    return;
                 }
 
                 ProductImage image = Item.Product.Images.Value.FirstOrDefault();
