@@ -107,9 +107,8 @@ namespace Zalvira.App.Mobile.ViewModels.Tracking
         }
 
         /// <summary>
-        /// These three flags are never set from settings in this class, so they start false and the
-        /// constructor's checks on them take the non-Bluetooth path. The settings handler below
-        /// only re-raises their notices.
+        /// The Bluetooth and manual entry flags are loaded from settings in the constructor before
+        /// its checks on them. The settings handler below only re-raises their notices.
         /// </summary>
         public Boolean BluetoothScannerMode 
         { 
@@ -173,6 +172,9 @@ namespace Zalvira.App.Mobile.ViewModels.Tracking
                     NotifyPropertyChanged(nameof(BarcodeEntryMode));
                 }
             };
+
+            this.BluetoothScannerMode = settings.BluetoothScannerMode;
+            this.ManualEntryMode = settings.ManualEntryMode;
 
             if (!BluetoothScannerMode)
             {
@@ -261,11 +263,13 @@ namespace Zalvira.App.Mobile.ViewModels.Tracking
                     Username = serviceClient.Username
                 };
 
+                Boolean canProcess = false;
                 try
                 {
                     // If the scan is refused, nothing else runs, but the outer finally still logs
                     // the attempt, with no message set.
-                    if (await CheckCanProcessScanAsync())
+                    canProcess = await CheckCanProcessScanAsync();
+                    if (canProcess)
                     {
                         try
                         {
@@ -374,8 +378,11 @@ namespace Zalvira.App.Mobile.ViewModels.Tracking
                     // matter how the scan ended.
                     NotifyPropertyChanged("ReadyToShelve");
                     barcodeReader.ClearBuffer();
-                    this.WarehouseBarcodeText = String.Empty;
-                    this.IsDoingLocationCameraScan = false;
+                    if (canProcess)
+                    {
+                        this.WarehouseBarcodeText = String.Empty;
+                        this.IsDoingLocationCameraScan = false;
+                    }
                 }
             }
             else
