@@ -408,7 +408,7 @@ namespace Zalvira.App.Mobile.ViewModels.Tracking
                         string warehouseLocation = await this.auctionServiceClient.GetWarehousePathAsync(barcode).ConfigureAwait(true);
 
                         // Handle previous scan location and always scanning same location.
-                        if (warehouseLocation == this.WarehouseLocation)
+                        if (!string.IsNullOrEmpty(warehouseLocation) && warehouseLocation == this.WarehouseLocation)
                         {
                             bool doReloadWarehouseLocation = false;
                             List<Item> itemsToExclude = new List<Item>();
@@ -661,6 +661,7 @@ namespace Zalvira.App.Mobile.ViewModels.Tracking
                 if (!await this.CheckCanProcessScanAsync())
                 {
                     scanLogEntry.Message = "Previous scan in progress";
+                    refreshLocation = false;
                     return;
                 }
 
@@ -671,6 +672,7 @@ namespace Zalvira.App.Mobile.ViewModels.Tracking
                     await this.ShowScanBlockingMessageAsync(string.Empty, $"Please scan a warehouse location first.").ConfigureAwait(true);
 
                     scanLogEntry.Message = "No location selected";
+                    refreshLocation = false;
                     return;
                 }
 
@@ -802,11 +804,11 @@ namespace Zalvira.App.Mobile.ViewModels.Tracking
                 // Refresh the entire location
                 if (refreshLocation)
                 {
-                    // This runs on every exit from the method, including the early returns for a
-                    // blocked scan or no selected location. Only a confirmation against the
-                    // current list skips it. WarehouseBarcodeText resolves to the current
-                    // location, so the reload goes through the same-location branch and asks the
-                    // user before reloading.
+                    // This runs on every exit from the method except the early returns for a
+                    // blocked scan or no selected location, and a confirmation against the
+                    // current list. WarehouseBarcodeText resolves to the current location, so the
+                    // reload goes through the same-location branch and asks the user before
+                    // reloading.
                     await this.HandleWarehouseLocationBarcode(this.WarehouseBarcodeText, true);
                 }
             }
@@ -950,8 +952,10 @@ namespace Zalvira.App.Mobile.ViewModels.Tracking
                     {
                         itemOrder = await auctionServiceClient.GetOrderByItemIDAsync(item.Barcode, true).ConfigureAwait(true);
                     }
-                    catch (Exception ex)
+                    catch (Exception ex) when (ex.Message.Contains("could not find the order"))
                     {
+                        // Only "no unshipped order" counts as no order. Any other failure reaches
+                        // the catch below, so the item is not purged without the order check.
                         itemOrder = null;
                     }
 
