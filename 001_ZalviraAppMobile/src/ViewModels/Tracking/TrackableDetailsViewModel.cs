@@ -143,6 +143,10 @@ namespace Zalvira.App.Mobile.ViewModels.Tracking
                     OrderItem = null;
                     Container = null;
                     ImageURL = null;
+                    ShelvedBy = null;
+                    PhotographedBy = null;
+                    UnitWeight = 0.00M;
+                    UnitWeightVisible = false;
 
                     if (AuctionItemBarcode.TryParse(barcode, out AuctionItemBarcode itemBarcode))
                     {
@@ -153,8 +157,8 @@ namespace Zalvira.App.Mobile.ViewModels.Tracking
                         UnitWeight = item.Product.UnitWeight;
 
                         var activityLog = await auctionServiceClient.GetActivityLogAsync(item);
-                        // ShelvedBy and PhotographedBy are not cleared at the top of the scan, so
-                        // a log without these actions keeps the previous scan's names.
+                        // ShelvedBy and PhotographedBy are cleared at the top of the scan, so
+                        // a log without these actions leaves them empty.
                         ShelvedBy = activityLog.Find(UserActivityItem.Actions.ToteSorted)?.Username;
                         PhotographedBy = activityLog.Find(UserActivityItem.Actions.Photographed)?.Username;
 
