@@ -120,8 +120,16 @@ namespace Zalvira.App.Mobile.Android
                 optionsIsChecked = new bool[optionsIsChecked.Length]; //all false
                 tcs.SetResult(null);
             });
-            builder.Create().Show();
-            // The await finishes only when one of the three buttons calls SetResult.
+            var dialog = builder.Create();
+            dialog.CancelEvent += (sender, e) =>
+            {
+                // Back button or outside tap behaves like Cancel and keeps the previous values.
+                optionsIsChecked = options.Select(x => x.Item2).ToArray();
+                tcs.TrySetResult(null);
+            };
+            dialog.Show();
+            // The await finishes when one of the three buttons calls SetResult or the dialog is
+            // cancelled.
             await tcs.Task;
             // Names and final states are paired by position, so the result keeps the input order
             // and length.
