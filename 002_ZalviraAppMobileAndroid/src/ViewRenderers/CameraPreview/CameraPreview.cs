@@ -45,6 +45,9 @@ namespace Zalvira.App.Mobile.Android.ViewRenderers.CameraPreview
 
         internal void SetZoom(double zoom)
         {
+            if (Preview == null)
+                return;
+
             var parms = Preview.GetParameters();
             // Zoom is scaled so an input of 6 gives the camera's maximum; for example MaxZoom 60
             // and zoom 2 gives 20. Inputs above 6 exceed MaxZoom.
@@ -183,6 +186,7 @@ namespace Zalvira.App.Mobile.Android.ViewRenderers.CameraPreview
                 // Release frees the camera for other apps; this instance must not be used
                 // afterwards.
                 Preview.Release();
+                Preview = null;
             }
         }
 
