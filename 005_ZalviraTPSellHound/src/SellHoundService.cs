@@ -143,9 +143,9 @@ namespace Zalvira.TP.SellHound
         /// <returns></returns>
         public async Task<bool> UpdatePostStatus(string id, string status)
         {
-            // This goes to the staging host while every other call in this class uses the
-            // production host, so status changes land on a different environment than the reads.
-            string url = "https://staging.aggregator.sellhound.com/external/posts/" + id + "/update_status";
+            // This goes to the same base address as every other call in this class, so status
+            // changes land on the same environment as the reads.
+            string url = BaseAddress + "/posts/" + id + "/update_status";
             HttpClientHelper.httpClient.SetBearerToken(AccessToken);
             // The marketplace is always sent as "ebay"; status is passed through as given, with no
             // check against the known statuses.
