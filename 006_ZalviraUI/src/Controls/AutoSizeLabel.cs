@@ -35,7 +35,7 @@ namespace Zalvira.UI.Controls
 
             int maxWordLength = Text.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries)
                                     .Max(p => p.Length);
-            double fontSize = BaseFontSize * (BaseFontSizeWordLength / maxWordLength);
+            double fontSize = BaseFontSize * ((double)BaseFontSizeWordLength / maxWordLength);
             // Parent must be a VisualElement. A parent 155 wide gives a factor of 2.
             double resizeFactor = ((VisualElement)Parent).Width / BaseParentWidth;
 
