@@ -58,8 +58,8 @@ namespace Zalvira.UI.Monitors
 
                 // Values whose ToString text matches also pass, covering types without value
                 // equality.
-                if (expected.Equals(actual) == false &&
-                    expected.ToString() != actual.ToString())
+                if (object.Equals(expected, actual) == false &&
+                    expected?.ToString() != actual?.ToString())
                     throw new Exception($@"
 {nameof(PropertyMonitor)}.{nameof(AssertHasChanges)}
 
