@@ -59,7 +59,8 @@ namespace Zalvira.UI.Auction.Models
                     canvas.DrawBitmap(bitmap, 0, 0);
                 }
 
-                // The old bitmap is replaced here without being disposed.
+                // The old bitmap is disposed and replaced here.
+                bitmap.Dispose();
                 bitmap = newBitmap;
                 previewImageData = ImageUtility.ExportImage(bitmap, 250000, SKEncodedImageFormat.Png, 100);
             });
@@ -86,6 +87,7 @@ namespace Zalvira.UI.Auction.Models
                     canvas.DrawBitmap(bitmap, 0, 0);
                 }
 
+                bitmap.Dispose();
                 bitmap = newBitmap;
                 previewImageData = ImageUtility.ExportImage(bitmap, 250000, SKEncodedImageFormat.Png, 100);
             });
