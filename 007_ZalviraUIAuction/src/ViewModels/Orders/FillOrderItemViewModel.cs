@@ -226,8 +226,13 @@ namespace Zalvira.UI.Auction.ViewModels.Orders
 					return;
 				}
 
-				// Validation has run, and the view is expected to set Mode before Continue; a null
-				// Mode throws here.
+				if (Mode == null)
+				{
+					StatusText = "Select an option";
+					return;
+				}
+
+				// Validation has run, and Mode is known to be set at this point.
 				switch (Mode.Value)
 				{
 					case FillOrderItemViewModelMode.CancelThis:
