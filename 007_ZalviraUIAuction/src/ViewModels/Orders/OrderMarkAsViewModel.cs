@@ -239,9 +239,10 @@ namespace Zalvira.UI.Auction.ViewModels.Orders
         {
             try
             {
-                // This assignment also overwrites NotifyMarket: it becomes true only for
-                // GoodwillFinds orders, whatever the checkbox showed.
-                var isGoodwillFindsOrder = this.NotifyMarket = this.OriginalOrder.AuctionType == AuctionTypes.GoodwillFinds;
+                // NotifyMarket is forced true for GoodwillFinds orders. Otherwise the checkbox
+                // value is kept.
+                var isGoodwillFindsOrder = this.OriginalOrder.AuctionType == AuctionTypes.GoodwillFinds;
+                this.NotifyMarket = this.NotifyMarket || isGoodwillFindsOrder;
 
                 switch (Mode.Value)
                 {
