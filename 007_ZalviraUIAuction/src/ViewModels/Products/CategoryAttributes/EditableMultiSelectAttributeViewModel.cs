@@ -53,7 +53,7 @@ namespace Zalvira.UI.Auction.ViewModels.Products.CategoryAttributes
 
 			this.FilteredOptions = new NotifyTask<IReadOnlyList<EditableMultiSelectAttributeValueViewModel>>();
 
-			this.FilteredOptions.SetResult(GetLatestFilteredResults());
+			this.FilteredOptions.SetResult(GetLatestFilteredResults(this._options));
 
 			this.ValidateProperty(nameof(SelectedOption));
 		}
@@ -185,16 +185,17 @@ namespace Zalvira.UI.Auction.ViewModels.Products.CategoryAttributes
 
 		private void RefreshFilteredResults()
 		{
-			// Filtering runs on a background task over the live collection.
+			// Filtering runs on a background task over a snapshot of the collection.
+			var snapshot = this._options.ToList();
 			this.FilteredOptions
-			.WatchTask(Task.Run(() => GetLatestFilteredResults()));
+			.WatchTask(Task.Run(() => GetLatestFilteredResults(snapshot)));
 		}
 
-		private IReadOnlyList<EditableMultiSelectAttributeValueViewModel> GetLatestFilteredResults()
+		private IReadOnlyList<EditableMultiSelectAttributeValueViewModel> GetLatestFilteredResults(IEnumerable<EditableMultiSelectAttributeValueViewModel> options)
 		{
 			// Matching is a case-insensitive substring test; an empty query matches every option.
 			var query = this.SearchQuery?.ToLower() ?? string.Empty;
-			return this._options.Where(kvo => kvo.Name.ToLower().Contains(query)).ToList();
+			return options.Where(kvo => kvo.Name.ToLower().Contains(query)).ToList();
 		}
 	}
 }
