@@ -200,6 +200,10 @@ namespace Zalvira.UI.Auction.ViewModels.Products
             {
                 ActiveCategory = CategoryList.Last();
             }
+            else
+            {
+                ActiveCategory = null;
+            }
 
             // Revalidates after every navigation, because the selection changed even when
             // ActiveCategory did not.
