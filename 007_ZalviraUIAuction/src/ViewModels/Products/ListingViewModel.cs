@@ -309,7 +309,7 @@ namespace Zalvira.UI.Auction.ViewModels.Products
                 {
                     await auctionServiceClient.TryAuthenticateAsync();
                 }
-                AllowExternalBarcodes = auctionServiceClient.Neatoken.Info.AppModulesInstalled.Contains(AppModuleType.wh_ExternalBarcodes);
+                AllowExternalBarcodes = auctionServiceClient.Neatoken?.Info.AppModulesInstalled.Contains(AppModuleType.wh_ExternalBarcodes) == true;
             }
         }
 
@@ -366,13 +366,13 @@ namespace Zalvira.UI.Auction.ViewModels.Products
 
         private async Task CreateNewItemAsync()
         {
+            ValidateProperties();
+            if (!ValidationPassed) return;
+
             try
             {
                 using (var busyHold = new BusyHold(this))
                 {
-                    ValidateProperties();
-                    if (!ValidationPassed) return;
-
                     // With one shared product, Quantity copies become items of that single
                     // product; otherwise each copy gets its own product with one item. For
                     // example, Quantity 3 gives either 1 product with 3 items or 3 products with 1
