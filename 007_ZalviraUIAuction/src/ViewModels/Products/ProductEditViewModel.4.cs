@@ -30,7 +30,7 @@ namespace Zalvira.UI.Auction.ViewModels.Products
         /// <summary>
         /// Loads the editor once, with all pages and options. The alerts and the load can close the
         /// dialog early; loadTcs is completed with the load's outcome so anything awaiting it sees
-        /// either success or the failure.
+        /// success, the cancel when an alert is declined, or the failure.
         /// </summary>
         protected override async Task OnLoadDataAsync()
         {
@@ -61,8 +61,8 @@ namespace Zalvira.UI.Auction.ViewModels.Products
                     {
                         if (!await presentation.ShowAlertYesNoAsync("Warning: Item in container", "This item is still in a container. Normally you should sort the item before opening the product editor.\n\nContinue without sorting?"))
                         {
-                            // Declining closes the dialog and returns before loadTcs is set, so
-                            // loadTcs stays incomplete on this path.
+                            // Declining cancels loadTcs, closes the dialog and returns.
+                            loadTcs.SetCanceled();
                             Close(true);
                             return;
                         }
@@ -80,6 +80,7 @@ namespace Zalvira.UI.Auction.ViewModels.Products
                 {
                     if (!await presentation.ShowAlertYesNoAsync("Warning: Product in incorrect status", $"This product is in status: {Product.Status}. Normally these statuses would not get listed.\n\nContinue with listing?"))
                     {
+                        loadTcs.SetCanceled();
                         Close(true);
                         return;
                     }
