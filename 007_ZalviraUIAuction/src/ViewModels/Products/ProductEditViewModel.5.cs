@@ -62,6 +62,13 @@ namespace Zalvira.UI.Auction.ViewModels.Products
                 // Each image is fetched by joining S3Prefix and FileName, and its bytes are sent
                 // as Base64 text. The cover is the first image marked CoverImage.
                 ProductImage coverImage = Product.Images.Value.Where(im => im.PhotoType == PhotoType.CoverImage).FirstOrDefault();
+                if (coverImage == null)
+                {
+                    await presentation.ShowAlertAsync("Please ensure you have set a cover image before submitting to SellHound!");
+                    SavingStatus = "An error has occured and product was not posted to SellHound.";
+                    ProductEditViewModelState = ProductEditViewModelState.SubmittedWithErrorMode;
+                    return;
+                }
                 string coverPath = Convert.ToBase64String(await HttpClientHelper.httpClient.GetByteArrayAsync(new Uri(ImagesPickerViewModel.S3Prefix + coverImage.FileName)));
                 sellHoundPost.cover = coverPath;
                 List<ProductImage> backImages = Product.Images.Value.Where(im => im.PhotoType == PhotoType.BackImage).ToList();
