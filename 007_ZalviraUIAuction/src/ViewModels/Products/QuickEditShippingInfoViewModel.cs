@@ -212,6 +212,7 @@ namespace Zalvira.UI.Auction.ViewModels.Products
                 UnitLength = Product.UnitLength;
                 UnitWidth = Product.UnitWidth;
                 UnitHeight = Product.UnitHeight;
+                PackagePadding = Product.PackagePadding;
             
                 RefreshShippingBoxOptions();
 
