@@ -55,9 +55,6 @@ namespace Zalvira.UI.Auction.ViewModels.Products.Snippets
             {
                 //reset to the way it was before
                 Folder.Name = previousName;
-                
-                //only update the folders name
-                Folder = await this.auctionServiceClient.UpdateSnippetFolderAsync(Folder);
 
                 OnCloseDialogRequest(true, null);
             });
