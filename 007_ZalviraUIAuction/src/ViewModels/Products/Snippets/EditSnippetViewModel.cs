@@ -59,9 +59,6 @@ namespace Zalvira.UI.Auction.ViewModels.Products.Snippets
                 //reset to the way it was before
                 Snippet.Name = previousName;
                 Snippet.Value = previousValue;
-                // The restored values are written to the service as well; the result is not passed
-                // back, since the dialog closes as cancelled.
-                Snippet = await this.auctionServiceClient.UpdateSnippetAsync(Snippet);
 
                 OnCloseDialogRequest(true, null);
 
