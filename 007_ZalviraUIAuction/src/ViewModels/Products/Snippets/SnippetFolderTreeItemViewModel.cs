@@ -141,6 +141,8 @@ namespace Zalvira.UI.Auction.ViewModels.Products.Snippets
 
                 if (!dialogResult.WasCanceled)
                 {
+                    Folder.ChildSnippets.Remove(isSnippet.Item);
+                    Folder.Add(dialogResult.Value);
                     isSnippet.Item = dialogResult.Value;
                 }
             }
@@ -153,6 +155,12 @@ namespace Zalvira.UI.Auction.ViewModels.Products.Snippets
                 {
                     // Replaces the model object with the saved copy; the Folder setter updates the
                     // shown name.
+                    var parentFolder = isFolder.Parent as SnippetFolderTreeItemViewModel;
+                    if (parentFolder != null)
+                    {
+                        parentFolder.Folder.ChildFolders.Remove(isFolder.Folder);
+                        parentFolder.Folder.Add(dialogResult.Value);
+                    }
                     isFolder.Folder = dialogResult.Value;
                 }
             }
