@@ -192,8 +192,8 @@ namespace Zalvira.UI.Auction.ViewModels.Products
                 }
                 else
                 {
-                    // Can go below zero when the caret was before the removed snippet.
-                    CaretPosition = index - snippet.Value.Length - 1;
+                    // Stops at zero when the caret was before the removed snippet.
+                    CaretPosition = Math.Max(0, index - snippet.Value.Length - 1);
                 }
             }
         }
