@@ -109,9 +109,13 @@ namespace Zalvira.UI.Auction.ViewModels.Products
 
         public async Task AddVideoCommandExecute()
         {
-            // The first selected path is used; FirstOrDefault yields null when nothing is picked,
-            // and FileInfo then throws.
-            FileInfo fileInfo = new FileInfo(presentation.ShowFileOpen("Add Video", "Video|*.mp4;*.m4v;*.mp4v;|All Files|*.*", false).FirstOrDefault());
+            // The first selected path is used; nothing is done when no file is picked.
+            string path = presentation.ShowFileOpen("Add Video", "Video|*.mp4;*.m4v;*.mp4v;|All Files|*.*", false)?.FirstOrDefault();
+            if (string.IsNullOrEmpty(path))
+            {
+                return;
+            }
+            FileInfo fileInfo = new FileInfo(path);
 
             Title = fileInfo.Name;
             // The cast truncates files of 2 GB or more.
