@@ -136,10 +136,11 @@ namespace Zalvira.UI.Auction.ViewModels.Products.eBay
                 this.Keywords = keywords;
                 this.Mpn = mpn;
 
-                // A GTIN or MPN switches the dialog to identifier search; KeywordSearch stays true
-                // as well, and RefreshCommandExecuteAsync checks it first.
+                // A GTIN or MPN switches the dialog to identifier search and turns KeywordSearch off,
+                // because RefreshCommandExecuteAsync checks it first.
                 if (gtin != null || mpn != null)
                 {
+                    this.KeywordSearch = false;
                     this.IdentifierSearch = true;
                 }
                 else
@@ -169,8 +170,8 @@ namespace Zalvira.UI.Auction.ViewModels.Products.eBay
         }
 
         /// <summary>
-        /// A category must be selected, because its ExternalID is read directly. Keywords take
-        /// priority; otherwise the search uses the GTIN and MPN.
+        /// A category must be selected, because its ExternalID is read directly. KeywordSearch is
+        /// checked first; otherwise the search uses the GTIN and MPN.
         /// </summary>
         public async Task RefreshCommandExecuteAsync()
         {
