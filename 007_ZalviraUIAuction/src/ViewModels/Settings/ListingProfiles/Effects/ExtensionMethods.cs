@@ -27,7 +27,7 @@ public static class ExtensionMethods
             return null;
         }
 
-        return items.Where(i => i.UpperBound <= value.LowerBound).OrderBy(i => (i.UpperBound - value.LowerBound)).FirstOrDefault();
+        return items.Where(i => i.UpperBound <= value.LowerBound).OrderByDescending(i => (i.UpperBound - value.LowerBound)).FirstOrDefault();
     }
 
     public static BoundedPriceViewModel? Above(this IEnumerable<BoundedPriceViewModel?>? items, BoundedPriceViewModel? value)
