@@ -145,12 +145,12 @@ namespace Zalvira.UI.Auction.ViewModels.Settings.ListingProfiles.Effects
             {
                 BoundedPrices.Remove(viewModel);
                 // Closes the gap left by the removed row: its lower neighbour takes the removed
-                // row's lower bound as its upper bound, and its upper neighbour takes the removed
-                // row's upper bound as its lower bound.
+                // row's upper bound as its upper bound, and its upper neighbour starts one
+                // BoundIncrement above that.
                 var below = BoundedPrices.Below(viewModel);
-                below?.SetUpperBound(viewModel);
+                if (below != null) { below.UpperBound = viewModel.UpperBound; }
                 var above = BoundedPrices.Above(viewModel);
-                above?.SetLowerBound(viewModel);
+                if (above != null) { above.LowerBound = viewModel.UpperBound + BoundIncrement; }
             }
             ValidateRanges();
             updating = false;
