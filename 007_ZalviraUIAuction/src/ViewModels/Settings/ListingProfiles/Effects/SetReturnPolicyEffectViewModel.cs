@@ -41,7 +41,7 @@ public class SetReturnPolicyEffectViewModel : ListingProfileActionEffectViewMode
             ?? returnPolicies.FirstOrDefault();
     }
 
-    public override string DisplayText => "Set return policy to " + ReturnPaymentPolicy.Name;
+    public override string DisplayText => "Set return policy to " + ReturnPaymentPolicy?.Name;
 
     public override ListingProfileActionEffect ExportEffect()
     {
