@@ -42,7 +42,7 @@ public class SetShippingPolicyEffectViewModel : ListingProfileActionEffectViewMo
             ?? shippingPolicies.FirstOrDefault();
     }
 
-    public override string DisplayText => "Set shipping policy to " + SelectedShippingPolicy.Name;
+    public override string DisplayText => "Set shipping policy to " + SelectedShippingPolicy?.Name;
 
     public override ListingProfileActionEffect ExportEffect()
     {
