@@ -296,10 +296,15 @@ namespace Zalvira.UI.Auction.ViewModels.Settings.ListingProfiles
         /// </summary>
         private async Task ToggleDefaultCommandExecute()
         {
+            if (this.SelectedListingProfile == null)
+            {
+                return;
+            }
+
             using (new BusyHold(this))
             {
-                // This throws if nothing is selected. Setting a profile as default also enables
-                // it, so it stays visible in the filtered list.
+                // Setting a profile as default also enables it, so it stays visible in the
+                // filtered list.
                 this.SelectedListingProfile.IsDefault = !this.SelectedListingProfile.IsDefault;
                 if (this.SelectedListingProfile.IsDefault)
                 {
@@ -319,6 +324,11 @@ namespace Zalvira.UI.Auction.ViewModels.Settings.ListingProfiles
 
         private async Task DuplicateSelectedListingProfile()
         {
+            if (this.SelectedListingProfile == null)
+            {
+                return;
+            }
+
             this.presentation.ShowViewModel<ListingProfileViewModel, ListingProfile>(
                 this.auctionServiceClient,
                 this.presentation,
