@@ -58,7 +58,7 @@ namespace Zalvira.UI.Auction.ViewModels.Settings.SchedulingProfiles
                     { 
                         // For example, a maximum of 10:00 against a minimum of 10:30 moves the
                         // minimum to 09:59.
-                        StartTimeMin = new DateTime(Math.Min(StartTimeMax.AddMinutes(-1).Ticks, StartTimeMin.Ticks));
+                        StartTimeMin = new DateTime(Math.Min(Math.Max(StartTimeMax.Ticks - TimeSpan.TicksPerMinute, DateTime.MinValue.Ticks), StartTimeMin.Ticks));
                     }
                 }
             }
