@@ -103,8 +103,12 @@ namespace Zalvira.UI.Auction.ViewModels.Settings.SchedulingProfiles
 
 		private async Task EditProfile()
 		{
-			// SelectedProfile is passed as it is, including null when nothing is selected, because
-			// the command has no enable condition.
+			// The command has no enable condition, so nothing happens when no profile is selected.
+			if (SelectedProfile == null)
+			{
+				return;
+			}
+
 			var results = presentation.ShowViewModel<SchedulingProfileViewModel, SchedulingProfile>(auctionServiceClient, SelectedProfile);
 
 			if (!results.WasCanceled)
