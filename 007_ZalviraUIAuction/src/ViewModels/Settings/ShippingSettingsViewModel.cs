@@ -59,6 +59,7 @@ namespace Zalvira.UI.Auction.ViewModels.Settings
                 NotifyPropertyChanged(nameof(ShippingDivisor));
                 NotifyPropertyChanged(nameof(RequirePackerSelection));
                 NotifyPropertyChanged(nameof(RequirePacking));
+                NotifyPropertyChanged(nameof(RequirePackageDimensions));
                 NotifyPropertyChanged(nameof(Shipping_HandlingDays));
             }
         }
@@ -305,6 +306,7 @@ namespace Zalvira.UI.Auction.ViewModels.Settings
                 _FedExCredential = value;
                 NotifyPropertyChanged(nameof(FedExAccountNumber));
                 NotifyPropertyChanged(nameof(FedExMeterNumber));
+                NotifyPropertyChanged(nameof(FedExSmartPostHubId));
                 NotifyPropertyChanged(nameof(FedExUserKey));
                 NotifyPropertyChanged(nameof(FedExUserPassword));
                 NotifyPropertyChanged(nameof(FedExDisableAddressValidation));
