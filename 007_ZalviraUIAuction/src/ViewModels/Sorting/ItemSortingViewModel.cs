@@ -461,7 +461,14 @@ namespace Zalvira.UI.Auction.ViewModels.Sorting
 		/// <param name="param"></param>
 		private async void ReprintLabelCommandExecute(object param)
 		{
-			await this.labelPrinter.PrintItemLabelAsync(this.CurrentItem);
+			try
+			{
+				await this.labelPrinter.PrintItemLabelAsync(this.CurrentItem);
+			}
+			catch (Exception ex)
+			{
+				await this.presentation.ShowAlertAsync(ex);
+			}
 		}
 
 		/// <summary>
