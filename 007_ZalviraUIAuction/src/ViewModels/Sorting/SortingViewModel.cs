@@ -654,8 +654,11 @@ namespace Zalvira.UI.Auction.ViewModels.Sorting
 				products.Add(product);
 			}
 
-			//mark the new item pending in the active container
-			await TrackableMarkPendingCommandExecuteAsync(products.First().Items.Value.FirstOrDefault());
+			//mark the new items pending in the active container
+			foreach (var item in products.SelectMany(p => p.Items.Value))
+			{
+				await TrackableMarkPendingCommandExecuteAsync(item);
+			}
 
 			ListingViewModelState = ListingViewModelState.Default;
 			ResetNewItemPage();
