@@ -119,24 +119,29 @@ namespace Zalvira.UI.Auction.ViewModels.TrackableDetails
                             // are archived only when the user confirms.
                             if (String.IsNullOrEmpty(item.WarehouseLocation) && item.Status != ItemStatus.Archived)
                             {
+                                // Only items counted as InProduct decrement Quantity.
+                                if (item.Status == ItemStatus.InProduct)
+                                {
+                                    currentProduct.Quantity--;
+                                }
                                 item.Status = ItemStatus.Archived;
-                                // Every non-archived item decrements Quantity, including ones not
-                                // InProduct, so Quantity can go below zero.
-                                currentProduct.Quantity--;
                             }
                             else if (!String.IsNullOrEmpty(item.WarehouseLocation) && item.Status != ItemStatus.Archived)
                             {
                                 if (await presentation.ShowAlertYesNoAsync($"Item {item.Barcode.Barcode1D} still has a shelving location. Are you sure this item has been picked for disposal and no longer exists at location {item.WarehouseLocation}?"))
                                 {
+                                    if (item.Status == ItemStatus.InProduct)
+                                    {
+                                        currentProduct.Quantity--;
+                                    }
                                     item.Status = ItemStatus.Archived;
-                                    currentProduct.Quantity--;
                                     item.WarehouseLocation = null;
                                 }
                             }
                         }
 
-                        // A Quantity of zero means Closed. Anything else, including negative
-                        // values or declined prompts, gives ClosedWithUnarchivedItems.
+                        // A Quantity of zero means Closed. Anything else, left by declined prompts,
+                        // gives ClosedWithUnarchivedItems.
                         currentProduct.Status = (currentProduct.Quantity == 0 ? ProductStatus.Closed : ProductStatus.ClosedWithUnarchivedItems);
 
                         currentProduct.PrivateDescription = PrivateDescription;
