@@ -64,8 +64,13 @@ namespace Zalvira.UI.Auction.ViewModels.TrackableDetails
 
         private async Task SetStatusActiveCommandExecuteAsync()
         {
-            // Activating adds one to the product's quantity. Nothing checks the current status, so
-            // running this twice counts the item twice.
+            // Activating adds one to the product's quantity. An item that is already active is
+            // left as it is.
+            if (Item.Status == ItemStatus.Active)
+            {
+                return;
+            }
+
             Item.Status = ItemStatus.Active;
             Item.Product.Quantity++;
 
@@ -85,9 +90,13 @@ namespace Zalvira.UI.Auction.ViewModels.TrackableDetails
 
         private async Task SetStatusInactiveCommandExecuteAsync()
         {
+            if (Item.Status == ItemStatus.Removed)
+            {
+                return;
+            }
+
             Item.Status = ItemStatus.Removed;
-            // Removing always subtracts one, with no lower bound, so quantity can go below zero if
-            // the item was already removed.
+            // Removing subtracts one; an item that is already removed is left as it is.
             Item.Product.Quantity--;
 
             await auctionServiceClient.UpdateProductAsync(Item);
