@@ -123,14 +123,9 @@ namespace Zalvira.UI.Auction.ViewModels.TrackableDetails
                 await this.ItemDetailsViewModel.LoadDataAsync();
             }
 
-            // Categories is reused and cleared on each load, so a reload replaces the old entries
-            // instead of adding duplicates.
-            if (Categories == null)
-            {
-                Categories = new List<Category>();
-            }
-
-            Categories.Clear();
+            // A new list is built on each load and assigned to Categories, so a reload replaces
+            // the old entries instead of adding duplicates.
+            var categories = new List<Category>();
 
             var acctSettings = await auctionServiceClient.GetAccountSettingsAsync(true);
 
@@ -153,9 +148,11 @@ namespace Zalvira.UI.Auction.ViewModels.TrackableDetails
                     // object.
                     Category categoryTreeCategory = categoryTree.GetRootCategory(category.CategoryType).Find(category);
 
-                    Categories.Add(categoryTreeCategory);
+                    categories.Add(categoryTreeCategory);
                 }
             }
+
+            Categories = categories;
 
             // The activity log is fetched for the first item only, so the photographer and
             // approval dates come from that item even when the quantity is above 1.
