@@ -345,8 +345,8 @@ namespace Zalvira.UI.Auction.ViewModels.TrackableDetails
                     // Every action loses its highlight first, so at most one is highlighted
                     // afterwards. A listing with ListingProfileActionID 0 has no action of its
                     // own, so the first action is highlighted instead.
-                    var vm = ActionViewModels.FirstOrDefault(i => i.ListingProfileActionID == SelectedListing.ListingProfileActionID);
-                    if (SelectedListing.ListingProfileActionID == 0)
+                    var vm = ActionViewModels.FirstOrDefault(i => i.ListingProfileActionID == SelectedListing?.ListingProfileActionID);
+                    if (SelectedListing?.ListingProfileActionID == 0)
                     {
                         vm = ActionViewModels.FirstOrDefault();
                     }
