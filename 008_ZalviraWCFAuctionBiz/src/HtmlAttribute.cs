@@ -143,7 +143,8 @@ namespace Zalvira.WCF.Auction.Biz
                             }
 
                             string value = ", " + productAttribute.Value;
-                            concatenatedReconstructedStringFull = concatenatedString += value;
+                            int cellEnd = wasTagremoved ? -1 : concatenatedString.LastIndexOf("</td>", StringComparison.Ordinal);
+                            concatenatedReconstructedStringFull = concatenatedString = cellEnd >= 0 ? concatenatedString.Insert(cellEnd, value) : concatenatedString + value;
                             // Replaces every match of the previous row text, so an earlier
                             // identical row would change too.
                             templateAttributeToParse.Replace(concatenatedReconstructedString, concatenatedReconstructedStringFull);
