@@ -997,9 +997,11 @@ namespace Zalvira.WCF.Auction.Biz
                     // checks below decide instead.
                     if (dateTimeOffsetMin.TimeOfDay != dateTimeOffsetMax.TimeOfDay)
                     {
-                        // The window does not wrap midnight: with min 22:00 and max 02:00 no time
-                        // passes.
-                        if (localDateTime.TimeOfDay >= dateTimeOffsetMin.TimeOfDay && localDateTime.TimeOfDay <= dateTimeOffsetMax.TimeOfDay)
+                        // The window wraps midnight when min is later than max: with min 22:00 and
+                        // max 02:00, times from 22:00 through 02:00 pass.
+                        bool afterMin = localDateTime.TimeOfDay >= dateTimeOffsetMin.TimeOfDay;
+                        bool beforeMax = localDateTime.TimeOfDay <= dateTimeOffsetMax.TimeOfDay;
+                        if (dateTimeOffsetMin.TimeOfDay < dateTimeOffsetMax.TimeOfDay ? (afterMin && beforeMax) : (afterMin || beforeMax))
                         {
                             return ListOrVerify.List;
                         }
