@@ -44,7 +44,7 @@ namespace Zalvira.WCF.Auction.Biz.ListingProfiles.Effects
             get { return this.Amount > 0.0M; }
             set
             {
-                if (value)
+                if (value && !this.Enabled)
                 {
                     this.Amount = Math.Max(0.01M, this.PreviousAmount);
                 }
