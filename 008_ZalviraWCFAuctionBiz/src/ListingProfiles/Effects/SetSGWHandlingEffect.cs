@@ -24,7 +24,7 @@ namespace Zalvira.WCF.Auction.Biz.ListingProfiles.Effects
             }
             set
             {
-                if (value)
+                if (value && !Enabled)
                 {
                     // Restores the last positive amount, and never less than 0.01. Example:
                     // disabled at 4.50, re-enabled gives 4.50; never set gives 0.01.
