@@ -23,7 +23,7 @@ namespace Zalvira.WCF.Auction.Biz.ListingProfiles.Effects
             }
             set
             {
-                if (value)
+                if (value && !Enabled)
                 {
                     // Restores the saved amount, minimum 0.01. Example: disabled at 7.25,
                     // re-enabled gives 7.25.
