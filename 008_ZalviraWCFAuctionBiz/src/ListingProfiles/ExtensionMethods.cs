@@ -120,7 +120,7 @@ namespace Zalvira.WCF.Auction.Biz.ListingProfiles
                 StartPriceFloor = source.StartPriceFloor,
                 Marketplaces = source.Marketplaces
             };
-            // Copy returns null for effect types it does not handle, such as SetFloor or
+            // Copy returns null for effect types it does not handle, such as
             // SetRangeBasedPrice, so the new Effects list can hold null entries.
             foreach (var e in source.Effects)
             {
@@ -243,10 +243,13 @@ namespace Zalvira.WCF.Auction.Biz.ListingProfiles
                             return null;
                     }
 
-                // SetFloor effects always copy as null.
+                // SetFloor effects copy their price type and floor.
                 case ListingProfileActionEffectType.SetFloor:
                     {
-                        return null;
+                        if (source is SetFloorEffect floorEffect)
+                            return new SetFloorEffect(floorEffect.PriceType, floorEffect.Floor);
+                        else
+                            return null;
                     }
 
                 case ListingProfileActionEffectType.SetPrice:
