@@ -92,7 +92,7 @@ namespace Zalvira.WCF.Auction.Biz
         {
             get
             {
-                if (Order.HasValue)
+                if (Order.HasValue && Order.Value != null)
                 {
                     return Order.Value.OrderID;
                 }
