@@ -409,9 +409,9 @@ namespace Zalvira.WCF.Auction.Biz
         {
             get
             {
-                // While the product is serializing, the listing check is skipped and only Status
-                // decides the result.
-                if (!Listings.IsSerializing)
+                // While the product is serializing, or its listings are not loaded, the listing
+                // check is skipped and only Status decides the result.
+                if (Listings.HasValue && !Listings.IsSerializing)
                 {
                     if (Listings.Value.Count(l => l.ListingStatus != ListingStatus.Sold) > 0) // Has a listing that was not sold
                         return false;
