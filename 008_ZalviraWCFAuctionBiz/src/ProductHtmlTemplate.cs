@@ -154,7 +154,7 @@ namespace Zalvira.WCF.Auction.Biz
         /// A custom template wins when it is non-empty; otherwise returns the template text, which
         /// may be null.
         /// </summary>
-        public string ToString()
+        public override string ToString()
         {
             if(string.IsNullOrEmpty(CustomHtmlTemplate))
             {
