@@ -532,7 +532,7 @@ namespace Zalvira.WCF.Auction
 
         public async Task<string> AddAdditionalDetailsSGWAsync(int listingID, int extListingID, string desc)
         {
-            return await ExecutePatch<string>("Description/AddAdditional", $"listingID={listingID}&extListingID={extListingID}&desc={desc}");
+            return await ExecutePatch<string>("Description/AddAdditional", $"listingID={listingID}&extListingID={extListingID}&desc={WebUtility.UrlEncode(desc)}");
         }
 
         public async Task<string> GetOAuthForSellHound(string username, string password)
@@ -542,7 +542,7 @@ namespace Zalvira.WCF.Auction
                 return null;
             }
 
-            return await ExecuteGet<string>("auctions/sellhound/authorize", "username=" + username + "&password=" + password);
+            return await ExecuteGet<string>("auctions/sellhound/authorize", "username=" + WebUtility.UrlEncode(username) + "&password=" + WebUtility.UrlEncode(password));
         }
 
         public async Task<bool> RefreshSellHoundTokens()
@@ -1068,15 +1068,15 @@ namespace Zalvira.WCF.Auction
             return RunServiceMethodAsync(() => CurrentContract.GetEpickLocationsByID(Neatoken, parentNodeID));
         }
 
-        public Task<bool> IsServiceAvailableAsync()
+        public async Task<bool> IsServiceAvailableAsync()
         {
             try
             {
-                return Task.Run(() => CurrentContract.IsWCFServiceAvailable());
+                return await Task.Run(() => CurrentContract.IsWCFServiceAvailable());
             }
             catch (Exception)
             {
-                return Task.FromResult(false);
+                return false;
             }
         }
 
