@@ -66,7 +66,7 @@ namespace Zalvira.WCF.Core
 
 		public override string ToString()
 		{
-			return string.Join("\t", ZalviraTokenID, ClientUserName, UserName, UnsecurePassword);
+			return string.Join("\t", ZalviraTokenID, ClientUserName, UserName);
 		}
 
 		public static implicit operator NeatokenSlim(Neatoken p) => new NeatokenSlim
