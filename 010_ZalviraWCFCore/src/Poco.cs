@@ -31,7 +31,13 @@ namespace Zalvira.WCF.Core
         [NonSerialized]
         private PropertyChangingEventHandler _PropertyChanging;
 
-        private readonly Dictionary<string, ICollection<string>> validationErrors = new Dictionary<string, ICollection<string>>();
+        private Dictionary<string, ICollection<string>> validationErrors = new Dictionary<string, ICollection<string>>();
+
+        [OnDeserializing]
+        private void InitializeValidationErrorsOnDeserializing(StreamingContext context)
+        {
+            this.validationErrors = new Dictionary<string, ICollection<string>>();
+        }
 
         public static Type[] GetKnownTypes()
         {
@@ -144,7 +150,7 @@ namespace Zalvira.WCF.Core
         {
             get
             {
-                // Deserialization may skip the constructor and leave the dictionary null.
+                // OnDeserializing refills the dictionary; this guards an instance made without it.
                 if (this.validationErrors == null)
                 {
                     return false;
