@@ -68,12 +68,21 @@ namespace Zalvira.WCF.Core
 
 			MessageType = ResponseTypes.Error;
 
-			// The marker is at index 0, so Message keeps the whole text including the prefix. The
-			// text must also contain "WCFCoreExceptionST:", or Substring throws on index -1.
+			// The text after the prefix is split at "WCFCoreExceptionST:" into message and stack
+			// trace; without that marker the rest is the message and the exception's trace is kept.
 			if (ex.Message.StartsWith("WCFCoreException:"))
 			{
-				Message = ex.Message.Substring(ex.Message.IndexOf("WCFCoreException:"));
-				StackTrace = ex.Message.Substring(ex.Message.IndexOf("WCFCoreExceptionST:"));
+				int stIndex = ex.Message.IndexOf("WCFCoreExceptionST:", StringComparison.Ordinal);
+				if (stIndex >= "WCFCoreException:".Length)
+				{
+					Message = ex.Message.Substring("WCFCoreException:".Length, stIndex - "WCFCoreException:".Length);
+					StackTrace = ex.Message.Substring(stIndex + "WCFCoreExceptionST:".Length);
+				}
+				else
+				{
+					Message = ex.Message.Substring("WCFCoreException:".Length);
+					StackTrace = ex.StackTrace;
+				}
 			}
 			else
 			{
