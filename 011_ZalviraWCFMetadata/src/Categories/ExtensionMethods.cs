@@ -241,9 +241,8 @@ namespace Zalvira.WCF.Metadata.Categories
 
             // Normalises spaces around ">" and lowercases, e.g. "A > B >C" becomes ["a","b","c"].
             var crumbs = breadcrumb.Replace(" > ", ">").Replace(" >", ">").Replace("> ", ">").ToLower().Split('>').ToList();
-            // Rebuilds the path up to the current level, e.g. level 1 gives "a > b"; IndexOf uses
-            // the first occurrence of a repeated crumb.
-            var crumb = string.Join(" > ", crumbs.Where(i => crumbs.IndexOf(i) <= level));
+            // Rebuilds the path up to the current level, e.g. level 1 gives "a > b".
+            var crumb = string.Join(" > ", crumbs.Take(level + 1));
 
             // Compares against the full Breadcrumb in lowercase, so breadcrumbs must use " > "
             // separators to match.
