@@ -165,6 +165,8 @@ namespace Zalvira.WCF.Warehouse.Biz
 			// This authenticates separately on each call and never reuses or fills the cached
 			// ZalviraToken.
 			var t = new ClientProxy().Authenticate(new Neatoken(UserName, ClientUserName, Password));
+			t.ClientID = ClientID;
+			t.DeviceID = string.IsNullOrEmpty(DeviceID) ? "000" : DeviceID;
 			var rtnVal = "";
 			using (var proxy = new WarehouseProxy())
 			{
