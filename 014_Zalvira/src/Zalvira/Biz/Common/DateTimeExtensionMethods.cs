@@ -36,9 +36,14 @@ namespace Zalvira.Biz.Common
             //DateTimeKind.Unpecified is required; to ensure the DateTime is not coming from outside of pacific.
             if (value.Kind != DateTimeKind.Unspecified) throw new Exception("DateTimeKind must be unspecified.");
 
-            // This id resolves only where Windows time zone names exist; elsewhere it throws
-            // TimeZoneNotFoundException.
-            var tzi = TimeZoneInfo.FindSystemTimeZoneById("Pacific Standard Time");
+            // This id resolves only where Windows time zone names exist; elsewhere the IANA id
+            // is used instead.
+            TimeZoneInfo tzi;
+            try {
+                tzi = TimeZoneInfo.FindSystemTimeZoneById("Pacific Standard Time"); // Windows
+            } catch (TimeZoneNotFoundException) {
+                tzi = TimeZoneInfo.FindSystemTimeZoneById("America/Los_Angeles"); // Mac
+            }
 
             // During daylight time the offset is the base offset plus one hour, e.g. -8h becomes
             // -7h, so 12:00 in July gives 19:00 UTC.
