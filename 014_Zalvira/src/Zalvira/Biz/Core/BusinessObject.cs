@@ -22,6 +22,7 @@ namespace Zalvira.Biz.Core
         /// Handler invoked when a Business Rule is Violated
         /// </summary>
         [System.Xml.Serialization.XmlIgnore]
+        [NonSerialized]
         public BizRuleViolationEventHandler BizRuleViolation;
 
         /// <summary>
