@@ -14,7 +14,11 @@ namespace MivoTec.Common.Enumerators
         {
             var type = value.GetType();
             var memInfo = type.GetMember(value.ToString());
-            // A value with no named member makes memInfo empty, and indexing it throws.
+            // A value with no named member makes memInfo empty and has no attributes.
+            if (memInfo.Length == 0)
+            {
+                return null;
+            }
             var attributes = memInfo[0].GetCustomAttributes(typeof(T), false);
             return (T)attributes.FirstOrDefault();
         }
