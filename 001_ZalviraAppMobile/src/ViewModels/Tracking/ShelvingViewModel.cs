@@ -229,9 +229,11 @@ namespace Zalvira.App.Mobile.ViewModels.Tracking
                 Username = auctionServiceClient.Username
             };
 
+            bool canProcess = false;
             try
             {
-                if (!await CheckCanProcessScanAsync())
+                canProcess = await CheckCanProcessScanAsync();
+                if (!canProcess)
                 {
                     scanLogEntry.Message = "Previous scan in progress";
                     return;
@@ -282,13 +284,15 @@ namespace Zalvira.App.Mobile.ViewModels.Tracking
             {
                 await scanLog.InsertLogAsync(scanLogEntry);
 
-                IsDoingLocationScan = false;
+                // A refused scan leaves the running scan's flag and text alone.
+                if (canProcess)
+                    IsDoingLocationScan = false;
 
                 barcodeReader.ClearBuffer();
 
                 // In Bluetooth mode the text box is emptied after each scan so it is ready for the
                 // next read.
-                if (BluetoothScannerMode)
+                if (canProcess && BluetoothScannerMode)
                     WarehouseBarcodeText = string.Empty;
             }
         }
@@ -331,9 +335,11 @@ namespace Zalvira.App.Mobile.ViewModels.Tracking
                 Username = auctionServiceClient.Username
             };
 
+            bool canProcess = false;
             try
             {
-                if (!await CheckCanProcessScanAsync())
+                canProcess = await CheckCanProcessScanAsync();
+                if (!canProcess)
                 {
                     scanLogEntry.Message = "Previous scan in progress";
                     return;
@@ -510,11 +516,12 @@ namespace Zalvira.App.Mobile.ViewModels.Tracking
             finally
             {
                 await scanLog.InsertLogAsync(scanLogEntry);
-                IsDoingItemScan = false;
+                if (canProcess)
+                    IsDoingItemScan = false;
 
                 barcodeReader.ClearBuffer();
 
-                if (BluetoothScannerMode)
+                if (canProcess && BluetoothScannerMode)
                 {
                     TrackableBarcodeText = string.Empty;
                 }
