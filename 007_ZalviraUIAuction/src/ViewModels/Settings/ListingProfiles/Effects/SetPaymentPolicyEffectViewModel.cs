@@ -21,7 +21,7 @@ namespace Zalvira.UI.Auction.ViewModels.Settings.ListingProfiles.Effects
         {
             PaymentPolicies = paymentPolicies;
             // Falls back to the first policy when the ID is not found. With an empty list the
-            // selection is null, and DisplayText and ExportEffect would then throw.
+            // selection is null, and ExportEffect would then throw.
             SelectedPaymentPolicy = PaymentPolicies.Where(p => p.ListingBusinessPolicyID == selectedPolicyID).FirstOrDefault() ?? PaymentPolicies.FirstOrDefault();
         }
 
@@ -43,7 +43,7 @@ namespace Zalvira.UI.Auction.ViewModels.Settings.ListingProfiles.Effects
 
         public override string DisplayText
         {
-            get { return $"Set payment policy to {SelectedPaymentPolicy.Name}"; }
+            get { return $"Set payment policy to {SelectedPaymentPolicy?.Name}"; }
         }
 
         public override ListingProfileActionEffect ExportEffect()
