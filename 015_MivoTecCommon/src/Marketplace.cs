@@ -227,13 +227,17 @@ namespace MivoTec.Common
     {
         /// <summary>
         /// Finds the member by its ToString name. A value with no named member, such as a cast
-        /// number or a flags combination, returns no member and memInfo[0] throws. When several T
-        /// are present, only the first is returned.
+        /// number or a flags combination, has no member and no attributes. When several T are
+        /// present, only the first is returned.
         /// </summary>
         public static T GetAttribute<T>(this Enum value) where T : Attribute
         {
             var type = value.GetType();
             var memInfo = type.GetMember(value.ToString());
+            if (memInfo.Length == 0)
+            {
+                return null;
+            }
             var attributes = memInfo[0].GetCustomAttributes(typeof(T), false);
             return (T)attributes.FirstOrDefault();
         }

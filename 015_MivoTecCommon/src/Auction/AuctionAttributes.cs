@@ -58,8 +58,7 @@ namespace MivoTec.Common.Auction
                 return attribute.MarketplaceType;
             }
             // default(MarketplaceTypes) is 0, which no MarketplaceTypes member uses, so a missing
-            // attribute gives an unnamed value. DisplayName on that value throws inside
-            // GetAttribute.
+            // attribute gives an unnamed value, whose DisplayName is its number.
             return default(MarketplaceTypes);
         }
     }
