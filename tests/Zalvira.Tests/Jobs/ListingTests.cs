@@ -92,6 +92,31 @@ namespace Zalvira.Tests.Jobs
 			Assert.Equal(0, phone.Quit());
 		}
 
+		/// <summary>Create Item with no origin building (none set for the workstation) shows the error and keeps the typed title.</summary>
+		[Fact]
+		public void CreatingAnItemWithNoOrigin_KeepsTheTypedTitle()
+		{
+			using var phone = new PhoneSession(server);
+			int N(List<string> page, string text) => PhoneSession.Number(page, text);
+			List<string> Show(string pageName, string last) => phone.ShowWhen(p => p[0].StartsWith($"== {pageName}") && !p.Any(l => l.EndsWith("(busy)")) && p.Any(l => Regex.IsMatch(l, last)));
+			var page = phone.SignIn();
+			phone.Send($"tap {N(page, "Row Settings")}");
+			page = Show("SettingsPage", "Logout");
+			phone.Send($"tap {N(page, "Enable Listing Page")}");
+			phone.Send($"tap {N(page, "Row Login")}");
+			page = phone.SignIn();
+			phone.Send($"tap {N(page, "Row Listing")}");
+			page = Show("ListingPage", @"Button \[New Item\]");
+			phone.Send($"tap {N(page, "Button [New Item]")}");
+			page = Show("ListingPage", @"Button \[Create Item\]");
+			phone.Send($"type {N(page, "Entry")} Copper Saute Pan");
+			phone.Send($"tap {N(page, "Button [Create Item]")}");
+			page = Show("ListingPage", @"Button \[Create Item\]");
+			Assert.EndsWith("(error: Origin building is required.)", page.Single(l => l.Contains("Picker \"Origin Building\"")));
+			Assert.Contains(page, l => l.EndsWith("Entry \"\": Copper Saute Pan"));
+			Assert.Equal(0, phone.Quit());
+		}
+
 		/// <summary>The editor reloads a category's attributes while an older load is still running (category, then
 		/// listing profile): the older one drops its list, the newest one's fields stand, each once.</summary>
 		[Fact]

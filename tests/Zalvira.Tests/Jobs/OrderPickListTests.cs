@@ -58,19 +58,21 @@ namespace Zalvira.Tests.Jobs
 		public OrderPickListRules(ServerFixture server) => this.server = server;
 
 		[Theory]
-		[InlineData("Single Item Orders Only", "Outbound Shipping", "All", "", null, null, "1001")]
-		[InlineData("Multi Item Orders Only", "Outbound Shipping", "All", "", null, null, "1002 1007")]
-		[InlineData("All", "Pickup", "All", "", null, null, "1009")]
-		[InlineData("All", "Outbound Shipping", "All", "GoodwillFinds", null, null, "1010")]
-		[InlineData("All", "Outbound Shipping", "All", "", "2025-06-01", null, "1002 1007")]
-		[InlineData("All", "Outbound Shipping", "All", "", null, "B01", "1007")]
-		[InlineData("All", "Pickup", "FedEx", "", null, null, "No Order Items to Pick")]
-		[InlineData("All", "Outbound Shipping", "All", "GoodwillFinds Online", null, null, "You must only select GoodwillFinds to generate a pick list with GoodwillFinds orders!")]
-		[InlineData("All", "Outbound Shipping", "All", "GoodwillFinds", "2025-06-01", null, "Payment dates cannot be used to filter a GoodwillFinds pick list!")]
-		public async Task Options_SelectTheOrderItems_OrGiveTheCodesMessage(string grouping, string shipping, string carrier, string marketplaces, string paymentDay, string location, string expected)
+		[InlineData("Single Item Orders Only", "Outbound Shipping", "All", "", null, null, null, "1001")]
+		[InlineData("Multi Item Orders Only", "Outbound Shipping", "All", "", null, null, null, "1002 1007")]
+		[InlineData("All", "Pickup", "All", "", null, null, null, "1009")]
+		[InlineData("All", "Outbound Shipping", "All", "GoodwillFinds", null, null, null, "1010")]
+		[InlineData("All", "Outbound Shipping", "All", "", "2025-06-01", null, null, "1002 1007")]
+		[InlineData("All", "Outbound Shipping", "All", "", null, "B01", null, "1007")]
+		[InlineData("All", "Outbound Shipping", "All", "", null, null, 3, "1001 1002 1007")]
+		[InlineData("All", "Pickup", "FedEx", "", null, null, null, "No Order Items to Pick")]
+		[InlineData("All", "Outbound Shipping", "All", "GoodwillFinds Online", null, null, null, "You must only select GoodwillFinds to generate a pick list with GoodwillFinds orders!")]
+		[InlineData("All", "Outbound Shipping", "All", "GoodwillFinds", "2025-06-01", null, null, "Payment dates cannot be used to filter a GoodwillFinds pick list!")]
+		public async Task Options_SelectTheOrderItems_OrGiveTheCodesMessage(string grouping, string shipping, string carrier, string marketplaces, string paymentDay, string location, int? building, string expected)
 		{
 			var screen = DispatchProxy.Create<IPresentationService, PresentationRecorder>();
-			var vm = new OrderPickListOptionsViewModel(screen, DispatchProxy.Create<IAppstate, PresentationRecorder>(), server.Client(),
+			var appstate = TestPhone.Fake<IAppstate>(out _, name => name == "get_WorkstationBuilding" && building != null ? new Building { BuildingID = building.Value } : null);
+			var vm = new OrderPickListOptionsViewModel(screen, appstate, server.Client(),
 				DispatchProxy.Create<ISoundPlayer, PresentationRecorder>(), DispatchProxy.Create<IBarcodeReader, PresentationRecorder>(), DispatchProxy.Create<ISettings, PresentationRecorder>());
 			await vm.LoadAsync();
 			(vm.SelectedItemGroupingOption, vm.SelectedShippingMethodOption, vm.SelectedRequestedCarrierOption) = (grouping, shipping, carrier);
@@ -86,7 +88,8 @@ namespace Zalvira.Tests.Jobs
 
 			var recorder = (PresentationRecorder)(object)screen;
 			var list = recorder.Calls.Where(c => c.Name == nameof(IPresentationService.NavigateToPickListEditViewModelAsync)).Select(c => (IEnumerable<OrderItem>)c.Args[0]).SingleOrDefault();
-			Assert.Equal(expected, list == null ? recorder.Calls.Single(c => c.Name == nameof(IPresentationService.ShowAlertAsync)).Args[0] : string.Join(" ", list.Select(oi => oi.ItemID)));
+			var alerts = recorder.Calls.Where(c => c.Name == nameof(IPresentationService.ShowAlertAsync)).Select(c => c.Args[0]);
+			Assert.Equal(expected, string.Join(" ", (list?.Select(oi => (object)oi.ItemID) ?? new object[0]).Concat(alerts)));
 		}
 	}
 }

@@ -49,7 +49,7 @@ namespace Zalvira.Tests.Jobs
 			Assert.All(order.Items, i => Assert.Equal((OrderItemStatus.Packed, "jdoe"), (i.Status, i.ShippedBy)));
 		}
 
-		private (PackOrdersViewModel Vm, PresentationRecorder Screen, IAuctionServiceClient Client) NewViewModel(bool autoPack)
+		internal static (PackOrdersViewModel Vm, PresentationRecorder Screen, IAuctionServiceClient Client) NewViewModel(ServerFixture server, bool autoPack)
 		{
 			var screen = DispatchProxy.Create<IPresentationService, PresentationRecorder>();
 			var settings = DispatchProxy.Create<ISettings, PresentationRecorder>();
@@ -61,7 +61,7 @@ namespace Zalvira.Tests.Jobs
 			return (vm, (PresentationRecorder)(object)screen, client);
 		}
 
-		private static string[] Alerts(PresentationRecorder screen) =>
+		internal static string[] Alerts(PresentationRecorder screen) =>
 			screen.Calls.Where(c => c.Name == nameof(IPresentationService.ShowAlertAsync)).Select(c => (string)c.Args.Last()).ToArray();
 
 		[Theory]
@@ -70,7 +70,7 @@ namespace Zalvira.Tests.Jobs
 		[InlineData(false, 1007, null, true, false)]
 		public async Task AnOrderIsReadyToPack_OnceItsItemsAreBeingPicked_UnlessEachItemIsPackedByHand(bool autoPack, int itemId, int? pickedOrderItem, bool listed, bool packAllShown)
 		{
-			var (vm, screen, client) = NewViewModel(autoPack);
+			var (vm, screen, client) = NewViewModel(server, autoPack);
 			if (pickedOrderItem != null) await client.MarkOrderItemAsBeingPickedAsync(pickedOrderItem.Value);
 
 			await vm.ScanTrackableAsync($"NS41-00{itemId}");
@@ -84,7 +84,7 @@ namespace Zalvira.Tests.Jobs
 		[Fact]
 		public async Task PackingEachItemByHand_MarksItPacked_AndTheOrderPackedWithTheLast()
 		{
-			var (vm, screen, client) = NewViewModel(false);
+			var (vm, screen, client) = NewViewModel(server, false);
 			await client.MarkOrderItemAsBeingPickedAsync(4);
 			await vm.ScanTrackableAsync("NS41-001009");
 			var item = vm.PackOrderItemViewModels.Single();
@@ -101,7 +101,7 @@ namespace Zalvira.Tests.Jobs
 		[Fact]
 		public async Task AGoodwillFindsOrder_TellsGoodwillFindsPackingBegan_AndPacksWhilePaid()
 		{
-			var (vm, screen, client) = NewViewModel(true);
+			var (vm, screen, client) = NewViewModel(server, true);
 			await vm.ScanTrackableAsync("NS41-001010");
 			Assert.Contains(("GWF-7781", "GFAPacked"), server.App.Services.GetRequiredService<Zalvira.Server.Store>().GoodwillFindsUpdates);
 			Assert.True((await client.GetOrderAsync(5004)).GoodwillFindsPackStarted);
@@ -110,6 +110,29 @@ namespace Zalvira.Tests.Jobs
 
 			Assert.Equal("All order items for order 5004 are now marked as packed!", Alerts(screen).Single());
 			Assert.Equal(OrderItemStatus.Packed, (await client.GetOrderAsync(5004)).Items.Single().Status);
+		}
+	}
+
+	/// <summary>J15: an order's packed state, on a server of its own (the test packs order 5005, which the first test above packs).</summary>
+	public sealed class PackOrdersRules : IClassFixture<ServerFixture>
+	{
+		private readonly ServerFixture server;
+		public PackOrdersRules(ServerFixture server) => this.server = server;
+
+		[Fact]
+		public async Task APackedOrdersItem_AfterAReadyOrder_IsRefused_AndHidesPackOrder()
+		{
+			var (vm, screen, client) = PackOrdersTests.NewViewModel(server, true);
+			await vm.ScanTrackableAsync("NS41-001011");
+			await vm.PackItem.ExecuteAsync();
+			await client.MarkOrderItemAsBeingPickedAsync(1);
+			await vm.ScanTrackableAsync("NS41-001001");
+			Assert.True(vm.PackOrderVisible);
+
+			await vm.ScanTrackableAsync("NS41-001011");
+
+			Assert.Equal("All items for this order are packed!", PackOrdersTests.Alerts(screen).Last());
+			Assert.False(vm.PackOrderVisible);
 		}
 	}
 }

@@ -60,6 +60,23 @@ namespace Zalvira.Tests.Jobs
 			Assert.Equal(OrderItemStatus.Canceled, (await client.GetOrderAsync(5002)).Items[0].Status);
 			Assert.False((await client.GetItemAsync(new AuctionItemBarcode(1007))).IsLockedForPicking);
 		}
+
+		[Fact]
+		public async Task AListHoldingAnItemAnotherUserLocked_IsRefused_AndLeavesTheirLock()
+		{
+			var picker = server.Client("msmith", "Shelf2024");
+			var locked = await picker.GetItemAsync(new AuctionItemBarcode(1004));
+			locked.IsLockedForPicking = true;
+			await picker.UpdateItemAsync(locked);
+			var client = server.Client();
+			var screen = DispatchProxy.Create<IPresentationService, PresentationRecorder>();
+			var vm = new PickListEditViewModel(new[] { await client.GetItemAsync(new AuctionItemBarcode(1006)), await client.GetItemAsync(new AuctionItemBarcode(1004)) }, screen, client,
+				DispatchProxy.Create<ISoundPlayer, PresentationRecorder>(), DispatchProxy.Create<IBarcodeReader, PresentationRecorder>(), DispatchProxy.Create<ISettings, PresentationRecorder>());
+			await vm.LoadAsync();
+
+			Assert.Equal("One of the items is already locked for picking.", ((PresentationRecorder)(object)screen).Calls.Single(c => c.Name == nameof(IPresentationService.ShowAlertAsync)).Args[0]);
+			Assert.True((await client.GetItemAsync(new AuctionItemBarcode(1004))).IsLockedForPicking);
+		}
 	}
 
 	/// <summary>J14: what each row's marks do, on a server of their own (the test above picks from the same orders).</summary>

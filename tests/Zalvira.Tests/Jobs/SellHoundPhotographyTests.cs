@@ -149,5 +149,19 @@ namespace Zalvira.Tests.Jobs
 			var product = (await client.GetItemAsync(barcode)).Product;
 			Assert.Equal(3, server.App.Services.GetRequiredService<Zalvira.Server.Store>().Post(product.SellHoundID).Photos);
 		}
+
+		[Fact]
+		public async Task ASubmissionWithoutACoverPhotoIsRefusedAndEndsFailed()
+		{
+			var client = server.Client();
+			var barcode = new AuctionItemBarcode(1003);
+			var none = new List<ProductImageViewModel>();
+			PhotosUploadJob upload = null;
+			var job = SellHoundSubmissionJob.StartNew(client, (await client.GetItemAsync(barcode)).Product, barcode, 1, 9, 5, 3, 0, null,
+				none, none, none, null, null, "New", "girls", null, p => upload = p, () => { });
+			await job.Task.WaitAsync(TimeSpan.FromSeconds(30));
+			Assert.Equal(SellHoundSubmissionJob.StatusText_Failed, job.StatusText);
+			await upload.Task.WaitAsync(TimeSpan.FromSeconds(30));
+		}
 	}
 }

@@ -22,7 +22,7 @@ namespace Zalvira.Tests.Jobs
 		private readonly ServerFixture server;
 		public ShelveByManifestTests(ServerFixture server) => this.server = server;
 
-		private static IAppstate Appstate(bool hasBuilding) =>
+		internal static IAppstate Appstate(bool hasBuilding) =>
 			Fake<IAppstate>(out _, n => n == "get_WorkstationBuilding" && hasBuilding ? new Building { BuildingID = 1 } : null);
 
 		[Fact]
@@ -104,6 +104,30 @@ namespace Zalvira.Tests.Jobs
 			Assert.True(vm.ReadyToShelve);
 			Assert.Equal("The barcode \"W-ZZ99\" is not a valid warehouse location.", (string)screen.Calls.Single(c => c.Name == nameof(IPresentationService.ShowAlertAsync)).Args.Last());
 			Assert.Equal(ContainerStatus.InProcess, (await client.GetContainerAsync(barcode)).ContainerStatus);
+		}
+	}
+
+	/// <summary>J8: typing the location, on a server of its own (the tests above need NS41-001005 in container NS40-002002).</summary>
+	public sealed class ShelveByManifestManualEntry : IClassFixture<ServerFixture>
+	{
+		private readonly ServerFixture server;
+		public ShelveByManifestManualEntry(ServerFixture server) => this.server = server;
+
+		[Fact]
+		public async Task TypingALocation_WithManualEntryOn_ShelvesTheTickedElements()
+		{
+			var client = server.Client();
+			var barcode = new AuctionContainerBarcode(2002);
+			var scanner = new WedgeBarcodeReader();
+			var vm = new ManifestViewModel(await client.GetContainerContentsAsync(barcode), barcode, client, Fake<ISettings>(out _, n => n == "get_ManualEntryMode" ? true : null),
+				Fake<ISoundPlayer>(out _), scanner, Fake<IPresentationService>(out var screen), Fake<IScanLog>(out _), ShelveByManifestTests.Appstate(true));
+			vm.OnPageAppear();
+			scanner.Scan("NS41-001005");
+			vm.WarehouseManualEntry.BarcodeText = "W-B01-02";
+			await vm.WarehouseManualEntry.EnterCommand.ExecuteAsync();
+
+			Assert.Equal("The 1 selected manifest elements were shelved to B01\t02", (string)screen.Calls.Single(c => c.Name == nameof(IPresentationService.ShowAlertAsync)).Args.Last());
+			Assert.Equal("B01\t02", (await client.GetItemAsync(new AuctionItemBarcode(1005))).WarehouseLocation);
 		}
 	}
 }

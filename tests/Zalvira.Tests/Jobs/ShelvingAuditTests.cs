@@ -84,8 +84,10 @@ namespace Zalvira.Tests.Jobs
 			Assert.Equal(alert == null, vm.Items.All(i => i.ItemID != itemId));
 		}
 
-		[Fact]
-		public async Task ScanningAnItem_BeforeALocation_AsksForTheLocationFirst()
+		[Theory]
+		[InlineData("NS41-001002", "Please scan a warehouse location first.")]
+		[InlineData("W-ZZ99", "The barcode \"W-ZZ99\" is not a valid warehouse location.")]
+		public async Task ScanningAnItemOrAnUnknownLocation_BeforeALocation_AsksForAValidLocation(string barcode, string message)
 		{
 			var screen = DispatchProxy.Create<IPresentationService, PresentationRecorder>();
 			var scanner = new WedgeBarcodeReader();
@@ -95,10 +97,11 @@ namespace Zalvira.Tests.Jobs
 				scanner, DispatchProxy.Create<IScanLog, PresentationRecorder>());
 			vm.OnPageAppear();
 
-			scanner.Scan("NS41-001002");
+			scanner.Scan(barcode);
 			await vm.CurrentScanTask;
 
-			Assert.Contains(((PresentationRecorder)(object)screen).Calls, c => c.Name == nameof(IPresentationService.ShowAlertAsync) && (string)c.Args[1] == "Please scan a warehouse location first.");
+			Assert.Contains(((PresentationRecorder)(object)screen).Calls, c => c.Name == nameof(IPresentationService.ShowAlertAsync) && (string)c.Args[1] == message);
+			Assert.DoesNotContain(((PresentationRecorder)(object)screen).Calls, c => c.Name == nameof(IPresentationService.ShowAlertYesNoAsync));
 			Assert.Equal("A01\t02", (await client.GetItemAsync(new AuctionItemBarcode(1002))).WarehouseLocation);
 		}
 	}
