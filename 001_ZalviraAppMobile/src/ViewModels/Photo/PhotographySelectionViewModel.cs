@@ -34,7 +34,7 @@ namespace Zalvira.App.Mobile.ViewModels.Photo
             this.zalviraPhotographyViewModelFactory = zalviraPhotographyViewModelFactory ?? throw new ArgumentNullException(nameof(zalviraPhotographyViewModelFactory));
             this.sellHoundPhotographyViewModelFactory = sellHoundPhotographyViewModelFactory ?? throw new ArgumentNullException(nameof(sellHoundPhotographyViewModelFactory));
 
-            ZalviraModeCommand = new AsyncCommand(NetaoModeCommandExecuteAsync);
+            ZalviraModeCommand = new AsyncCommand(ZalviraModeCommandExecuteAsync);
             SellHoundModeCommand = new AsyncCommand(SellHoundModeCommandExecuteAsync);
         }
 
@@ -52,7 +52,7 @@ namespace Zalvira.App.Mobile.ViewModels.Photo
         /// The factory is called on every tap, so each visit gets a new photography view model and
         /// no state carries over from the last session.
         /// </summary>
-        private async Task NetaoModeCommandExecuteAsync()
+        private async Task ZalviraModeCommandExecuteAsync()
         {
             await presentationService.NavigateToAsync(zalviraPhotographyViewModelFactory());
         }

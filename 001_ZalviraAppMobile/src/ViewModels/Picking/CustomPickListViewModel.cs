@@ -219,7 +219,7 @@ namespace Zalvira.App.Mobile.ViewModels.Picking
 			
 			// Navigation is started before the delay and awaited after, so the screen clears while
 			// navigation is already under way.
-			var navigateTusk = 
+			var navigateTask = 
 				presentationService.NavigateToPickListEditViewModelAsync(orderItems, auctionServiceClient, soundPlayer, barcodeReader, settings);
 
 			//UX touch: show user that there is a pick list created
@@ -230,7 +230,7 @@ namespace Zalvira.App.Mobile.ViewModels.Picking
 			Results = null;
 			SearchQueryText = null;
 
-			await navigateTusk;
+			await navigateTask;
 		}
 
 		/// <summary>

@@ -297,10 +297,10 @@ namespace Zalvira.UI.Auction.ViewModels.Products
         }
 
         /// <summary>
-        /// Runs synchronously despite the name; it builds view models only from template custom
-        /// attributes and keeps no earlier selections or defaults.
+        /// Builds view models only from template custom attributes and keeps no earlier selections
+        /// or defaults.
         /// </summary>
-        public void LoadAttributesForSellHoundAsync(Product product, IEnumerable<HtmlTemplate> htmlTemplates)
+        public void LoadAttributesForSellHound(Product product, IEnumerable<HtmlTemplate> htmlTemplates)
         {
             try
             {

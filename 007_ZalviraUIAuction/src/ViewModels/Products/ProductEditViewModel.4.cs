@@ -392,26 +392,26 @@ namespace Zalvira.UI.Auction.ViewModels.Products
         }
 
         /// <summary>
-        /// The handlers are detached while the snippet pages reload, so loading does not fire csz.
+        /// The handlers are detached while the snippet pages reload, so loading does not fire SnippetTextBox_PropertyChanged.
         /// They are reattached afterwards, so each handler is attached exactly once.
         /// </summary>
         private async Task RefreshSnippetViewModels()
         {
-            this.DescriptionViewModel.PropertyChanged -= csz;
-            this.PrivateDescriptionViewModel.PropertyChanged -= csz;
-            this.CategoryAttributesViewModel.ConditionNotesViewModel.PropertyChanged -= csz;
+            this.DescriptionViewModel.PropertyChanged -= SnippetTextBox_PropertyChanged;
+            this.PrivateDescriptionViewModel.PropertyChanged -= SnippetTextBox_PropertyChanged;
+            this.CategoryAttributesViewModel.ConditionNotesViewModel.PropertyChanged -= SnippetTextBox_PropertyChanged;
             await this.DescriptionViewModel.LoadDataAsync();
             await this.PrivateDescriptionViewModel.LoadDataAsync();
             await this.CategoryAttributesViewModel.ConditionNotesViewModel.LoadDataAsync();
-            this.DescriptionViewModel.PropertyChanged += csz;
-            this.PrivateDescriptionViewModel.PropertyChanged += csz;
-            this.CategoryAttributesViewModel.ConditionNotesViewModel.PropertyChanged += csz;
+            this.DescriptionViewModel.PropertyChanged += SnippetTextBox_PropertyChanged;
+            this.PrivateDescriptionViewModel.PropertyChanged += SnippetTextBox_PropertyChanged;
+            this.CategoryAttributesViewModel.ConditionNotesViewModel.PropertyChanged += SnippetTextBox_PropertyChanged;
         }
 
         /// <summary>
         /// Keeps the product's texts in step with the snippet-enabled text boxes.
         /// </summary>
-        private void csz(object sender, PropertyChangedEventArgs e)
+        private void SnippetTextBox_PropertyChanged(object sender, PropertyChangedEventArgs e)
         {
             if (e.PropertyName != nameof(SnippetsEnabledTextBoxViewModel.Text))
                 return;

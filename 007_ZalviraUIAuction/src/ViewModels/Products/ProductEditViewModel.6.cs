@@ -528,7 +528,7 @@ namespace Zalvira.UI.Auction.ViewModels.Products
                 {
                     if (templates.Any(t => t.TemplateName.ToLower() == "sellhound"))
                     {
-                        this.CategoryAttributesViewModel.LoadAttributesForSellHoundAsync(Product, templates);
+                        this.CategoryAttributesViewModel.LoadAttributesForSellHound(Product, templates);
                     }
                 }
             }

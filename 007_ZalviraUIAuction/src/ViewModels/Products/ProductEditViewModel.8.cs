@@ -145,10 +145,10 @@ namespace Zalvira.UI.Auction.ViewModels.Products
 
                 // True when listing and at least one active listing is not yet live; this gates
                 // the marketplace checks before the save and the submission after it.
-                bool listingLive = productStatus == ProductStatus.listed
+                bool listingGoingLive = productStatus == ProductStatus.listed
                     && Product.ActiveListings.Any(l => !l.IsLive);
 
-                if (listingLive)
+                if (listingGoingLive)
                 {
                     if (Product.Images?.Value.Count > MaxSellHoundImages && ListingEditViewModel.Marketplaces.Contains(AuctionTypes.SellHound))
                         await presentation.ShowAlertAsync("Please be aware, ShopGoodwill allows only 12 images per listing. Only the first 12 product images provided will sent to ShopGoodwill.");
@@ -192,7 +192,7 @@ namespace Zalvira.UI.Auction.ViewModels.Products
                 if (PostSaveAction != null)
                     await PostSaveAction();
 
-                if (listingLive)
+                if (listingGoingLive)
                 {
                     SavingStatus = "Working: Submitting to Marketplace";
 

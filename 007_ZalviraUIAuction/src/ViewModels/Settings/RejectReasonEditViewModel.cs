@@ -45,7 +45,7 @@ namespace Zalvira.UI.Auction.ViewModels.Settings
             this.undo_Enabled = rejectReason.Enabled;
             this.auctionServiceClient = auctionServiceClient ?? throw new System.ArgumentNullException(nameof(auctionServiceClient));
             SaveCommand = new AsyncCommand(SaveCommandExecuteAsync);
-            CancelCommand = new RelayCommand(CancelAsync);
+            CancelCommand = new RelayCommand(CancelCommandExecute);
         }
         async Task SaveCommandExecuteAsync()
         {
@@ -63,7 +63,7 @@ namespace Zalvira.UI.Auction.ViewModels.Settings
             OnCloseDialogRequest(wasCanceled: false, newRecord);
         }
 
-        private void CancelAsync(object param)
+        private void CancelCommandExecute(object param)
         {
             this.originalRejectReason.Enabled = undo_Enabled;
             OnCloseDialogRequest(wasCanceled: true, null);

@@ -85,13 +85,12 @@ namespace Zalvira.UI.Auction.ViewModels.TrackableDetails
 
                     if (await presentation.ShowAlertYesNoAsync("Are you sure you want to close this product?"))
                     {
-                        // Despite the variable name, these are the listings whose status is Ready.
-                        var listingsNotReady = currentProduct.Listings.Value.Where(x => x.ListingStatus == ListingStatus.Ready).ToList();
+                        var readyListings = currentProduct.Listings.Value.Where(x => x.ListingStatus == ListingStatus.Ready).ToList();
 
-                        if (listingsNotReady.Count > 0)
+                        if (readyListings.Count > 0)
                         {
-                            //Set any listingsNotReady to be deactivated before we close the product.
-                            foreach (Listing listing in listingsNotReady)
+                            //Set any ready listings to be deactivated before we close the product.
+                            foreach (Listing listing in readyListings)
                             {
                                 listing.ListingStatus = ListingStatus.Deactivated;
                             }
