@@ -494,7 +494,7 @@ namespace Zalvira.App.Mobile.ViewModels
                                                 // makes it 3 and the entry is dropped.
                                                 shelvingGroup.ShelvingAttempts++;
 
-                                                if (shelvingGroup.ShelvingAttempts < 3)
+                                                if (shelvingGroup.ShelvingAttempts < CachedShelvingPayload.MaximumAttempts)
                                                 {
                                                     cachedShelvingActions.Enqueue(shelvingGroup);
 
@@ -526,7 +526,7 @@ namespace Zalvira.App.Mobile.ViewModels
                                             {
                                                 shelvingGroup.ShelvingAttempts++;
 
-                                                if (shelvingGroup.ShelvingAttempts < 3)
+                                                if (shelvingGroup.ShelvingAttempts < CachedShelvingPayload.MaximumAttempts)
                                                 {
                                                     cachedShelvingActions.Enqueue(shelvingGroup);
 

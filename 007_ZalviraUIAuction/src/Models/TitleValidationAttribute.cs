@@ -1,5 +1,6 @@
 using System;
 using System.ComponentModel.DataAnnotations;
+using Zalvira.WCF.Auction.Biz;
 
 namespace Zalvira.UI.Auction.Models
 {
@@ -13,8 +14,8 @@ namespace Zalvira.UI.Auction.Models
             // 80-character limit is enforced here.
             if (!(value is string title)) title = string.Empty;
                         
-            if (title.Length > 80)
-                return new ValidationResult("Title cannot exceed 80 characters");
+            if (title.Length > Product.MaxTitleLength)
+                return new ValidationResult(Product.MaxTitleLengthErrorMessage);
 
             return ValidationResult.Success;
         }

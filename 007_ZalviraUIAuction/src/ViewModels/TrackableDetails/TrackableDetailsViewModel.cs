@@ -202,17 +202,17 @@ namespace Zalvira.UI.Auction.ViewModels.TrackableDetails
                 // never become active.
                 if (value == TabIndex_Listings && !ListingExists)
                 {
-                    SetProperty(ref _ActiveTabIndex, 0);
+                    SetProperty(ref _ActiveTabIndex, TabIndex_Details);
                     return;
                 }
                 else if (value == TabIndex_Order && OrderDetailsViewModel == null)
                 {
-                    SetProperty(ref _ActiveTabIndex, 0);
+                    SetProperty(ref _ActiveTabIndex, TabIndex_Details);
                     return;
                 }
                 else if (value == TabIndex_SellHoundMessages && SellHoundMessagesViewModel == null)
                 {
-                    SetProperty(ref _ActiveTabIndex, 0);
+                    SetProperty(ref _ActiveTabIndex, TabIndex_Details);
                     return;
                 }
                 else if (value == TabIndex_History)
