@@ -244,7 +244,7 @@ namespace Zalvira.App.Mobile.ViewModels.Picking
                     }
 
                     this.StatusText = String.Empty;
-                    await ((AsyncCommand<object>)this.Items.First().ExpandCommand).ExecuteAsync();
+                    await this.Items.First().ExpandCommand.ExecuteAsync();
                 }
                 catch (Exception ex)
                 {
@@ -480,7 +480,7 @@ namespace Zalvira.App.Mobile.ViewModels.Picking
 
             if (nextItem != null)
             {
-                await ((AsyncCommand<object>)nextItem.ExpandCommand).ExecuteAsync();
+                await nextItem.ExpandCommand.ExecuteAsync();
             }
 
             // The page closes itself once the last item is resolved.

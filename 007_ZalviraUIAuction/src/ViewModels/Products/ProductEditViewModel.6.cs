@@ -133,7 +133,7 @@ namespace Zalvira.UI.Auction.ViewModels.Products
                     {
                         // Every piece is followed by a space, so the title always ends with a
                         // trailing space.
-                        titleStringBuilder.Append(name.ToString() + " ");
+                        titleStringBuilder.Append(name + " ");
                     }
                 }
 

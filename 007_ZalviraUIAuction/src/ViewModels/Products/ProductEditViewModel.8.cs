@@ -24,8 +24,8 @@ namespace Zalvira.UI.Auction.ViewModels.Products
         {
             // A location barcode scan may still be running; waiting for it keeps validation and
             // export from reading a half-applied location.
-            if (((AsyncCommand<object>)WarehouseLocationSelectionViewModel.EnterWarehouseLocationBarcodeCommand).IsRunning)
-                await ((AsyncCommand<object>)WarehouseLocationSelectionViewModel.EnterWarehouseLocationBarcodeCommand).Execution.Task;
+            if (WarehouseLocationSelectionViewModel.EnterWarehouseLocationBarcodeCommand.IsRunning)
+                await WarehouseLocationSelectionViewModel.EnterWarehouseLocationBarcodeCommand.Execution.Task;
 
             if (!ValidateProperty(nameof(Quantity)))
                 return false;

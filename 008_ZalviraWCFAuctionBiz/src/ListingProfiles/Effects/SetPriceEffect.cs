@@ -47,7 +47,7 @@ namespace Zalvira.WCF.Auction.Biz.ListingProfiles.Effects
             {
                 // While no amount has been set, 0.01 is reported. This keeps a default instance
                 // from producing a zero price.
-                return (decimal)(_Amount ?? (decimal)0.01);
+                return _Amount ?? 0.01m;
             }
             set
             {

@@ -172,7 +172,7 @@ namespace Zalvira.WCF.Warehouse.Biz
 			{
 				// Returns null, not an empty string, when the service reports it is unavailable.
 				// Callers must handle both.
-				if (!Convert.ToBoolean(proxy.IsWCFServiceAvailable().Data))
+				if (!proxy.IsWCFServiceAvailable().Data)
 				{
 					return null;
 				}
