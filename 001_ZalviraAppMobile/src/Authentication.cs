@@ -65,8 +65,7 @@ namespace Zalvira.App.Mobile
 			if (credentials == null) {
 				return AuthenticateResult.NoCredentials;
 			}
-			AuthenticateResult result = await TryLogin(credentials.ClientUserName, credentials.UserName, credentials.UnsecurePassword);
-			return result;
+			return await TryLogin(credentials.ClientUserName, credentials.UserName, credentials.UnsecurePassword);
 		}
 
 		public event EventHandler<Neatoken> CredentialsChanged;

@@ -126,8 +126,7 @@ namespace Zalvira.WCF.Warehouse.Biz
 
 		public string GetCurrentCheckedOutWarehouseNode()
 		{
-			var node = "";
-			return node;
+			return "";
 		}
 
 		public Tuple<List<InventoryByLocationResult>, string> GetItemsByLocation(string warehouseNodeID)
