@@ -104,30 +104,30 @@ namespace Zalvira.UI.Auction.ViewModels.Products
                 // The loads are independent and run concurrently. Any failure surfaces from
                 // WhenAll and is handled by the outer catch.
                 var loadTasks = new[] {
-                    Do(async () => {
+                    Start(async () => {
                         AuctionAccountSettings = await AuctionServiceClient.GetAccountSettingsAsync();
                     }),
 
-                    Do(async () => {
+                    Start(async () => {
                         buildings = await AuctionServiceClient.GetBuildingsAsync();
                     }),
-                    Do(async () => {
+                    Start(async () => {
                         businessPolicies = await AuctionServiceClient.GetListingBusinessPoliciesAsync(true);
                     }),
-                    Do(async () => {
+                    Start(async () => {
                         await CategorySelectionAbstractionViewModel.LoadDataAsync();
                     }),
 
-                    Do(async () => {
+                    Start(async () => {
                         await ImagesPickerViewModel.LoadProductImagesAsync(Product.Images.Value, UpdateGuidOnImageRefreshAction);
                     }),
-                    Do(async () => {
+                    Start(async () => {
                         shippingBoxes = await AuctionServiceClient.GetShippingBoxesAsync();
                     }),
-                    Do(async () => {
+                    Start(async () => {
                         warehouseNodes = await AuctionServiceClient.GetWarehouseNodesAsync();
                     }),
-                    Do(RefreshSnippetViewModels)
+                    Start(RefreshSnippetViewModels)
                 };
 
                 await Task.WhenAll(loadTasks);

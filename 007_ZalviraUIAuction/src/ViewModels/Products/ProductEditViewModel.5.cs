@@ -405,9 +405,9 @@ namespace Zalvira.UI.Auction.ViewModels.Products
                     };
                     // The three motif images for one attribute load in parallel. Attributes
                     // themselves are handled one after another.
-                    await Task.WhenAll(Do(async () => await LoadMotifImages(attributeSelectionModel.ID, attributeSelectionModel?.FirstChoice)),
-                        Do(async () => await LoadMotifImages(attributeSelectionModel.ID, attributeSelectionModel?.SecondChoice)),
-                        Do(async () => await LoadMotifImages(attributeSelectionModel.ID, attributeSelectionModel?.ThirdChoice))
+                    await Task.WhenAll(Start(async () => await LoadMotifImages(attributeSelectionModel.ID, attributeSelectionModel?.FirstChoice)),
+                        Start(async () => await LoadMotifImages(attributeSelectionModel.ID, attributeSelectionModel?.SecondChoice)),
+                        Start(async () => await LoadMotifImages(attributeSelectionModel.ID, attributeSelectionModel?.ThirdChoice))
                         );
                     tempCollection.Add(attributeSelectionModel);
                 }

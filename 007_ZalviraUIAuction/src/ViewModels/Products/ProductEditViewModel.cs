@@ -75,7 +75,7 @@ namespace Zalvira.UI.Auction.ViewModels.Products
 		/// <summary>
 		/// Runs the given delegate directly with no extra wrapping.
 		/// </summary>
-		public Task Do(Func<Task> what) => what();
+		public Task Start(Func<Task> work) => work();
 
 		/// <summary>
 		/// The product / only item, besides what might go in the Quantity property.
