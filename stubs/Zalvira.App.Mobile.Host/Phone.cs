@@ -1,4 +1,4 @@
-// Phone stand-in: the device services the Android head (002) gives the app - the scanner, toasts and
+// Phone stand-in: the device services the Android head (Zalvira.App.Mobile.Android) gives the app - the scanner, toasts and
 // intents (IMessage), the camera roll (ICameraFileChecker), the status bar, the gallery picker and the
 // in-app camera preview - played from the tester's commands.
 using System;
