@@ -64,7 +64,7 @@ namespace Zalvira.WCF.Warehouse.Biz
 				_ZalviraToken.ClientID = ClientID;
 				_ZalviraToken.DeviceID = DeviceID;
 
-				// An empty device ID is replaced with "000", but a null one is left as null.
+				// An empty or null device ID is replaced with "000"; the token reads a null ID as empty.
 				if (_ZalviraToken.DeviceID == string.Empty) {
 					_ZalviraToken.DeviceID = "000";
 				}
