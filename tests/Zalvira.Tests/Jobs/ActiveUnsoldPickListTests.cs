@@ -13,7 +13,7 @@ using Zalvira.WCF.Auction.Biz;
 
 namespace Zalvira.Tests.Jobs
 {
-	/// <summary>J12: the active unsold items pick list.</summary>
+	/// <summary>The active unsold items pick list.</summary>
 	public sealed class ActiveUnsoldPickListTests : IClassFixture<ServerFixture>
 	{
 		private readonly ServerFixture server;
@@ -45,7 +45,7 @@ namespace Zalvira.Tests.Jobs
 		}
 	}
 
-	/// <summary>J12: the rules and messages of the options, on a server of their own (the test above locks items).</summary>
+	/// <summary>The rules and messages of the options, on a server of their own (the test above locks items).</summary>
 	public sealed class ActiveUnsoldPickListRules : IClassFixture<ServerFixture>
 	{
 		private readonly ServerFixture server;
@@ -69,7 +69,7 @@ namespace Zalvira.Tests.Jobs
 
 			await vm.CreatePickListCommand.ExecuteAsync();
 
-			var recorder = (PresentationRecorder)(object)screen;
+			var recorder = (PresentationRecorder)screen;
 			var call = recorder.Calls.SingleOrDefault(c => c.Name == nameof(IPresentationService.NavigateToPickListEditViewModelAsync));
 			Assert.Equal(expected, call.Args == null ? recorder.Calls.Single(c => c.Name == nameof(IPresentationService.ShowAlertAsync)).Args[0]
 				: string.Join(" ", ((IEnumerable<Item>)call.Args[0]).Select(i => i.ItemID)) + ((bool)call.Args[5] ? " purging" : ""));

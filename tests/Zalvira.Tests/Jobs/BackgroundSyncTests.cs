@@ -13,7 +13,7 @@ using Zalvira.WCF.Auction.Biz;
 
 namespace Zalvira.Tests.Jobs
 {
-	/// <summary>J3: background sync (scan log upload, queued shelving replay) across a server outage.</summary>
+	/// <summary>Background sync (scan log upload, queued shelving replay) across a server outage.</summary>
 	public sealed class BackgroundSyncTests
 	{
 		/// <summary>The server stand-in on a fixed address, so it can be stopped and started again there.</summary>

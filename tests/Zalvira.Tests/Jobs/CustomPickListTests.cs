@@ -12,7 +12,7 @@ using Zalvira.WCF.Auction.Biz;
 
 namespace Zalvira.Tests.Jobs
 {
-	/// <summary>J13: custom order search pick list.</summary>
+	/// <summary>Custom order search pick list.</summary>
 	public sealed class CustomPickListTests : IClassFixture<ServerFixture>
 	{
 		private readonly ServerFixture server;
@@ -64,7 +64,7 @@ namespace Zalvira.Tests.Jobs
 			var client = url == null ? server.Client() : new ServerFixture { Url = url }.Client();
 			var vm = new CustomPickListViewModel(screen, client, DispatchProxy.Create<ISoundPlayer, PresentationRecorder>(),
 				DispatchProxy.Create<IBarcodeReader, PresentationRecorder>(), DispatchProxy.Create<ISettings, PresentationRecorder>());
-			return (vm, (PresentationRecorder)(object)screen);
+			return (vm, (PresentationRecorder)screen);
 		}
 
 		private static async Task SearchAsync(CustomPickListViewModel vm, string query)

@@ -17,7 +17,7 @@ using Zalvira.WCF.Proxy;
 
 namespace Zalvira.Tests.Jobs
 {
-	/// <summary>J5: direct-link photography (the server stand-in plays the desktop's product editor).</summary>
+	/// <summary>Direct-link photography (the server stand-in plays the desktop's product editor).</summary>
 	public sealed class DirectLinkPhotographyTests : IClassFixture<ServerFixture>
 	{
 		private readonly ServerFixture server;
@@ -26,7 +26,7 @@ namespace Zalvira.Tests.Jobs
 		[Fact]
 		public async Task EachPhotoOfTheInAppCameraReachesTheDesktopsItem_AndABusyEditorIsReported()
 		{
-			string file = Path.Combine(Path.GetTempPath(), $"j5-{Guid.NewGuid():N}.jpg");
+			string file = Path.Combine(Path.GetTempPath(), $"directlink-{Guid.NewGuid():N}.jpg");
 			using (var bitmap = new SKBitmap(40, 30))
 			using (var data = bitmap.Encode(SKEncodedImageFormat.Jpeg, 90))
 				File.WriteAllBytes(file, data.ToArray());
@@ -69,7 +69,7 @@ namespace Zalvira.Tests.Jobs
 		{
 			var screen = DispatchProxy.Create<IPresentationService, PresentationRecorder>();
 			var settings = DispatchProxy.Create<ISettings, PresentationRecorder>();
-			((PresentationRecorder)(object)settings).Answer = name => name switch
+			((PresentationRecorder)settings).Answer = name => name switch
 			{
 				"get_" + nameof(ISettings.IsDirectLinkEnabled) => true,
 				"get_" + nameof(ISettings.AuctionServiceAddress) => address,
@@ -81,7 +81,7 @@ namespace Zalvira.Tests.Jobs
 
 			await vm.ScanItemAsync(this, new AuctionItemBarcode(1012));
 
-			var calls = ((PresentationRecorder)(object)screen).Calls;
+			var calls = ((PresentationRecorder)screen).Calls;
 			Assert.Equal("ShowAlertAsync", Assert.Single(calls).Name);
 			Assert.Contains(message, string.Join(" ", calls[0].Args));
 			Assert.False(vm.IsGettingItem);

@@ -5,7 +5,7 @@ using Zalvira.Tests.Server;
 
 namespace Zalvira.Tests.Jobs
 {
-	/// <summary>J2: the home page, flyout menu, connection status and minimum-version check. Each test has a server of
+	/// <summary>The home page, flyout menu, connection status and minimum-version check. Each test has a server of
 	/// its own, since one stops it and the other raises the account's minimum version.</summary>
 	public sealed class HomePageTests
 	{

@@ -16,7 +16,7 @@ using Zalvira.WCF.Auction.Biz;
 
 namespace Zalvira.Tests.Jobs
 {
-	/// <summary>J4: photograph an item (Zalvira Photos) and upload its photos.</summary>
+	/// <summary>Photograph an item (Zalvira Photos) and upload its photos.</summary>
 	public sealed class ItemPhotographyTests : IClassFixture<ServerFixture>
 	{
 		private readonly ServerFixture server;
@@ -79,13 +79,13 @@ namespace Zalvira.Tests.Jobs
 		public async Task AnItemStillInAContainer_IsPhotographedOnlyWhenTheUserContinues(bool continues)
 		{
 			var screen = DispatchProxy.Create<IPresentationService, PresentationRecorder>();
-			((PresentationRecorder)(object)screen).Answer = name => name == "ShowAlertYesNoAsync" ? continues : null;
+			((PresentationRecorder)screen).Answer = name => name == "ShowAlertYesNoAsync" ? continues : null;
 			var vm = new PhotographyViewModel(server.Client(), DispatchProxy.Create<IDirectLinkServiceClient, PresentationRecorder>(), screen,
 				DispatchProxy.Create<ISettings, PresentationRecorder>(), new Zalvira.App.Mobile.Host.WedgeBarcodeReader(), () => Task.FromResult(new List<Stream>()));
 
 			await vm.ScanItemAsync(this, new AuctionItemBarcode(1006));  // in container NS40-002002
 
-			var calls = ((PresentationRecorder)(object)screen).Calls.Select(c => c.Name).ToList();
+			var calls = ((PresentationRecorder)screen).Calls.Select(c => c.Name).ToList();
 			Assert.Equal("ShowAlertYesNoAsync", calls[0]);
 			Assert.Equal(continues, calls.Contains("NavigateToModalAsync"));
 			Assert.Equal(continues, vm.standalonePhotoViewModel != null);

@@ -18,7 +18,7 @@ using Attribute = Zalvira.WCF.Metadata.Biz.Attribute;
 
 namespace Zalvira.Tests.Jobs
 {
-	/// <summary>J16: a new item, its product edited in the product editor and listed.</summary>
+	/// <summary>A new item, its product edited in the product editor and listed.</summary>
 	public sealed class ListingTests : IClassFixture<ServerFixture>
 	{
 		private readonly ServerFixture server;
@@ -27,7 +27,7 @@ namespace Zalvira.Tests.Jobs
 		[Fact]
 		public async Task CreatesAnItem_AndSavesItsEditedProduct()
 		{
-			string photo = Path.Combine(Path.GetTempPath(), $"j16-{Guid.NewGuid():N}.png");
+			string photo = Path.Combine(Path.GetTempPath(), $"listing-{Guid.NewGuid():N}.png");
 			File.WriteAllBytes(photo, Convert.FromBase64String("iVBORw0KGgoAAAANSUhEUgAAAAEAAAABCAIAAACQd1PeAAAADElEQVR4nGP4z8AAAAMBAQDJ/pLvAAAAAElFTkSuQmCC"));
 			using var phone = new PhoneSession(server);
 			int N(List<string> page, string text) => PhoneSession.Number(page, text);

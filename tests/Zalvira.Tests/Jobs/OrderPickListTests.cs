@@ -15,7 +15,7 @@ using Zalvira.WCF.Auction.Biz;
 
 namespace Zalvira.Tests.Jobs
 {
-	/// <summary>J11: build an order pick list.</summary>
+	/// <summary>Build an order pick list.</summary>
 	public sealed class OrderPickListTests : IClassFixture<ServerFixture>
 	{
 		private readonly ServerFixture server;
@@ -51,7 +51,7 @@ namespace Zalvira.Tests.Jobs
 		}
 	}
 
-	/// <summary>J11: the rules and messages of the options, on a server of their own (the test above locks items).</summary>
+	/// <summary>The rules and messages of the options, on a server of their own (the test above locks items).</summary>
 	public sealed class OrderPickListRules : IClassFixture<ServerFixture>
 	{
 		private readonly ServerFixture server;
@@ -86,7 +86,7 @@ namespace Zalvira.Tests.Jobs
 
 			await vm.CreatePickListCommandExecuteAsync();
 
-			var recorder = (PresentationRecorder)(object)screen;
+			var recorder = (PresentationRecorder)screen;
 			var list = recorder.Calls.Where(c => c.Name == nameof(IPresentationService.NavigateToPickListEditViewModelAsync)).Select(c => (IEnumerable<OrderItem>)c.Args[0]).SingleOrDefault();
 			var alerts = recorder.Calls.Where(c => c.Name == nameof(IPresentationService.ShowAlertAsync)).Select(c => c.Args[0]);
 			Assert.Equal(expected, string.Join(" ", (list?.Select(oi => (object)oi.ItemID) ?? new object[0]).Concat(alerts)));

@@ -14,7 +14,7 @@ using Zalvira.WCF.Auction.Biz;
 
 namespace Zalvira.Tests.Jobs
 {
-	/// <summary>J15: pack orders.</summary>
+	/// <summary>Pack orders.</summary>
 	public sealed class PackOrdersTests : IClassFixture<ServerFixture>
 	{
 		private readonly ServerFixture server;
@@ -53,12 +53,12 @@ namespace Zalvira.Tests.Jobs
 		{
 			var screen = DispatchProxy.Create<IPresentationService, PresentationRecorder>();
 			var settings = DispatchProxy.Create<ISettings, PresentationRecorder>();
-			((PresentationRecorder)(object)settings).Answer = name => name == "get_" + nameof(ISettings.AutoPackMultiItemOrders) ? autoPack : null;
+			((PresentationRecorder)settings).Answer = name => name == "get_" + nameof(ISettings.AutoPackMultiItemOrders) ? autoPack : null;
 			var client = server.Client();
 			var vm = new PackOrdersViewModel(screen, DispatchProxy.Create<IAppstate, PresentationRecorder>(), client, settings,
 				DispatchProxy.Create<ISoundPlayer, PresentationRecorder>(), DispatchProxy.Create<IBarcodeReader, PresentationRecorder>(),
 				DispatchProxy.Create<IScanLog, PresentationRecorder>());
-			return (vm, (PresentationRecorder)(object)screen, client);
+			return (vm, (PresentationRecorder)screen, client);
 		}
 
 		internal static string[] Alerts(PresentationRecorder screen) =>
@@ -113,7 +113,7 @@ namespace Zalvira.Tests.Jobs
 		}
 	}
 
-	/// <summary>J15: an order's packed state, on a server of its own (the test packs order 5005, which the first test above packs).</summary>
+	/// <summary>An order's packed state, on a server of its own (the test packs order 5005, which the first test above packs).</summary>
 	public sealed class PackOrdersRules : IClassFixture<ServerFixture>
 	{
 		private readonly ServerFixture server;

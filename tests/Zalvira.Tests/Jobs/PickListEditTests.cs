@@ -13,7 +13,7 @@ using Zalvira.WCF.Auction.Biz;
 
 namespace Zalvira.Tests.Jobs
 {
-	/// <summary>J14: working a pick list.</summary>
+	/// <summary>Working a pick list.</summary>
 	public sealed class PickListEditTests : IClassFixture<ServerFixture>
 	{
 		private readonly ServerFixture server;
@@ -74,12 +74,12 @@ namespace Zalvira.Tests.Jobs
 				DispatchProxy.Create<ISoundPlayer, PresentationRecorder>(), DispatchProxy.Create<IBarcodeReader, PresentationRecorder>(), DispatchProxy.Create<ISettings, PresentationRecorder>());
 			await vm.LoadAsync();
 
-			Assert.Equal("One of the items is already locked for picking.", ((PresentationRecorder)(object)screen).Calls.Single(c => c.Name == nameof(IPresentationService.ShowAlertAsync)).Args[0]);
+			Assert.Equal("One of the items is already locked for picking.", ((PresentationRecorder)screen).Calls.Single(c => c.Name == nameof(IPresentationService.ShowAlertAsync)).Args[0]);
 			Assert.True((await client.GetItemAsync(new AuctionItemBarcode(1004))).IsLockedForPicking);
 		}
 	}
 
-	/// <summary>J14: what each row's marks do, on a server of their own (the test above picks from the same orders).</summary>
+	/// <summary>What each row's marks do, on a server of their own (the test above picks from the same orders).</summary>
 	public sealed class PickListEditRules : IClassFixture<ServerFixture>
 	{
 		private readonly ServerFixture server;
@@ -88,7 +88,7 @@ namespace Zalvira.Tests.Jobs
 		private async Task<(PickListItemViewModel Row, PresentationRecorder Screen)> RowAsync(int itemId, params string[] answers)
 		{
 			var screen = DispatchProxy.Create<IPresentationService, PresentationRecorder>();
-			var recorder = (PresentationRecorder)(object)screen;
+			var recorder = (PresentationRecorder)screen;
 			var queue = new Queue<string>(answers);
 			recorder.Answer = name => name == nameof(IPresentationService.ShowActionSheetAsync) ? queue.Dequeue() : null;
 			var client = server.Client();

@@ -15,7 +15,7 @@ using Zalvira.WCF.Auction.Biz;
 
 namespace Zalvira.Tests.Jobs
 {
-	/// <summary>J6: SellHound product photography and submission.</summary>
+	/// <summary>SellHound product photography and submission.</summary>
 	public sealed class SellHoundPhotographyTests : IClassFixture<ServerFixture>
 	{
 		private readonly ServerFixture server;
@@ -77,9 +77,9 @@ namespace Zalvira.Tests.Jobs
 			var item = await client.GetItemAsync(new AuctionItemBarcode(1003));
 			var presentation = DispatchProxy.Create<IPresentationService, PresentationRecorder>();
 			var fakeSettings = DispatchProxy.Create<ISettings, PresentationRecorder>();
-			((PresentationRecorder)(object)presentation).Answer = answer;
-			((PresentationRecorder)(object)fakeSettings).Answer = settings;
-			return (new SellHoundStandalonePhotoViewModel(item.Barcode, item.Product, client, presentation, fakeSettings, _ => { }, _ => { }), (PresentationRecorder)(object)presentation);
+			((PresentationRecorder)presentation).Answer = answer;
+			((PresentationRecorder)fakeSettings).Answer = settings;
+			return (new SellHoundStandalonePhotoViewModel(item.Barcode, item.Product, client, presentation, fakeSettings, _ => { }, _ => { }), (PresentationRecorder)presentation);
 		}
 
 		[Theory]

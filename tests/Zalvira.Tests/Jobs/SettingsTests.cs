@@ -10,7 +10,7 @@ using Zalvira.WCF.Auction.Biz;
 
 namespace Zalvira.Tests.Jobs
 {
-	/// <summary>J17: settings and maintenance.</summary>
+	/// <summary>Settings and maintenance.</summary>
 	[Collection("Stored login")]
 	public sealed class SettingsTests : IClassFixture<ServerFixture>
 	{
@@ -65,7 +65,7 @@ namespace Zalvira.Tests.Jobs
 		{
 			var screen = DispatchProxy.Create<IPresentationService, PresentationRecorder>();
 			var settings = new Settings();
-			return (new SettingsViewModel(settings, SignInTests.NewAuthentication(server, screen), screen, server.Client()), (PresentationRecorder)(object)screen, settings);
+			return (new SettingsViewModel(settings, SignInTests.NewAuthentication(server, screen), screen, server.Client()), (PresentationRecorder)screen, settings);
 		}
 
 		[Fact]

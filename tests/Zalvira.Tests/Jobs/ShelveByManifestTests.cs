@@ -16,7 +16,7 @@ using Zalvira.WCF.Auction.Biz;
 
 namespace Zalvira.Tests.Jobs
 {
-	/// <summary>J8: shelve by manifest (Tracking, Shelve by Manifest).</summary>
+	/// <summary>Shelve by manifest (Tracking, Shelve by Manifest).</summary>
 	public sealed class ShelveByManifestTests : IClassFixture<ServerFixture>
 	{
 		private readonly ServerFixture server;
@@ -107,7 +107,7 @@ namespace Zalvira.Tests.Jobs
 		}
 	}
 
-	/// <summary>J8: typing the location, on a server of its own (the tests above need NS41-001005 in container NS40-002002).</summary>
+	/// <summary>Typing the location, on a server of its own (the tests above need NS41-001005 in container NS40-002002).</summary>
 	public sealed class ShelveByManifestManualEntry : IClassFixture<ServerFixture>
 	{
 		private readonly ServerFixture server;

@@ -17,7 +17,7 @@ using Zalvira.WCF.Auction.Biz;
 
 namespace Zalvira.Tests.Jobs
 {
-	/// <summary>J7: shelve trackables (Tracking, Shelve Trackables).</summary>
+	/// <summary>Shelve trackables (Tracking, Shelve Trackables).</summary>
 	public sealed class ShelveTrackablesTests : IClassFixture<ServerFixture>
 	{
 		private readonly ServerFixture server;

@@ -15,7 +15,7 @@ using Zalvira.WCF.Auction.Biz;
 
 namespace Zalvira.Tests.Jobs
 {
-	/// <summary>J10: shelving audit (Tracking, Shelving Audit).</summary>
+	/// <summary>Shelving audit (Tracking, Shelving Audit).</summary>
 	public sealed class ShelvingAuditTests : IClassFixture<ServerFixture>
 	{
 		private readonly ServerFixture server;
@@ -64,7 +64,7 @@ namespace Zalvira.Tests.Jobs
 		public async Task PurgingAnItem_IsRefusedWhileItsOrderIsPaid_AndElseEndsAndPurgesItsProduct(string location, int itemId, string alert, string path, ProductStatus status)
 		{
 			var screen = DispatchProxy.Create<IPresentationService, PresentationRecorder>();
-			((PresentationRecorder)(object)screen).Answer = name => name == nameof(IPresentationService.ShowAlertYesNoAsync) ? true : null;
+			((PresentationRecorder)screen).Answer = name => name == nameof(IPresentationService.ShowAlertYesNoAsync) ? true : null;
 			var scanner = new WedgeBarcodeReader();
 			var client = server.Client();
 			await client.TryAuthenticateAsync();
@@ -78,7 +78,7 @@ namespace Zalvira.Tests.Jobs
 			await vm.MarkAsMissingCommand.ExecuteAsync(null);
 
 			var item = await client.GetItemAsync(new AuctionItemBarcode(itemId));
-			Assert.Equal(alert, ((PresentationRecorder)(object)screen).Calls.Where(c => c.Name == nameof(IPresentationService.ShowAlertAsync)).Select(c => (string)c.Args.Last()).SingleOrDefault());
+			Assert.Equal(alert, ((PresentationRecorder)screen).Calls.Where(c => c.Name == nameof(IPresentationService.ShowAlertAsync)).Select(c => (string)c.Args.Last()).SingleOrDefault());
 			Assert.Equal(path, item.WarehouseLocation);
 			Assert.Equal(status, item.Product.Status);
 			Assert.Equal(alert == null, vm.Items.All(i => i.ItemID != itemId));
@@ -100,8 +100,8 @@ namespace Zalvira.Tests.Jobs
 			scanner.Scan(barcode);
 			await vm.CurrentScanTask;
 
-			Assert.Contains(((PresentationRecorder)(object)screen).Calls, c => c.Name == nameof(IPresentationService.ShowAlertAsync) && (string)c.Args[1] == message);
-			Assert.DoesNotContain(((PresentationRecorder)(object)screen).Calls, c => c.Name == nameof(IPresentationService.ShowAlertYesNoAsync));
+			Assert.Contains(((PresentationRecorder)screen).Calls, c => c.Name == nameof(IPresentationService.ShowAlertAsync) && (string)c.Args[1] == message);
+			Assert.DoesNotContain(((PresentationRecorder)screen).Calls, c => c.Name == nameof(IPresentationService.ShowAlertYesNoAsync));
 			Assert.Equal("A01\t02", (await client.GetItemAsync(new AuctionItemBarcode(1002))).WarehouseLocation);
 		}
 	}

@@ -14,7 +14,7 @@ using Zalvira.WCF.Proxy;
 
 namespace Zalvira.Tests.Jobs
 {
-	/// <summary>J1: sign in (and choose the language). In one collection with the tests that read or clear the
+	/// <summary>Sign in (and choose the language). In one collection with the tests that read or clear the
 	/// in-process stored login, which is one file.</summary>
 	[Collection("Stored login")]
 	public sealed class SignInTests : IClassFixture<ServerFixture>
@@ -84,7 +84,7 @@ namespace Zalvira.Tests.Jobs
 			var authentication = NewAuthentication(new ServerFixture { Url = "http://127.0.0.1:9" }, screen);
 
 			Assert.Equal(AuthenticateResult.OtherError, await authentication.TryNewLoginAsync("acme", "jdoe", "Passw0rd!"));
-			Assert.Contains(((PresentationRecorder)(object)screen).Calls, c => c.Name == nameof(IPresentationService.ShowAlertAsync));
+			Assert.Contains(((PresentationRecorder)screen).Calls, c => c.Name == nameof(IPresentationService.ShowAlertAsync));
 		}
 	}
 }

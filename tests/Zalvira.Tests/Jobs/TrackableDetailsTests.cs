@@ -10,7 +10,7 @@ using Zalvira.WCF.Auction.Biz;
 
 namespace Zalvira.Tests.Jobs
 {
-	/// <summary>J9: trackable details (Tracking, Trackable Details).</summary>
+	/// <summary>Trackable details (Tracking, Trackable Details).</summary>
 	public sealed class TrackableDetailsTests : IClassFixture<ServerFixture>
 	{
 		private readonly ServerFixture server;
