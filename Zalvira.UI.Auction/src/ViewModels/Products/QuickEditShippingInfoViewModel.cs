@@ -310,9 +310,9 @@ namespace Zalvira.UI.Auction.ViewModels.Products
             { //Calc the package based on product size
                 // Each side is padded on both ends. For example, a height of 10 with padding 1.5
                 // gives 13.
-                var w = UnitHeight + PackagePadding * 2;
+                var h = UnitHeight + PackagePadding * 2;
                 var l = UnitLength + PackagePadding * 2;
-                var h = UnitWidth + PackagePadding * 2;
+                var w = UnitWidth + PackagePadding * 2;
 
                 // Math.Round on decimal rounds halves to even, so 12.5 becomes 12. For sides 12.5,
                 // 13 and 8 the result is 12 × 13 × 8 = 1248.
