@@ -24,6 +24,29 @@ namespace Zalvira.Tests.Jobs
 		private readonly ServerFixture server;
 		public ListingTests(ServerFixture server) => this.server = server;
 
+		/// <summary>Waits for the named page, idle, with a line matching <paramref name="last"/>.</summary>
+		private static List<string> ShowPage(PhoneSession phone, string pageName, string last) =>
+			phone.ShowWhen(p => p[0].StartsWith($"== {pageName}") && !p.Any(l => l.EndsWith("(busy)")) && p.Any(l => Regex.IsMatch(l, last)));
+
+		/// <summary>Signs in, turns the listing page on in Settings (and sets the workstation building when one is
+		/// given), signs in again and opens the listing page.</summary>
+		private static List<string> OpenListingPage(PhoneSession phone, string workstationBuilding)
+		{
+			var page = phone.SignIn();
+			phone.Send($"tap {PhoneSession.Number(page, "Row Settings")}");
+			page = ShowPage(phone, "SettingsPage", "Logout");
+			phone.Send($"tap {PhoneSession.Number(page, "Enable Listing Page")}");
+			if (workstationBuilding != null)
+			{
+				phone.Send($"tap {PhoneSession.Number(page, "Workstation Building")}");
+				phone.Send($"answer {workstationBuilding}");
+			}
+			phone.Send($"tap {PhoneSession.Number(page, "Row Login")}");
+			page = phone.SignIn();
+			phone.Send($"tap {PhoneSession.Number(page, "Row Listing")}");
+			return ShowPage(phone, "ListingPage", @"Button \[New Item\]");
+		}
+
 		[Fact]
 		public async Task CreatesAnItem_AndSavesItsEditedProduct()
 		{
@@ -31,17 +54,8 @@ namespace Zalvira.Tests.Jobs
 			File.WriteAllBytes(photo, Convert.FromBase64String("iVBORw0KGgoAAAANSUhEUgAAAAEAAAABCAIAAACQd1PeAAAADElEQVR4nGP4z8AAAAMBAQDJ/pLvAAAAAElFTkSuQmCC"));
 			using var phone = new PhoneSession(server);
 			int N(List<string> page, string text) => PhoneSession.Number(page, text);
-			List<string> Show(string pageName, string last) => phone.ShowWhen(p => p[0].StartsWith($"== {pageName}") && !p.Any(l => l.EndsWith("(busy)")) && p.Any(l => Regex.IsMatch(l, last)));
-			var page = phone.SignIn();
-			phone.Send($"tap {N(page, "Row Settings")}");
-			page = Show("SettingsPage", "Logout");
-			phone.Send($"tap {N(page, "Enable Listing Page")}");
-			phone.Send($"tap {N(page, "Workstation Building")}");
-			phone.Send("answer Main Warehouse");
-			phone.Send($"tap {N(page, "Row Login")}");
-			page = phone.SignIn();
-			phone.Send($"tap {N(page, "Row Listing")}");
-			page = Show("ListingPage", @"Button \[New Item\]");
+			List<string> Show(string pageName, string last) => ShowPage(phone, pageName, last);
+			var page = OpenListingPage(phone, "Main Warehouse");
 			phone.Send("scan NS41-999999");
 			phone.Until(@"^\[alert\] Error: An error occurred: Item NS41-999999 was not found\.");
 			phone.Send("answer OK");
@@ -98,15 +112,8 @@ namespace Zalvira.Tests.Jobs
 		{
 			using var phone = new PhoneSession(server);
 			int N(List<string> page, string text) => PhoneSession.Number(page, text);
-			List<string> Show(string pageName, string last) => phone.ShowWhen(p => p[0].StartsWith($"== {pageName}") && !p.Any(l => l.EndsWith("(busy)")) && p.Any(l => Regex.IsMatch(l, last)));
-			var page = phone.SignIn();
-			phone.Send($"tap {N(page, "Row Settings")}");
-			page = Show("SettingsPage", "Logout");
-			phone.Send($"tap {N(page, "Enable Listing Page")}");
-			phone.Send($"tap {N(page, "Row Login")}");
-			page = phone.SignIn();
-			phone.Send($"tap {N(page, "Row Listing")}");
-			page = Show("ListingPage", @"Button \[New Item\]");
+			List<string> Show(string pageName, string last) => ShowPage(phone, pageName, last);
+			var page = OpenListingPage(phone, null);
 			phone.Send($"tap {N(page, "Button [New Item]")}");
 			page = Show("ListingPage", @"Button \[Create Item\]");
 			phone.Send($"type {N(page, "Entry")} Copper Saute Pan");
