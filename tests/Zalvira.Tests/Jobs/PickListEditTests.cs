@@ -39,6 +39,8 @@ namespace Zalvira.Tests.Jobs
 			phone.Until(@"^\[alert\] Item Not in List: The barcode NS41-001008 does not match an item in the pick list\.");
 			phone.Send("answer OK");
 			phone.Send("scan W-STAGING");
+			// The page is busy, its Scan button off, until the location is looked up and shown.
+			page = phone.ShowWhen(p => p.Any(l => l.EndsWith(" Staging")));
 			phone.Send($"tap {PhoneSession.Number(page, "Button [Scan]")}");
 			phone.Until("^== ZXingScannerPage");
 			phone.Send("scan NS41-001001");
