@@ -430,14 +430,7 @@ namespace Zalvira.App.Mobile.ViewModels.Picking
             {
                 using (new BusyHold(this))
                 {
-                    // Payment dates depend on the item grouping through the min/max item count
-                    // filters and on the other filters. They are fetched again only when one of
-                    // these has changed since the last options load.
-                    if (ItemGroupingModifiedByUser)
-                    {
-                        await GetPickListOptionsAsync();
-                        ItemGroupingModifiedByUser = false;
-                    }
+                    await RefreshPickListOptionsIfFiltersChangedAsync();
 
                     OrderPaymentDateSelectionViewModel.RefreshOrderItems(paymentDates, false);
 
@@ -460,11 +453,7 @@ namespace Zalvira.App.Mobile.ViewModels.Picking
             {
                 using (new BusyHold(this))
                 {
-                    if (ItemGroupingModifiedByUser)
-                    {
-                        await GetPickListOptionsAsync();
-                        ItemGroupingModifiedByUser = false;
-                    }
+                    await RefreshPickListOptionsIfFiltersChangedAsync();
 
                     LocationSelectionViewModel.RefreshItems(warehouseLocations);
 
@@ -642,6 +631,20 @@ namespace Zalvira.App.Mobile.ViewModels.Picking
             }
 
             return cachedOrderItems;
+        }
+
+        /// <summary>
+        /// Payment dates and locations depend on the item grouping through the min/max item count
+        /// filters and on the other filters. They are fetched again only when one of these has
+        /// changed since the last options load.
+        /// </summary>
+        private async Task RefreshPickListOptionsIfFiltersChangedAsync()
+        {
+            if (ItemGroupingModifiedByUser)
+            {
+                await GetPickListOptionsAsync();
+                ItemGroupingModifiedByUser = false;
+            }
         }
 
         /// <summary>
