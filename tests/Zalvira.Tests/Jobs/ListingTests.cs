@@ -65,11 +65,12 @@ namespace Zalvira.Tests.Jobs
 			phone.Send($"tap {N(page, "Button [Create Item]")}");
 			var barcode = Regex.Match(phone.Until(@"^\[toast\] Item label: NS41-").Last(), "NS41-\\d+").Value;
 
-			page = Show("ProductEditPage", @"Button \[Submit\]");
+			// Submit is disabled while a submit runs, so the editor counts as ready only with Submit enabled.
+			page = Show("ProductEditPage", @"Button \[Submit\]$");
 			phone.Send($"tap {N(page, "Button [Gallery]")}");
 			phone.Until(@"^\[gallery\] open");
 			phone.Send($"photo {photo}");
-			page = Show("ProductEditPage", @"Button \[Submit\]");
+			page = Show("ProductEditPage", @"Button \[Submit\]$");
 			phone.Send($"tap {page.First(l => l.EndsWith("Tap area:")).Split(' ')[0]}");
 			phone.Until(@"^\[action sheet\] Ebay");
 			phone.Send("answer Home & Garden >");
@@ -82,16 +83,16 @@ namespace Zalvira.Tests.Jobs
 			phone.Send($"tap {N(page, "Button [Submit]")}");
 			phone.Until("^\\[alert\\] Blacklist Violation: The title contains the text \"replica\"");
 			phone.Send("answer No");
-			page = Show("ProductEditPage", @"Button \[Submit\]");
+			page = Show("ProductEditPage", @"Button \[Submit\]$");
 			Assert.Contains(page, l => l.Contains("Some fields are incomplete"));
 
 			phone.Send($"type {N(page, "Entry \"\": Replica")} Copper Saute Pan");
 			phone.Send($"tap {N(page, "Button [Submit]")}");
-			page = Show("ProductEditPage", @"Button \[Submit\]");
+			page = Show("ProductEditPage", @"Button \[Submit\]$");
 			Assert.Contains(page, l => l.Contains("Picker \"Duration\"") && l.EndsWith("(error: Duration is required)"));
 			phone.Send($"pick {N(page, "Picker \"Duration\"")} Good Til Canceled");
 			phone.Send($"tap {N(page, "Button [Submit]")}");
-			page = Show("ProductEditPage", @"Button \[Submit\]");
+			page = Show("ProductEditPage", @"Button \[Submit\]$");
 			var gwf = page.Single(l => l.Contains("Picker \"GWF Condition\""));
 			Assert.EndsWith("(error: GWF Condition is required)", gwf);
 			phone.Send($"pick {N(page, "Picker \"GWF Condition\"")} {Regex.Match(gwf, @"options: ([^|)]+)").Groups[1].Value.Trim()}");
