@@ -42,7 +42,8 @@ namespace Zalvira.Tests.Jobs
 				phone.Send($"answer {workstationBuilding}");
 			}
 			phone.Send($"tap {PhoneSession.Number(page, "Row Login")}");
-			page = phone.SignIn();
+			phone.SignIn();
+			page = phone.ShowWhen(p => p.Any(l => l.EndsWith(" Row Listing")));
 			phone.Send($"tap {PhoneSession.Number(page, "Row Listing")}");
 			return ShowPage(phone, "ListingPage", @"Button \[New Item\]");
 		}
@@ -70,7 +71,7 @@ namespace Zalvira.Tests.Jobs
 			phone.Send($"tap {N(page, "Button [Gallery]")}");
 			phone.Until(@"^\[gallery\] open");
 			phone.Send($"photo {photo}");
-			page = Show("ProductEditPage", @"Button \[Submit\]$");
+			page = Show("ProductEditPage", "Tap area:$");
 			phone.Send($"tap {page.First(l => l.EndsWith("Tap area:")).Split(' ')[0]}");
 			phone.Until(@"^\[action sheet\] Ebay");
 			phone.Send("answer Home & Garden >");
