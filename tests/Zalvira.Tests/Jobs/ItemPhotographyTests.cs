@@ -37,9 +37,10 @@ namespace Zalvira.Tests.Jobs
 			phone.Until(@"^\[alert\] : ""NOPE123"" is not a valid item barcode\.");
 			phone.Send("answer OK");
 
+			// The photo page shows its buttons disabled until its photos have loaded.
+			List<string> LoadedPhotoPage() => phone.ShowWhen(p => p[0].StartsWith("== StandalonePhotoPage") && p.Any(l => l.EndsWith(" Button [Submit]")));
 			phone.Send("scan NS41-001008");
-			phone.Until("^== StandalonePhotoPage");
-			page = phone.Until(@"^\d+ Button \[Submit\]");
+			page = LoadedPhotoPage();
 			Assert.Equal(3, page.Count(l => l.Contains("(hold: long press)")));
 			phone.Send($"hold {PhoneSession.Number(page, "(hold: long press)")}");
 			phone.Until(@"^\[action sheet\] Image:");
@@ -48,9 +49,7 @@ namespace Zalvira.Tests.Jobs
 			phone.Until(@"^\[gallery\] open");
 			phone.Send($"photo {TestPhone.Picture(SKColors.Red, 64, 48)}");
 			phone.Send("wait 5");  // back from the gallery, the page looks for system camera photos for 4 s
-			phone.Send("show");
-			phone.Until("^== StandalonePhotoPage");
-			page = phone.Until(@"^\d+ Button \[Submit\]");
+			page = LoadedPhotoPage();
 			Assert.Equal(3, page.Count(l => l.Contains("(hold: long press)")));
 			phone.Send($"tap {PhoneSession.Number(page, "Button [Submit]")}");
 			for (int i = 0; i < 20 && !page.Any(l => l.Contains("Ralph Lauren Men's Polo Shirt Navy L | Done")); i++)
