@@ -31,18 +31,19 @@ namespace Zalvira.Tests.Jobs
 				phone.Until("^== ShelvingAuditPage");
 				phone.Until("^-- menu --");
 				phone.Send("scan W-A01-01");
-				phone.ShowWhen(TrackableDetailsTests.Loaded);
+				phone.ShowWhen(p => TrackableDetailsTests.Loaded(p) && p.Any(l => l.EndsWith(" Row NS41-001001 | Levi's 501 Men's Jeans Blue 32x30")));
 				phone.Send("scan NS41-001007");
 				phone.Until(@"^\[alert\] Shelving Audit - A01\t01: Are you sure you want to reload the audit list for this location\?");
 				phone.Send("answer Yes");
-				var page = phone.ShowWhen(TrackableDetailsTests.Loaded);
+				var page = phone.ShowWhen(p => TrackableDetailsTests.Loaded(p) && p.Any(l => l.Contains("Row NS41-001007")));
 				Assert.Contains(page, l => l.EndsWith("Row NS41-001007 | The North Face Women's Fleece Jacket Black M"));
 				int row = PhoneSession.Number(page, "Row NS41-001001");
 				phone.Send($"tap {row}");
 				phone.Send($"tap {row + 1}");
 				phone.Until(@"^\[alert\] .*Do you want to purge this item from the system completely\?");
 				phone.Send("answer No");
-				phone.ShowWhen(TrackableDetailsTests.Loaded);
+				// Marked missing, the item leaves the location, and the list is loaded again without it.
+				phone.ShowWhen(p => TrackableDetailsTests.Loaded(p) && p.Any(l => l.Contains("Row NS41-001007")) && !p.Any(l => l.Contains("Row NS41-001001")));
 				phone.Send("scan NS41-001007");
 				phone.Until(@"^\[alert\] : The Audit for Warehouse Location A01\t01 is now complete!");
 				phone.Send("answer OK");
