@@ -32,7 +32,7 @@ namespace Zalvira.Tests.Jobs
 			phone.Send($"pick {PhoneSession.Number(page, "Picker \"Item Grouping\"")} All");
 			phone.Send($"tap {PhoneSession.Number(page, "Button [Create Pick List]")}");
 			phone.Until("^== PickListEditPage");
-			page = phone.ShowWhen(p => p.Any(l => l.Contains("| NS41-001001")));
+			page = phone.ShowWhen(p => p.Any(l => l.Contains("| NS41-001001")) && TrackableDetailsTests.Loaded(p));
 
 			phone.Send("scan NS41-001008");
 			phone.Until(@"^\[sound\] InvalidBarcode");
@@ -44,11 +44,11 @@ namespace Zalvira.Tests.Jobs
 			phone.Send($"tap {PhoneSession.Number(page, "Button [Scan]")}");
 			phone.Until("^== ZXingScannerPage");
 			phone.Send("scan NS41-001001");
-			page = phone.ShowWhen(p => p.Any(l => l.Contains("| NS41-001002")));
+			page = phone.ShowWhen(p => p.Any(l => l.Contains("| NS41-001002")) && TrackableDetailsTests.Loaded(p));
 			phone.Send($"tap {PhoneSession.Number(page, "Button [Mark]")}");
 			phone.Until(@"^\[action sheet\] Mark as: \[Being Picked\] \[Missing\] \[Cancel\]");
 			phone.Send("answer Missing");
-			phone.ShowWhen(p => !p.Any(l => l.Contains("Nike Air Max")));
+			phone.ShowWhen(p => !p.Any(l => l.Contains("Nike Air Max")) && TrackableDetailsTests.Loaded(p));
 			phone.Send("back");
 			phone.Until(@"^\[alert\] : There is 1 item in the pick list\. Skip picking this item\?");
 			phone.Send("answer Yes");
