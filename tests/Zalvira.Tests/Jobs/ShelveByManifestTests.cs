@@ -28,6 +28,7 @@ namespace Zalvira.Tests.Jobs
 		[Fact]
 		public async Task ShelvingAManifest_MovesEveryTickedTrackableToTheLocation_AndRetiresTheEmptiedContainer()
 		{
+			var client = server.Client();
 			using (var phone = new PhoneSession(server))
 			{
 				var home = phone.SignIn("msmith", "Shelf2024");
@@ -52,12 +53,14 @@ namespace Zalvira.Tests.Jobs
 				phone.Send("answer OK");
 				phone.Until(@"^\[alert\] NS40-002001: All trackables contained in this manifest have been shelved! Would you like to retire the container\?");
 				phone.Send("answer Yes");
+				// The page shows nothing once the container is retired, so the server is asked until it has been (or 30 s).
+				for (int i = 0; i < 60 && (await client.GetContainerAsync(new AuctionContainerBarcode(2001))).ContainerStatus != ContainerStatus.Retired; i++)
+					await Task.Delay(500);
 				phone.Send("back");
 				phone.Until("^== ShelvingByManifestPage");
 				Assert.Equal(0, phone.Quit());
 			}
 
-			var client = server.Client();
 			foreach (var item in new[] { 1004, 1005, 1006 })
 				Assert.Equal("B01\t02", (await client.GetItemAsync(new AuctionItemBarcode(item))).WarehouseLocation);
 			var container = await client.GetContainerAsync(new AuctionContainerBarcode(2002));
