@@ -26,7 +26,7 @@ namespace Zalvira.Tests.Jobs
 
 		/// <summary>Waits for the named page, idle, with a line matching <paramref name="last"/>.</summary>
 		private static List<string> ShowPage(PhoneSession phone, string pageName, string last) =>
-			phone.ShowWhen(p => p[0].StartsWith($"== {pageName}") && !p.Any(l => l.EndsWith("(busy)")) && p.Any(l => Regex.IsMatch(l, last)));
+			phone.ShowWhen(p => p[0].StartsWith($"== {pageName}") && TrackableDetailsTests.Loaded(p) && p.Any(l => Regex.IsMatch(l, last)));
 
 		/// <summary>Signs in, turns the listing page on in Settings (and sets the workstation building when one is
 		/// given), signs in again and opens the listing page.</summary>
