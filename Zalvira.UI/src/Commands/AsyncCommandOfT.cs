@@ -124,8 +124,6 @@ namespace Zalvira.UI.Commands
                 RaiseCanExecuteChange();
                 // A fault or cancellation of the work surfaces here and goes to the catch.
                 await Execution.TaskCompletion;
-                cancelCommand.NotifyCommandFinished();
-                RaiseCanExecuteChange();
             }
             catch (Exception e)
             {
@@ -134,7 +132,9 @@ namespace Zalvira.UI.Commands
             }
             finally
             {
-                // Cleared whether the run succeeded, failed or was absorbed.
+                // Run whether the run succeeded, failed or was absorbed.
+                cancelCommand.NotifyCommandFinished();
+                RaiseCanExecuteChange();
                 IsRunning = false;
             }
         }
@@ -206,8 +206,8 @@ namespace Zalvira.UI.Commands
                 {
                     cancellationTokenSource =
                         new CancellationTokenSource();
-                    RaiseCanExecuteChanged();
                 }
+                RaiseCanExecuteChanged();
             }
 
             public void NotifyCommandFinished()

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Threading.Tasks;
 using Xunit;
 using Zalvira.UI.Commands;
@@ -29,6 +30,29 @@ namespace Zalvira.Tests.UI
             Assert.Same(fault, seen);
             Assert.False(command.IsRunning);
             Assert.True(command.Execution.IsFaulted);
+        }
+
+        [Theory]
+        [InlineData(false)]
+        [InlineData(true)]
+        public async Task ARun_AnnouncesCancelEnabledAtItsStart_AndBothCommandsAgainAtItsEnd(bool fails)
+        {
+            AsyncCommand<Probe>.ExceptionHandler = e => true;
+            var work = new TaskCompletionSource<Probe>();
+            var command = new AsyncCommand<Probe>((param, token) => work.Task);
+            var cancelAnnounced = new List<bool>();
+            int changes = 0;
+            command.CancelCommand.CanExecuteChanged += (s, e) => cancelAnnounced.Add(command.CancelCommand.CanExecute(null));
+            command.CanExecuteChanged += (s, e) => changes++;
+
+            var run = command.ExecuteAsync(null);
+            Assert.Equal(new[] { true }, cancelAnnounced);
+            if (fails) work.SetException(new InvalidOperationException("scan failed")); else work.SetResult(null);
+            await run;
+
+            Assert.Equal(new[] { true, false }, cancelAnnounced);
+            Assert.Equal(2, changes);
+            Assert.True(command.CanExecute(null));
         }
 
         [Fact]
