@@ -154,9 +154,13 @@ namespace Zalvira.WCF.Auction.Biz
                 );
             }
 
-            // The attributes are appended to categorySetting's own list, changing the object
-            // passed in. Running this twice on the same object adds the inherited attributes
-            // twice.
+            // The attributes are appended to a copy, so the settings passed in keep their own lists
+            // and a second run adds nothing twice.
+            categorySetting = new CategorySetting(categorySetting.CategorySettingID, categorySetting.ZalviraCategoryID, categorySetting.Breadcrumb)
+            {
+                CustomAttributes = new List<CustomAttribute>(categorySetting.CustomAttributes.Value),
+                CategoryMappings = categorySetting.CategoryMappings
+            };
             foreach (var value in parentCategorySetting.CustomAttributes.Value)
             {
                 categorySetting.CustomAttributes.Value.Add(value);

@@ -61,5 +61,22 @@ namespace Zalvira.Tests.Auction
             Assert.Equal(new[] { typeof(SetCeilingEffect), typeof(SetPriceEffect), typeof(SetBuyItNowEffect), typeof(SetDurationEffect) }, effects.Select(e => e.GetType()));
             Assert.Equal(10, ((SetPriceEffect)effects[1]).Amount);
         }
+
+        // Sibling categories compiled in turn against one settings list each get the grandparent's
+        // attribute once, and the settings in the list keep their own attributes.
+        [Fact]
+        public void CompileIncludeInheritedData_InheritsOnceAndLeavesTheSettingsAsTheyWere()
+        {
+            var parent = new Zalvira.WCF.Metadata.Biz.Category { CategoryID = 2, Parent = new Zalvira.WCF.Metadata.Biz.Category { CategoryID = 1 } };
+            var settings = new List<CategorySetting> { new CategorySetting(1, 1, "Clothing"), new CategorySetting(2, 2, "Clothing/Jeans") };
+            settings[0].CustomAttributes.Value.Add(new CustomAttribute(5, "Brand", null, false, false, false, false, null));
+
+            foreach (int id in new[] { 3, 4 })
+            {
+                var compiled = CategorySetting.CompileIncludeInheritedData(null, new Zalvira.WCF.Metadata.Biz.Category { CategoryID = id, Parent = parent }, settings);
+                Assert.Equal(new[] { "Brand" }, compiled.CustomAttributes.Value.Select(a => a.Name));
+            }
+            Assert.Equal((1, 0), (settings[0].CustomAttributes.Value.Count, settings[1].CustomAttributes.Value.Count));
+        }
     }
 }

@@ -127,9 +127,11 @@ namespace Zalvira.Tests.Jobs
 		}
 
 		/// <summary>The editor reloads a category's attributes while an older load is still running (category, then
-		/// listing profile): the older one drops its list, the newest one's fields stand, each once.</summary>
-		[Fact]
-		public Task OverlappingAttributeLoads_EndWithTheNewestFields_EachOnce() => Task.Run(async () =>
+		/// listing profile): the older one drops its list or fails, the newest one's fields stand, each once.</summary>
+		[Theory]
+		[InlineData(false)]
+		[InlineData(true)]
+		public Task OverlappingAttributeLoads_EndWithTheNewestFields_EachOnce(bool olderFails) => Task.Run(async () =>
 		{
 			// Run off the test's context, so each answer given below resumes the load that waits for it there and then.
 			var olderSettings = new TaskCompletionSource<List<CategorySetting>>();
@@ -143,10 +145,11 @@ namespace Zalvira.Tests.Jobs
 
 			var older = vm.LoadAttributesForCategoryAsync(category);  // waits for its category settings
 			var newer = vm.LoadAttributesForCategoryAsync(category);  // waits for its attributes
-			olderSettings.SetResult(new List<CategorySetting>());
+			if (olderFails) olderSettings.SetException(new TimeoutException()); else olderSettings.SetResult(new List<CategorySetting>());
 			newerAttributes.SetResult(new Attribute[0]);
 
-			await Task.WhenAll(older, newer, vm.LoadTask);
+			await newer;
+			await (olderFails ? Assert.ThrowsAsync<TimeoutException>(() => older) : Task.WhenAll(older, vm.LoadTask));
 			Assert.Equal(new[] { "UPC", "EAN", "ISBN" }, vm.AttributeViewModels.Select(a => a.Name));
 		});
 

@@ -113,9 +113,8 @@ namespace Zalvira.UI.Auction.ViewModels.Products
             {
                 if (value == null) throw new ArgumentNullException(nameof(value));
 
-                // The duplicate check runs on the current list, not on value, so a value with
-                // repeated names is still accepted and the next assignment is the one that throws.
-                IGrouping<string, AttributeViewModel> duplicateGroup = AttributeViewModels.GroupBy(x => x.Name).FirstOrDefault(x => x.Count() > 1);
+                // A value with repeated names is refused before anything is changed.
+                IGrouping<string, AttributeViewModel> duplicateGroup = value.GroupBy(x => x.Name).FirstOrDefault(x => x.Count() > 1);
                 if (duplicateGroup != null)
                 {
                     throw new ArgumentException($"Cannot have more than one attribute view model with attribute name \"{duplicateGroup.Key}\".");
@@ -280,9 +279,9 @@ namespace Zalvira.UI.Auction.ViewModels.Products
                                 SelectCondition(category, product.ConditionID, product.Condition);
                             }
 
-                            // SetResult is reached only by the newest call; if that call throws
-                            // first, the catch faults the shared task instead.
-                            loadTcs.SetResult(null);
+                            // Reached only by the newest call. An older call that failed may
+                            // have faulted the shared task already, so this must not throw.
+                            loadTcs.TrySetResult(null);
                         }
                     }
                 }
@@ -359,7 +358,7 @@ namespace Zalvira.UI.Auction.ViewModels.Products
                                 SelectedCondition = string.IsNullOrEmpty(product.Condition) ? null : ConditionOptions.FirstOrDefault(c => c.Name == product.Condition);
                             }
 
-                            loadTcs.SetResult(null);
+                            loadTcs.TrySetResult(null);
                         }
                     }
                 }
