@@ -138,7 +138,7 @@ namespace MivoTec.Common
     }
 
     /// <summary>
-    /// Sort key read by DisplayOrder(); a value of 0 is treated as unset and sorts as 1000.
+    /// Sort key read by DisplayOrder(); a member without it sorts as 1000.
     /// </summary>
     public class DisplayOrderAttribute : Attribute
     {
@@ -302,9 +302,9 @@ namespace MivoTec.Common
         public static int DisplayOrder(this Enum value)
         {
             var attribute = value.GetAttribute<DisplayOrderAttribute>();
-            // A DisplayOrder of 0 is treated as missing; unordered members share 1000 and land
-            // after ordered ones when sorted ascending.
-            if (attribute != null && attribute.DisplayOrder != 0)
+            // Members without the attribute share 1000 and land after ordered ones when sorted
+            // ascending; a DisplayOrder of 0 sorts first.
+            if (attribute != null)
             {
                 return attribute.DisplayOrder;
             }

@@ -82,14 +82,13 @@ namespace Zalvira.WCF.Auction.Biz
         }
 
         /// <summary>
-        /// The itemID argument is not read; ProductID ends up with the value the property already
-        /// holds.
+        /// Builds a stored attribute; itemID becomes its ProductID.
         /// </summary>
         public ProductAttribute(long productAttributeID, int itemID, int attributeID, string name, string value)
             : base (true)
         {
             ProductAttributeID = productAttributeID;
-            ProductID = ProductID;
+            ProductID = ProductID.FromInt(itemID);
             AttributeID = attributeID;
             Name = name;
             Value = value;

@@ -189,9 +189,9 @@ namespace Zalvira.WCF.Core
 		/// </summary>
 		/// <param name="storage">The object being examined</param>
 		/// <returns>Whether the object is of a nullable type</returns>
-		public static bool IsStorageNullable(this object storage)
+		public static bool IsStorageNullable<T>(this T storage)
 		{
-			return storage.GetType().IsGenericType && (storage.GetType().GetGenericTypeDefinition() == typeof(Nullable<>));
+			return typeof(T).IsGenericType && (typeof(T).GetGenericTypeDefinition() == typeof(Nullable<>));
 		}
 
 		/// <summary>

@@ -49,8 +49,8 @@ namespace MivoTec.Common.Enumerators
         public static int DisplayOrder(this Enum value)
         {
             var attribute = value.GetAttribute<DisplayOrderAttribute>();
-            // A DisplayOrder of 0 is treated as unset and gives 1000.
-            if (attribute != null && attribute.DisplayOrder != 0)
+            // Without the attribute the order is 1000; a DisplayOrder of 0 sorts first.
+            if (attribute != null)
             {
                 return attribute.DisplayOrder;
             }

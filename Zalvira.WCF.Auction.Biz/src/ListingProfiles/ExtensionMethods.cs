@@ -120,8 +120,8 @@ namespace Zalvira.WCF.Auction.Biz.ListingProfiles
                 StartPriceFloor = source.StartPriceFloor,
                 Marketplaces = source.Marketplaces
             };
-            // Copy returns null for effect types it does not handle, such as
-            // SetRangeBasedPrice, so the new Effects list can hold null entries.
+            // Copy returns null for effect types it does not handle, such as SetStartTime, so the
+            // new Effects list can hold null entries.
             foreach (var e in source.Effects)
             {
                 ret.Effects.Add(e.Copy());
@@ -300,8 +300,17 @@ namespace Zalvira.WCF.Auction.Biz.ListingProfiles
                             return null;
                     }
 
-                // Types with no case here, including SetRangeBasedPrice and SetStartTime, also
-                // copy as null.
+                // A new list of the same ranges, so adding a range to the copy leaves the source's
+                // list as it was.
+                case ListingProfileActionEffectType.SetRangeBasedPrice:
+                    {
+                        if (source is SetRangeBasedPriceEffect rangeBasedPriceEffect)
+                            return new SetRangeBasedPriceEffect(rangeBasedPriceEffect.PriceType, rangeBasedPriceEffect.BasedOnProperty, rangeBasedPriceEffect.BoundedPrices.ToArray());
+                        else
+                            return null;
+                    }
+
+                // Types with no case here, such as SetStartTime, also copy as null.
                 default:
                     {
                         return null;

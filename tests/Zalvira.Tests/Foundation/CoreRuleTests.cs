@@ -1,4 +1,6 @@
 using System;
+using System.Linq;
+using MivoTec.Common.Enumerators;
 using Xunit;
 using Zalvira.Biz.Common;
 using Zalvira.WCF.Core;
@@ -7,6 +9,14 @@ namespace Zalvira.Tests.Foundation
 {
     public class CoreRuleTests
     {
+        [Fact]
+        public void DisplayOrder_PutsTheTierOrderedZeroFirst_InBothCopies()
+        {
+            var tiers = Enum.GetValues<PackageSizeTier>();
+            Assert.Equal(PackageSizeTier.StandardSmall_6ozAndUnder, tiers.OrderBy(t => MivoTec.Common.Enumerators.EnumExtensionMethods.DisplayOrder(t)).First());
+            Assert.Equal(PackageSizeTier.StandardSmall_6ozAndUnder, tiers.OrderBy(t => MivoTec.Common.EnumExtensionMethods.DisplayOrder(t)).First());
+        }
+
         [Fact]
         public void EveryAppModule_HasItsOwnKey_AndAnUnknownKeyGivesUnknown()
         {

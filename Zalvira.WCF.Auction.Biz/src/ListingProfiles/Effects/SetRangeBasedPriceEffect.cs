@@ -164,8 +164,9 @@ namespace Zalvira.WCF.Auction.Biz.ListingProfiles.Effects
             // their order in the list decides.
             var boundedPrice = this.BoundedPrices.Contains(basisValue);
 
-            // If no range matches, boundedPrice is null and this line throws.
-            property.SetValue(listing, boundedPrice.Amount);
+            // If no range matches, the price is left as it was.
+            if (boundedPrice != null)
+                property.SetValue(listing, boundedPrice.Amount);
 
             return listing;
         }
