@@ -75,7 +75,7 @@ namespace Zalvira.UI.Auction.ViewModels.Products
 
                 // Setting the box here recalculates SgwShippingWeight before
                 // AuctionAccountSettings is loaded. The stored weight is reapplied by the
-                // constructor and again by OnLoadDataAsync.
+                // constructor, by OnLoadDataAsync and after a save.
                 SelectedShippingBox = _Product.ShippingBox.GetValue();
                 // ShippingPolicyOptions is still null during construction, so this only matches a
                 // policy when Product is reassigned after loading, as happens after a save.
@@ -499,8 +499,17 @@ namespace Zalvira.UI.Auction.ViewModels.Products
 
         private async Task<bool> SaveProductAsync()
         {
-            // The product is modified before validation runs, so a failed validation leaves these
-            // edits on the shared order item's Product.
+            // Validation reads this view model's own properties and runs before the copy, so a
+            // failed validation leaves the shared order item's Product as it was.
+            if (!Validate())
+                return false;
+
+            if (WarehouseLocationSelectionViewModel is not null)
+            {
+                if (!WarehouseLocationSelectionViewModel.ValidateLocation())
+                    return false;
+            }
+
             Product.SgwShippingWeight = SgwShippingWeight;
             Product.PrivateDescription = PrivateDescription;
             Product.UnitWeight = UnitWeight;
@@ -525,17 +534,6 @@ namespace Zalvira.UI.Auction.ViewModels.Products
 
             Product.ShippingBox = SelectedShippingBox;
 
-            // Validation runs after the copy so that the data annotation rules on this view model
-            // decide whether the save goes ahead.
-            if (!Validate())
-                return false;
-
-            if (WarehouseLocationSelectionViewModel is not null)
-            {
-                if (!WarehouseLocationSelectionViewModel.ValidateLocation())
-                    return false;
-            }
-
             StatusText = "Working: Updating SGW";
             var updatedProduct = await auctionServiceClient.UpdateProductAsync(Product, false);
 
@@ -546,8 +544,10 @@ namespace Zalvira.UI.Auction.ViewModels.Products
             await auctionServiceClient.UpdatelistingAsync(listing);
 
             // Reassigning Product reloads every field from the server result, which also refreshes
-            // the fields derived from it.
+            // the fields derived from it. Its box recalculates the weight, so the stored weight is
+            // reapplied after it, as OnLoadDataAsync does.
             Product = updatedProduct;
+            SgwShippingWeight = updatedProduct.SgwShippingWeight;
 
             return true;
         }

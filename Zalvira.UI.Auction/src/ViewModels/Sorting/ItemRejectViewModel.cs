@@ -140,13 +140,6 @@ namespace Zalvira.UI.Auction.ViewModels.Sorting
 
 			//----------------------------------------------------------------------------------------
 
-			//Set the reason for the rejection and flag the product as rejected.
-			this.originalItem.Product.Status = ProductStatus.Rejected;
-			this.originalItem.Product.RejectReason = this.SelectedRejectReason;
-			this.originalItem.Product.RejectReasonComments = this.RejectReasonComments;
-
-			//----------------------------------------------------------------------------------------
-
 			//If any of the items in the product has a warehouse location, clear it.
 			int warehouseItemCount = originalItem.Product.Items.Value.Count(i => i.WarehouseLocation != null);
 
@@ -161,10 +154,15 @@ namespace Zalvira.UI.Auction.ViewModels.Sorting
 				bool clearWarehouseLocation = await this.presentation.ShowAlertYesNoAsync(
 					$"This product has {warehouseItemCount} {word}. Proceed with reject and clear the warehouse location?", false);
 
-				// Declining leaves the product already marked rejected in memory, though nothing
-				// is saved and the dialog stays open.
+				// Declining leaves the product as it was; nothing is saved and the dialog stays
+				// open.
 				if (!clearWarehouseLocation) return;
 			}
+
+			//Set the reason for the rejection and flag the product as rejected.
+			this.originalItem.Product.Status = ProductStatus.Rejected;
+			this.originalItem.Product.RejectReason = this.SelectedRejectReason;
+			this.originalItem.Product.RejectReasonComments = this.RejectReasonComments;
 
 			foreach (Item item in originalItem.Product.Items.Value)
 			{

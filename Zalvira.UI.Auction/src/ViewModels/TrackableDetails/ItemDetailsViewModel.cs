@@ -110,11 +110,15 @@ namespace Zalvira.UI.Auction.ViewModels.TrackableDetails
                 "Enter a container ID or barcode to set as this item's parent container.",
                 Item.ParentContainer?.Barcode.Value);
 
+            // A cancelled prompt gives null and leaves the item unchanged.
+            if (newContainerID == null)
+                return;
+
             // The item is fetched again by barcode, and the container change is applied to that
             // copy rather than to Item.
             var item = await auctionServiceClient.GetItemAsync(Item.Barcode);
 
-            // An empty or null answer, including a cancelled prompt, clears the parent container.
+            // An empty answer clears the parent container.
             if (string.IsNullOrEmpty(newContainerID))
             {
                 item.ParentContainer = null;

@@ -170,14 +170,14 @@ namespace Zalvira.UI.Auction.ViewModels.Products.eBay
         }
 
         /// <summary>
-        /// A category must be selected, because its ExternalID is read directly. KeywordSearch is
+        /// With no category selected, the search runs without a category. KeywordSearch is
         /// checked first; otherwise the search uses the GTIN and MPN.
         /// </summary>
         public async Task RefreshCommandExecuteAsync()
         {
             if (this.KeywordSearch)
             {
-                var searchResponse = await this.auctionServiceClient.GetEbayProductSearchResponse(null, this.NeatoscanCategorySelectionViewModel.SelectedCategory.ExternalID.ToString(),
+                var searchResponse = await this.auctionServiceClient.GetEbayProductSearchResponse(null, this.NeatoscanCategorySelectionViewModel.SelectedCategory?.ExternalID.ToString(),
                     null, null, null, null, null,
                     this.Keywords);
 
@@ -185,7 +185,7 @@ namespace Zalvira.UI.Auction.ViewModels.Products.eBay
                 return;
             }
 
-            var searchResponseIdentifiers = await this.auctionServiceClient.GetEbayProductSearchResponse(null, this.NeatoscanCategorySelectionViewModel.SelectedCategory.ExternalID.ToString(),
+            var searchResponseIdentifiers = await this.auctionServiceClient.GetEbayProductSearchResponse(null, this.NeatoscanCategorySelectionViewModel.SelectedCategory?.ExternalID.ToString(),
                     null, this.Gtin, null, this.Mpn, null,
                     null);
 

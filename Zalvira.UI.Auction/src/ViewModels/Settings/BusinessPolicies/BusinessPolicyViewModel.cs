@@ -199,10 +199,9 @@ namespace Zalvira.UI.Auction.ViewModels.Settings.BusinessPolicies
 			// The dialog edits a new copy, not the policy passed in. Cancel therefore leaves the
 			// caller's object as it was, and only the ID, name and type are copied here.
 			ListingBusinessPolicy = new ListingBusinessPolicy(businessPolicy.Name, businessPolicy.Type) { ListingBusinessPolicyID = businessPolicy.ListingBusinessPolicyID };
-			// A new list, so adding a marketplace link does not grow the original's list. The
-			// ListingBusinessPolicyMarketplace items are the same objects, though, so setting
-			// ExternalID on an existing link also changes the original policy.
-			ListingBusinessPolicy.MarketplacePolicies = new List<ListingBusinessPolicyMarketplace>(businessPolicy.MarketplacePolicies);
+			// A new list of new links, so adding a link or setting ExternalID on one leaves the
+			// original policy as it was.
+			ListingBusinessPolicy.MarketplacePolicies = businessPolicy.MarketplacePolicies.Select(m => new ListingBusinessPolicyMarketplace(m.AuctionType, m.ExternalID)).ToList();
 
 			SaveCommand = new AsyncCommand(SaveAsync);
             // Cancel closes the dialog with no result.

@@ -21,7 +21,7 @@ namespace Zalvira.UI.Auction.ViewModels.Settings.ListingProfiles.Effects
         {
             PaymentPolicies = paymentPolicies;
             // Falls back to the first policy when the ID is not found. With an empty list the
-            // selection is null, and ExportEffect would then throw.
+            // selection is null, and ExportEffect then exports policy ID 0.
             SelectedPaymentPolicy = PaymentPolicies.Where(p => p.ListingBusinessPolicyID == selectedPolicyID).FirstOrDefault() ?? PaymentPolicies.FirstOrDefault();
         }
 
@@ -48,7 +48,7 @@ namespace Zalvira.UI.Auction.ViewModels.Settings.ListingProfiles.Effects
 
         public override ListingProfileActionEffect ExportEffect()
         {
-            return new SetPaymentPolicyEffect(SelectedPaymentPolicy.ListingBusinessPolicyID);
+            return new SetPaymentPolicyEffect(SelectedPaymentPolicy?.ListingBusinessPolicyID ?? 0);
         }
     }
 }

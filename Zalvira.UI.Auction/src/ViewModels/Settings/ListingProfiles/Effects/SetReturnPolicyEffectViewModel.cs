@@ -45,6 +45,6 @@ public class SetReturnPolicyEffectViewModel : ListingProfileActionEffectViewMode
 
     public override ListingProfileActionEffect ExportEffect()
     {
-        return new WCF.Auction.Biz.ListingProfiles.Effects.SetReturnPolicyEffect(ReturnPaymentPolicy.ListingBusinessPolicyID);
+        return new WCF.Auction.Biz.ListingProfiles.Effects.SetReturnPolicyEffect(ReturnPaymentPolicy?.ListingBusinessPolicyID ?? 0);
     }
 }

@@ -46,6 +46,6 @@ public class SetShippingPolicyEffectViewModel : ListingProfileActionEffectViewMo
 
     public override ListingProfileActionEffect ExportEffect()
     {
-        return new WCF.Auction.Biz.ListingProfiles.Effects.SetShippingPolicyEffect(SelectedShippingPolicy.ListingBusinessPolicyID);
+        return new WCF.Auction.Biz.ListingProfiles.Effects.SetShippingPolicyEffect(SelectedShippingPolicy?.ListingBusinessPolicyID ?? 0);
     }
 }
