@@ -116,6 +116,18 @@ namespace Zalvira.Tests.Jobs
 			Assert.Equal((false, true, true), (vm.CoverAlertVisible, vm.BackAlertVisible, vm.TagAlertVisible));
 		}
 		[Fact]
+		public async Task ACoverReplacementCancelledInTheCamera_ReleasesTheOldCoverAndAsksForANewOne()
+		{
+			var (vm, _) = await Screen(n => n == "TryCheckRequestPermissionAsync" ? true : n == "TakePhotosWithCustomCameraAsync" ? new List<byte[]>() : null, _ => null);
+			await vm.AddImageAsync(new MemoryStream(Png), PhotoType.CoverPhoto);
+			var cover = Assert.Single(vm.CoverImages);
+
+			await vm.ReplaceCoverCommand.ExecuteAsync();
+
+			Assert.Equal((0, true, 0), (vm.CoverImages.Count, vm.CoverAlertVisible, vm.CoverCollectionHeight));
+			Assert.Throws<ObjectDisposedException>(() => cover.Bitmap);
+		}
+		[Fact]
 		public async Task ASubmissionRefusedByTheServerKeepsItsPhotosAndSucceedsOnRetry()
 		{
 			var client = server.Client();

@@ -461,16 +461,20 @@ namespace Zalvira.App.Mobile.ViewModels.Photo
 
         /// <summary>
         /// Polls about once a second plus the checker's own time until OnPostResume clears the
-        /// flag; any exception ends the loop after an alert.
+        /// flag, or until a later scan replaces the checker, even one that has set the flag again;
+        /// any exception ends the loop after an alert.
         /// </summary>
         public async Task RunDirectLinkSystemCameraBackgroundTaskAsync()
         {
+            var checker = directLinkSystemCameraChecker;
             try
             {
                 while (isDirectLinkSystemCameraRunning)
                 {
                     await Task.Delay(1000);
-                    await directLinkSystemCameraChecker.CheckForNewCameraImages(AddDirectLinkImage, 0, 8000);
+                    if (checker != directLinkSystemCameraChecker)
+                        break;
+                    await checker.CheckForNewCameraImages(AddDirectLinkImage, 0, 8000);
                 }
             }
             catch (Exception ex)

@@ -369,9 +369,13 @@ namespace Zalvira.App.Mobile.ViewModels.Photo
 			{
 				case PhotoType.CoverPhoto:
 					PhotoTypeToStore = PhotoType.CoverPhoto;
-					// The cover is cleared before the camera opens, so cancelling the camera
-					// leaves no cover and the cover alert becomes due.
+					// The cover is released and cleared before the camera opens, so cancelling
+					// the camera leaves no cover and shows the cover alert.
+					foreach (var image in CoverImages)
+						image.Dispose();
 					CoverImages.Clear();
+					CoverCollectionHeight = 0;
+					CoverAlertVisible = true;
 					await photoTaker.LaunchCamera($"{Product.Title} - Cover Photo");
 					break;
 				case PhotoType.BackPhoto:
@@ -686,8 +690,10 @@ namespace Zalvira.App.Mobile.ViewModels.Photo
 			switch (photoType)
 			{
 				case PhotoType.CoverPhoto:
-					// Adding a cover replaces the existing one, so at most one cover image is
-					// kept.
+					// Adding a cover replaces and releases the existing one, so at most one
+					// cover image is kept.
+					foreach (var image in CoverImages)
+						image.Dispose();
 					CoverImages.Clear();
 					CoverImages.Add(viewModel);
 					break;
@@ -730,6 +736,8 @@ namespace Zalvira.App.Mobile.ViewModels.Photo
 			switch (photoType)
 			{
 				case PhotoType.CoverPhoto:
+					foreach (var image in CoverImages)
+						image.Dispose();
 					CoverImages.Clear();
 					CoverImages.Add(viewModel);
 					CoverCollectionHeight = CoverImages.Count == 1 ? RowHeight : 0;
