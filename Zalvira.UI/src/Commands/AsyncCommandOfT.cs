@@ -132,7 +132,7 @@ namespace Zalvira.UI.Commands
             }
             finally
             {
-                // Run whether the run succeeded, failed or was absorbed.
+                // Done whether the run succeeded, failed or was absorbed.
                 cancelCommand.NotifyCommandFinished();
                 RaiseCanExecuteChange();
                 IsRunning = false;
